@@ -1,0 +1,12 @@
+namespace Pritatro.Common.CommonEntity
+{
+    public enum PNMode
+    {
+        /// <summary>
+        /// PN mode: none, with PN or without PN.
+        /// </summary>
+        None,
+        WithPN,
+        WithoutPN
+    }
+}

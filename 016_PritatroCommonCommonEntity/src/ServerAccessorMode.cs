@@ -1,0 +1,18 @@
+namespace Pritatro.Common.CommonEntity
+{
+    /// <summary>
+    /// This enum type determine whether to using the RMServer Test EJB
+    /// </summary>
+    public enum ServerAccessorMode
+    {
+        /// <summary>
+        /// Regular
+        /// </summary>
+        Regular = 0,
+
+        /// <summary>
+        /// Test
+        /// </summary>
+        Test
+    }
+}

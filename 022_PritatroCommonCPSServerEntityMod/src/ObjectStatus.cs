@@ -1,0 +1,9 @@
+namespace Pritatro.CommonCPS.Server.EntityModel
+{
+    public enum ObjectStatus
+    {
+        Updated,
+        Deleted,
+        Added
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pritatro.CommonCPS.Server.EntityModel
+{
+    public enum OrderOption
+    {
+        ASC,
+        DESC
+    }
+}

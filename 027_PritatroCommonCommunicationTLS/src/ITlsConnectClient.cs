@@ -1,0 +1,12 @@
+using Org.BouncyCastle.Crypto.Tls;
+
+namespace Pritatro.Common.Communication.TLS
+{
+    /// <summary>
+    /// Lets the handshake be started through an abstraction so that it can be substituted.
+    /// </summary>
+    internal interface ITlsConnectClient
+    {
+        void Connect(TlsClient client);
+    }
+}

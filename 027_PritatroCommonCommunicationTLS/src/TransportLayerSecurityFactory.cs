@@ -1,0 +1,16 @@
+using Pritatro.Common.Communication.CommonInterface;
+using Pritatro.Common.CustomException;
+using Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.CommunicationPipe;
+using Pritatro.Common.Communication.CommunicationUtility;
+
+namespace Pritatro.Common.Communication.TLS
+{
+    public class TransportLayerSecurityFactory
+    {
+        public static ITransportLayerSecurity Create(ICommunicationPipe pipe)
+        {
+           return new TransportLayerSecurityBouncyCastleAdapter(pipe);
+        }
+    }
+}
