@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 
-namespace DataTransferContract
+namespace Pritatro.DataTransferContract
 {
     /// <summary>
     /// Both members are serialized, so renaming either changes the wire contract shared by workers
