@@ -12,7 +12,7 @@ using Pritatro.Common.NamedPipes;
 
 namespace RMUpdaterService
 {
-    internal class RMUpdaterService : ServiceBase
+    internal partial class RMUpdaterService : ServiceBase
     {
         private const string EventLogSource = "Pritatro RM Updater Service";
         private  const string LoggerName = "RMUS_Logger";
@@ -117,8 +117,9 @@ namespace RMUpdaterService
                 {
                     if (message.FilePath.EndsWith(".zip"))
                     {
-                        installComponentName = message.FilePath.Substring(message.FilePath.LastIndexOf(@"\") + 1, message.FilePath.LastIndexOf(".") - (message.FilePath.LastIndexOf(@"\") + 1));
-                        var exeFolderPath = message.FilePath.Substring(0, message.FilePath.LastIndexOf(@"\") + 1);
+                        var nameStart = message.FilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
+                        installComponentName = message.FilePath.Substring(nameStart, message.FilePath.LastIndexOf(".") - nameStart);
+                        var exeFolderPath = message.FilePath.Substring(0, nameStart);
                         var executeFilePath = string.Empty;
                         var subDirectoryEntries = Directory.GetDirectories(exeFolderPath);
                         if (subDirectoryEntries.Length == 0)
