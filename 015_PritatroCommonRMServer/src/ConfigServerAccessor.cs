@@ -6,6 +6,7 @@ namespace Pritatro.Common.RMServer
   using System.Collections.Generic;
   using System.ServiceModel;
   using JobServiceAccessor = Pritatro.DPCommon.JobServiceAccessor;
+  using CommonError = Pritatro.Common.CustomException;
 
   internal class ConfigServerAccessor : IConfigServerAccessor
   {
