@@ -8,6 +8,36 @@ namespace Pritatro.CommonCPS.ResourceRepository {
     /// </summary>
     public partial class Resources {
 
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Pritatro.CommonCPS.ResourceRepository.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
         public static string Write_Ids_to_Device {
             get {
                 return ResourceManager.GetString("Write_Ids_to_Device", resourceCulture);
@@ -149,6 +179,156 @@ namespace Pritatro.CommonCPS.ResourceRepository {
         public static string zh_tw {
             get {
                 return ResourceManager.GetString("zh_tw", resourceCulture);
+            }
+        }
+
+        public static string GDG_RequestReponse_Error {
+            get {
+                return ResourceManager.GetString("GDG_RequestReponse_Error", resourceCulture);
+            }
+        }
+        
+        public static string GDG_HttpResponse_Error_Info {
+            get {
+                return ResourceManager.GetString("GDG_HttpResponse_Error_Info", resourceCulture);
+            }
+        }
+        
+        public static string GDG_ReplyContentMismatch {
+            get {
+                return ResourceManager.GetString("GDG_ReplyContentMismatch", resourceCulture);
+            }
+        }
+        
+        public static string GDG_ReplyErrorJobNotPending {
+            get {
+                return ResourceManager.GetString("GDG_ReplyErrorJobNotPending", resourceCulture);
+            }
+        }
+        
+        public static string GDG_Did_Not_Respond {
+            get {
+                return ResourceManager.GetString("GDG_Did_Not_Respond", resourceCulture);
+            }
+        }
+        
+        public static string PM_HttpResponse_Error_Info {
+            get {
+                return ResourceManager.GetString("PM_HttpResponse_Error_Info", resourceCulture);
+            }
+        }
+        
+        public static string PM_Did_Not_Respond {
+            get {
+                return ResourceManager.GetString("PM_Did_Not_Respond", resourceCulture);
+            }
+        }
+        
+        public static string UpdateDevice_Astro_InvalidFlashData {
+            get {
+                return ResourceManager.GetString("UpdateDevice_Astro_InvalidFlashData", resourceCulture);
+            }
+        }
+        
+        public static string No_Newer_Version_Found {
+            get {
+                return ResourceManager.GetString("No_Newer_Version_Found", resourceCulture);
+            }
+        }
+        
+        public static string Connect_To_Server_Failed {
+            get {
+                return ResourceManager.GetString("Connect_To_Server_Failed", resourceCulture);
+            }
+        }
+        
+        public static string AutoUpdate_Create_DownloadFolder_Error {
+            get {
+                return ResourceManager.GetString("AutoUpdate_Create_DownloadFolder_Error", resourceCulture);
+            }
+        }
+        
+        public static string AutoUpdate_DeleteExistingDownloadFile_Error {
+            get {
+                return ResourceManager.GetString("AutoUpdate_DeleteExistingDownloadFile_Error", resourceCulture);
+            }
+        }
+        
+        public static string RMSU_Error_NotEnoughDiskSpace {
+            get {
+                return ResourceManager.GetString("RMSU_Error_NotEnoughDiskSpace", resourceCulture);
+            }
+        }
+        
+        public static string Starting_Installation_Failed {
+            get {
+                return ResourceManager.GetString("Starting_Installation_Failed", resourceCulture);
+            }
+        }
+        
+        public static string StatusConstants_IncompatibleVersion {
+            get {
+                return ResourceManager.GetString("StatusConstants_IncompatibleVersion", resourceCulture);
+            }
+        }
+        
+        public static string StatusConstants_NewVersion_Downloading {
+            get {
+                return ResourceManager.GetString("StatusConstants_NewVersion_Downloading", resourceCulture);
+            }
+        }
+        
+        public static string StatusConstants_NewVersion_Downloaded {
+            get {
+                return ResourceManager.GetString("StatusConstants_NewVersion_Downloaded", resourceCulture);
+            }
+        }
+        
+        public static string Percentage {
+            get {
+                return ResourceManager.GetString("Percentage", resourceCulture);
+            }
+        }
+        
+        public static string DP_Failed_To_Read_Device_Info {
+            get {
+                return ResourceManager.GetString("DP_Failed_To_Read_Device_Info", resourceCulture);
+            }
+        }
+        
+        public static string Copyright_XXXX {
+            get {
+                return ResourceManager.GetString("Copyright_XXXX", resourceCulture);
+            }
+        }
+        
+        public static string Communication_SequenceManager_Astro_Commit_Fail {
+            get {
+                return ResourceManager.GetString("Communication_SequenceManager_Astro_Commit_Fail", resourceCulture);
+            }
+        }
+        
+        public static string AutoUpdateAuthenticationFailed {
+            get {
+                return ResourceManager.GetString("AutoUpdateAuthenticationFailed", resourceCulture);
+            }
+        }
+        
+        public static string AutoUpdateFileNotFound {
+            get {
+                return ResourceManager.GetString("AutoUpdateFileNotFound", resourceCulture);
+            }
+        }
+        
+        public static string InvalidVersionFormat {
+            get {
+                return ResourceManager.GetString("InvalidVersionFormat", resourceCulture);
+            }
+        }
+        
+        public static string Mot_NamedPipeTaskFailure {
+            get {
+                return ResourceManager.GetString("Mot_NamedPipeTaskFailure", resourceCulture);
             }
         }
     }
