@@ -15,10 +15,17 @@ namespace Pritatro.Executor.CommonUtility.Log
 
         private WCFChannelHost()
         {
-            // The endpoint name must exist in the WCF client configuration, or construction fails
-            // when the type is first used.
-            ChannelFactory = new ChannelFactory<IDataTransfer>("NetPipeBinding_Launcher");
-            InitChannel();
+            // Without the endpoint in the WCF client configuration (or its binding) nothing is sent,
+            // and logging goes on.
+            try
+            {
+                ChannelFactory = new ChannelFactory<IDataTransfer>("NetPipeBinding_Launcher");
+                InitChannel();
+            }
+            catch
+            {
+                canRun = false;
+            }
         }
 
         /// <summary>
