@@ -379,5 +379,10 @@ namespace Pritatro.Security.SamlCommonUtility
         /// RMJobServer
         /// </summary>
         public const string JOBSERVER = "RMJobServer";
+
+        /// <summary>
+        /// Block size of RM file uploads and downloads (300K)
+        /// </summary>
+        public const int RMFILE_BLOCK_SIZE = 300 * 1024;
     }
 }
