@@ -34,7 +34,11 @@ namespace Pritatro.DPCommon.JobServiceAccessor
         FAILED_CERTIFICATION = 5,
         CONFIGURED_CERTIFICATE_TYPE_NOT_FOUND = 7,
         INVALID_APPCONFIG_CERTIFICATES_SECTION = 8,
-        AMBIGUOUS_CERTIFICATES_FOUND = 9
+        AMBIGUOUS_CERTIFICATES_FOUND = 9,
+        Ok = SUCCESS,
+        Exception = FAILED,
+        ServerNotAvailable = 10,
+        BackOffRetry = 11
     }
     
     public delegate void ServerConnectEvent(object sender, ServerConnectEventArgs e);
