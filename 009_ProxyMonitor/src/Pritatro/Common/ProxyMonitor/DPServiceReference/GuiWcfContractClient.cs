@@ -57,11 +57,11 @@ namespace Pritatro.Common.ProxyMonitor.DPServiceReference {
             return base.Channel.PingRMServerAsync(ITMServerName, ITMServerPort, oneTimePassword, serviceMode, SelectedAuthMethod);
         }
         
-        public Pritatro.CommonCPS.Server.CommonDBConstants.PACType QueryPACType() {
+        public Pritatro.Common.ProxyMonitor.DPServiceReference.PACType QueryPACType() {
             return base.Channel.QueryPACType();
         }
         
-        public System.Threading.Tasks.Task<Pritatro.CommonCPS.Server.CommonDBConstants.PACType> QueryPACTypeAsync() {
+        public System.Threading.Tasks.Task<Pritatro.Common.ProxyMonitor.DPServiceReference.PACType> QueryPACTypeAsync() {
             return base.Channel.QueryPACTypeAsync();
         }
         
@@ -193,11 +193,11 @@ namespace Pritatro.Common.ProxyMonitor.DPServiceReference {
             return base.Channel.StopJobsAndClearFiles_WhileImportExportAsync(jobsToClearFiles);
         }
         
-        public Pritatro.Common.GuiWcfContract.DeviceInfo[] ScanConnectedDevices(Pritatro.Common.GuiWcfContract.ConnectionType connectionType) {
+        public Pritatro.Common.ProxyMonitor.DPServiceReference.DeviceInfo[] ScanConnectedDevices(Pritatro.Common.ProxyMonitor.DPServiceReference.ConnectionType connectionType) {
             return base.Channel.ScanConnectedDevices(connectionType);
         }
         
-        public System.Threading.Tasks.Task<Pritatro.Common.GuiWcfContract.DeviceInfo[]> ScanConnectedDevicesAsync(Pritatro.Common.GuiWcfContract.ConnectionType connectionType) {
+        public System.Threading.Tasks.Task<Pritatro.Common.ProxyMonitor.DPServiceReference.DeviceInfo[]> ScanConnectedDevicesAsync(Pritatro.Common.ProxyMonitor.DPServiceReference.ConnectionType connectionType) {
             return base.Channel.ScanConnectedDevicesAsync(connectionType);
         }
     }
