@@ -71,6 +71,12 @@ namespace Pritatro.Common.GuiWcfContract
 
         RMSERVERSTATUS,
 
-        LEMASTERSTATUS
+        LEMASTERSTATUS,
+
+        // The names the monitor (009) and the configuration GUI (005) read these by.
+        GuiStatusInfo = WORKITEM,
+        Default = WORKITEM,
+        ConnectRMStatus = RMSERVERSTATUS,
+        MasterInfo = LEMASTERSTATUS
     }
 }

@@ -43,6 +43,10 @@ namespace Pritatro.Common.GuiWcfContract
             Failed=1,
             Warning=2,
             Processing=3,
+            // The monitor's name for Processing.
+            InProcess=Processing,
+            // A row in this state has ended; the GUI manager drops it after the last notification.
+            Finished=4,
         }
 
         /// <summary>
@@ -156,6 +160,154 @@ namespace Pritatro.Common.GuiWcfContract
 
             [GuiStateAttributes(GUIDisplayState.Warning)]
             JobDeletedEventArrived,
+
+            //On processing, as the job engine and the monitor name it
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            New,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Start,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Created,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Queued,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            QUEUED,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Waiting,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            JobReceived,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            DeviceIdle,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            WORKITEM_STARTED,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            WORKITEM_CONFIRMED,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Processing,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            InProgress,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            Reading,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            ReadVersion,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            RefreshUI,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            JobDownloadedToRadio,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            DeviceReconnected,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            JobSuspended,
+
+            [GuiStateAttributes(GUIDisplayState.Processing)]
+            JobResumed,
+
+
+            [GuiStateAttributes(GUIDisplayState.Warning)]
+            NEW_NOMANAGEDRADIO,
+
+
+            //Ended: the row is dropped once clients got it
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Performed,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Complete,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Success,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            SucceedOnline,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            SucceedOffline,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            NoJob,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Failed,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Error,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            ErrorNoRetry,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Transaction_Failed,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            JOCA_ERROR,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            COMPLETED_WITH_ERROR,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            JobBufferFull,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            NoService,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            BlockedOff,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Cancelled,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Canceled,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            ServerCanceled,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            ServerExpired,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            ServerDeleted,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            ServerJobDeleted,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Deleted,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            QueryJobServerCanceled,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            QueryJobServerExpired,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            QueryJobServerLocked,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            QueryJobServerFailed,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            DownloadJobServerFailed,
+
+            [GuiStateAttributes(GUIDisplayState.Finished)]
+            Terminated,
         }
 
 
@@ -234,7 +386,11 @@ namespace Pritatro.Common.GuiWcfContract
             Write,
             SwitchOver,
             WriteSwitchOver,
-            NoJob
+            NoJob,
+            Unknown,
+            Inventory,
+            Copy,
+            RMUpgrade
         }
 
         private TaskType jobTaskType;

@@ -5,7 +5,7 @@ using Pritatro.CommonCPS.Server.EntityModel;
 
 namespace Pritatro.Common.GuiWcfContract
 {
-    public enum MasterStatus { NotEnabled, NA, Connecting, Connected, Failed, NotAvailable, Lost };
+    public enum MasterStatus { NotEnabled, NA, Connecting, Connected, Failed, NotAvailable, Lost, NoMaster = NA };
 
     //need Serializable attribute to store in Properties
     [Serializable]

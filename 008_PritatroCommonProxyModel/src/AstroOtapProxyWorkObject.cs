@@ -44,17 +44,22 @@ namespace Pritatro.Common.Proxy.Model
         }
         public AstroOtapProxyWorkObject(ConnectionMethod connType, string presentity = null, Presence presenceInfo = Presence.Unknown, string siteId = null, string ipAddress = null, DeviceState radioState = DeviceState.New) : base(connType)
         {
+            this.presentity = presentity;
+            this.presenceInfo = presenceInfo;
+            this.siteId = siteId;
+            this.ipAddress = ipAddress;
+            this.radioState = radioState;
         }
 
         public static AstroOtapProxyWorkObject CreateAstroOtapProxyWorkObject(
             ConnectionMethod connType, PNMode mode,
     JobSummary job, IDeviceBase device, String presentity,
-    RadioPresenceData defaultPresence, WorkStatus workStatus, DeviceState deviceState)
+    RadioPresenceData defaultPresence, WorkStatus workStatus, DeviceState deviceState = DeviceState.New)
         {
 
             // This is false only for an ASTRO_OTAP connection in FORCE mode; any other connection
-            // type or mode is ready at once. It reaches the base class as readyToWork, not the
-            // readyToExecuteCpg field.
+            // type or mode may execute the codeplug at once. The item itself is not ready to work
+            // until a presence notification makes it so.
             bool readyToExecuteCpg = (connType != ConnectionMethod.ASTRO_OTAP)
                   || (mode != PNMode.FORCE);
             // Checked before construction because the presence, site and address are all read from
@@ -62,7 +67,8 @@ namespace Pritatro.Common.Proxy.Model
             if (defaultPresence == null)
                 throw new ArgumentNullException("defaultPresence");
             AstroOtapProxyWorkObject awo = new AstroOtapProxyWorkObject(device, workStatus, connType, presentity, defaultPresence.PresenceInfo,
-                 defaultPresence.SiteID, defaultPresence.IpAddress, deviceState, job, readyToExecuteCpg);
+                 defaultPresence.SiteID, defaultPresence.IpAddress, deviceState, job);
+            awo.readyToExecuteCpg = readyToExecuteCpg;
 
             return awo;
         }

@@ -392,7 +392,13 @@ namespace Pritatro.Common.Proxy.Model
         New = 0,
         Programming = 1,
         Done = 2,
-        Fail = 3
+        Fail = 3,
+        // Radio states the job engine names.
+        Offering = 4,
+        PnOff = 5,
+        Disconnected = 6,
+        UnInitialized = 7,
+        ReadyForNextCommand = 8
     };
 
     [Serializable]
@@ -553,7 +559,14 @@ namespace Pritatro.Common.Proxy.Model
         /// <summary>
         /// Session ID for read, 2 byte length
         /// </summary>
-        READ_SESSION_ID
+        READ_SESSION_ID,
+        /// <summary>
+        /// Session ID of the radio session, as the device accessor and the executor write it and the
+        /// job service reads it: one key.
+        /// </summary>
+        SESSIONID,
+        SessionId = SESSIONID,
+        CCCSessionID = SESSIONID
     }
 
     /// <summary>
@@ -586,6 +599,10 @@ namespace Pritatro.Common.Proxy.Model
         Unknown,        // Conit to MPT/Server for getting last known available presence
          Present,        // Device is present for programming
          Absent,             // Device is not present for programming 
+         // The names the presence notification (connectionStatus Active / Terminated) is parsed to.
+         NONE = Unknown,
+         AVAILABLE = Present,
+         TERMINATED = Absent,
     }
 }
 

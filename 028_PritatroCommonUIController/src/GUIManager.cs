@@ -157,7 +157,7 @@ namespace Pritatro.Common.UIController
         /// <param name="connMethod"></param>
         /// <param name="errorCode"></param>
         /// <returns>bool value to identitify update successfully or not.</returns>
-        public bool UpdateGUIItemsStatus(Guid keyID, GuiStatusInfo.GuiState updatedState, ConnectionMethod connMethod, int errorCode)
+        public bool UpdateGUIItemsStatus(Guid keyID, GuiStatusInfo.GuiState updatedState, ConnectionMethod connMethod, int errorCode = 0)
         {
             if (proxyList == null)
             {
@@ -349,7 +349,7 @@ namespace Pritatro.Common.UIController
 
         private bool IsStateFinished(GuiStatusInfo.GuiState state)
         {
-            if (GuiStatusInfo.GetDisplayState(state) == GuiStatusInfo.GUIDisplayState.Finished ||
+            if (GuiStatusInfo.GetDisplayState(state) != GuiStatusInfo.GUIDisplayState.Finished ||
                 state == GuiStatusInfo.GuiState.JobDownloadedToRadio
                 || state == GuiStatusInfo.GuiState.DeviceReconnected || state == GuiStatusInfo.GuiState.JobSuspended
                 || state == GuiStatusInfo.GuiState.JobResumed || state == GuiStatusInfo.GuiState.Terminated)

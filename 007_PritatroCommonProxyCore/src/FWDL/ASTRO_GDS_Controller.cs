@@ -1,6 +1,5 @@
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.Communication;
-using Pritatro.Common.Communication.MGM;
 using Pritatro.Common.Communication.Pba;
 using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CustomException;
@@ -17,7 +16,7 @@ using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using Pritatro.CommonCPS.ResourceRepository;
 using Pritatro.DPCommon.CommonUtility;
-using static Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.CommonUtil;
 
 namespace Pritatro.Common.ProxyCore.FWDL
 {
@@ -77,7 +76,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
 
       try
       {
-        string requestUri = m_gdsUri + Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsSessionRequest.GetRequestUri();
+        string requestUri = m_gdsUri + ASTRO_FWDL_GdsSessionRequest.GetRequestUri();
         // One identical request per allowed attempt, because SendAsyncWithRetries uses a fresh
         // message for each retry. If GdgRequestRetryCount is zero the array is empty and the first
         // send throws IndexOutOfRangeException; the catch below turns that into a failed start.
@@ -86,8 +85,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
         {
           httpRequestMessageArray[index] = new HttpRequestMessage
             (HttpMethod.Post, requestUri);
-          Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsSessionRequest sessionRequest =
-            new Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsSessionRequest
+          ASTRO_FWDL_GdsSessionRequest sessionRequest =
+            new ASTRO_FWDL_GdsSessionRequest
             { 
               fileID = fwdlJob.GdsFileId.ToString(),
               resourceID= fwdlJob.GdsTalkGroupID.ToString(), 
@@ -157,7 +156,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
         }
         else
         {
-          var errorResp = serializer.Deserialize<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsErrorResponse>(contents);
+          var errorResp = serializer.Deserialize<ASTRO_FWDL_GdsErrorResponse>(contents);
           var errorMsg = Resources.GDG_HttpResponse_Error_Info + " : " + startResp.StatusCode.ToString() + " : " + errorResp.errorCode + " : " + errorResp.errorString + " : " + contents.ToString();
           ProcessGdgError(errorMsg, string.Empty, fwdlJob);
         }
@@ -215,8 +214,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
         for (int index = 0; index < GdgRequestRetryCount; index++)
         {
           httpRequestMessageArray[index] = new HttpRequestMessage(HttpMethod.Post, requestUri);
-          Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsUploadFirmwareRequest uploadFirmwareRequest =
-            new Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsUploadFirmwareRequest
+          ASTRO_FWDL_GdsUploadFirmwareRequest uploadFirmwareRequest =
+            new ASTRO_FWDL_GdsUploadFirmwareRequest
             {
               filename = fwdlJob.FirmwareFlavor.ToString() + "_" + fwdlJob.FirmwareVersion + ".bbf",
               firmwareType = fwType,
@@ -237,8 +236,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
 
         if (uploadFirmwareResponse.StatusCode == HttpStatusCode.OK)
         {
-          Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsFirmwareResponse firmwareReply = new Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsFirmwareResponse();
-          List<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsFirmwareResponse> firmwareReplyList = serializer.Deserialize<List<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsFirmwareResponse>>(uploadFirmwareContents);
+          ASTRO_FWDL_GdsFirmwareResponse firmwareReply = new ASTRO_FWDL_GdsFirmwareResponse();
+          List<ASTRO_FWDL_GdsFirmwareResponse> firmwareReplyList = serializer.Deserialize<List<ASTRO_FWDL_GdsFirmwareResponse>>(uploadFirmwareContents);
 
           if (firmwareReplyList.Count > 0)
           {
@@ -264,7 +263,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
         }
         else
         {
-          var errorResp = serializer.Deserialize<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsErrorResponse>(uploadFirmwareContents);
+          var errorResp = serializer.Deserialize<ASTRO_FWDL_GdsErrorResponse>(uploadFirmwareContents);
           var errorMsg = string.Format(CultureInfo.InvariantCulture, Resources.GDG_HttpResponse_Error_Info + " " + uploadFirmwareResponse.StatusCode.ToString() + ": " + errorResp.errorCode + ": " + errorResp.errorString);
           ProcessGdgError(errorMsg, string.Empty, fwdlJob);
         }
@@ -297,7 +296,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
         for (int index = 0; index < GdgRequestRetryCount; index++)
         {
 
-          ASTRO_FWDL_GdsStopSessionRequest stopSessionRequest = new Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsStopSessionRequest();
+          ASTRO_FWDL_GdsStopSessionRequest stopSessionRequest = new ASTRO_FWDL_GdsStopSessionRequest();
           // The session ID is appended to the URI path, so the job must already hold the ID set by
           // StartGdgBroadcast.
           string requestUri = m_gdsUri + stopSessionRequest.GdgStopBcstUri + fwdlJob.GdsJobSessionID.ToString();
@@ -322,10 +321,10 @@ namespace Pritatro.Common.ProxyCore.FWDL
         {
 
           // Error Case
-          var errorResp = new Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsErrorResponse();
+          var errorResp = new ASTRO_FWDL_GdsErrorResponse();
           // The stop error body is expected to be a list, unlike the other calls, which parse a
           // single error object.
-          var errorResponseList = serializer.Deserialize<List<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsErrorResponse>>(contents);
+          var errorResponseList = serializer.Deserialize<List<ASTRO_FWDL_GdsErrorResponse>>(contents);
           if (errorResponseList.Count > 0)
           {
             errorResp = errorResponseList[0];
@@ -379,7 +378,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
       try
       {
         /*Build up the URI for the GET call*/
-        string requestUri = m_gdsUri + Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsSessionRequest.GetAllActiveSessions();
+        string requestUri = m_gdsUri + ASTRO_FWDL_GdsSessionRequest.GetAllActiveSessions();
         HttpRequestMessage[] httpRequestMessageArray = new HttpRequestMessage[GdgRequestRetryCount];
         for (int index = 0; index < GdgRequestRetryCount; index++)
         {
@@ -436,7 +435,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
       {
 
         /*Build up the URI for the GET call*/
-        string requestUri = m_gdsUri + Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsSessionRequest.GetAllInActiveSessionsForLastNDays() + "=" + maxNumberOfDays;
+        string requestUri = m_gdsUri + ASTRO_FWDL_GdsSessionRequest.GetAllInActiveSessionsForLastNDays() + "=" + maxNumberOfDays;
         HttpRequestMessage[] httpRequestMessageArray = new HttpRequestMessage[GdgRequestRetryCount];
         for (int index = 0; index < GdgRequestRetryCount; index++)
         {
@@ -882,7 +881,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
         else
         {
           /* Response was not a successful connection request*/
-          var errorResp = serializer.Deserialize<Pritatro.Common.Communication.MGM.ASTRO_FWDL_GdsErrorResponse>(contents);
+          var errorResp = serializer.Deserialize<ASTRO_FWDL_GdsErrorResponse>(contents);
           var errorMsg = string.Format(CultureInfo.InvariantCulture, Resources.GDG_HttpResponse_Error_Info + " " + startResp.StatusCode.ToString() + ": " + errorResp.errorCode + ": " + errorResp.errorString);
           ProcessGdgError(errorMsg, string.Empty, fwdlJob);
         }
