@@ -18,6 +18,19 @@ namespace Pritatro.Common.CommonEntity
         /// <summary>
         /// The Data channel, be started for the GDS manual read and write
         /// </summary>
-        DataChannel = 2
+        DataChannel = 2,
+
+        /// <summary>
+        /// Names the RM server client opens channels under: the main (GUI) channel, the share
+        /// channel, and the data channel that the job transfers use.
+        /// </summary>
+        Main = MainChannel,
+        GUI = MainChannel,
+        DPRPType = MainChannel,
+        RM = MainChannel,
+        Share = ShareChannel,
+        Data = DataChannel,
+        HTTP = DataChannel,
+        HTTPS = DataChannel
     }
 }

@@ -14,5 +14,13 @@ namespace Pritatro.Common.CommonEntity
         /// The device is in processing a job.
         /// </summary>
         InProcessing,
+
+        /// <summary>
+        /// Names the proxy core uses for the same states, and a state not known yet.
+        /// </summary>
+        Ready = Idle,
+        InWork = InProcessing,
+        ISBUSY = InProcessing,
+        Unknown,
     }
 }

@@ -10,6 +10,18 @@ namespace Pritatro.Common.CommonEntity
         DeleteJob,
         OTAPKeyChange,
         PBBPasswordChange,
-        PBBRadioDeleted
+        PBBRadioDeleted,
+
+        /// <summary>
+        /// Names the controller reads: a job event left at the default is a new job, a cancel is
+        /// a cancel request. The others are set by the server callback handler.
+        /// </summary>
+        EVT_NEW_JOB_ARRIVED = StartJob,
+        DP_JOB_REQ_CANCEL = CancelJob,
+        DP_JOB_CNT_REQ_FW_UPDATE = 6,
+        ModelNode,
+        CruncherJobCompleted,
+        ProgrammerProgress,
+        Disconnect
     }
 }

@@ -10,6 +10,8 @@ namespace Pritatro.Common.CommonEntity
         /// </summary>
         NoJob = 0,
         HaveJob,
-        NoManage
+        NoManage,
+        HasJob = HaveJob,
+        NoManageRadio = NoManage
     }
 }

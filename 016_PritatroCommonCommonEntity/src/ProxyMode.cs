@@ -11,6 +11,7 @@ namespace Pritatro.Common.CommonEntity
         Wired,
         Wireless,
         RRP,
-        Mixed
+        Mixed,
+        Websocket
     }
 }

@@ -18,6 +18,19 @@ namespace Pritatro.Common.CommonEntity
         /// <summary>
         /// Start from config mode
         /// </summary>
-        Config
+        Config,
+
+        /// <summary>
+        /// Names the command line sets: /console, /service, and no switch when a launcher starts it.
+        /// </summary>
+        ConsoleMode = Console,
+        ServiceMode = Service,
+        LaunchedMode = Config,
+
+        /// <summary>
+        /// No output to a launcher; Demo saves no settings.
+        /// </summary>
+        None,
+        Demo
     }
 }

@@ -13,6 +13,13 @@ namespace Pritatro.Common.CommonEntity
         /// <summary>
         /// Test
         /// </summary>
-        Test
+        Test,
+
+        /// <summary>
+        /// Names the command line and settings use for the same modes.
+        /// </summary>
+        Default = Regular,
+        DataCaptureCaseTest = Test,
+        NileAccess = Test
     }
 }

@@ -40,7 +40,13 @@ namespace Pritatro.Common.CommonEntity
 		/// <summary>
 		/// Failed to upload job for server.
 		/// </summary>
-		UploadException      
+		UploadException,
+
+		SystemError,
+
+		CpsProxyWSCheckError,
+
+		OTHERS
 	}
 
 	/// <summary>

@@ -7,5 +7,6 @@ namespace Pritatro.Common.CommonEntity
         /// </summary>
         Trunking,
         Conventional,
+        Trunked = Trunking,
     }
 }

@@ -32,6 +32,22 @@ namespace Pritatro.Common.CommonEntity
         /// This status means that the job has been deleted and the corresponding radio execution thread should stop execution and do nothing
         /// This state is used when job import/export from offline - management view
         /// </summary>
-        Delete_AsOfflineJobImportExport
+        Delete_AsOfflineJobImportExport,
+
+        /// <summary>
+        /// Names the work item manager uses: new items are Ready and wait for dispatch as WAITING;
+        /// FINISHED items are ended as CriticalData.
+        /// </summary>
+        WAITING = Waiting,
+        Ready = Waiting,
+        FINISHED = 5,
+        CriticalData = FINISHED,
+        EXECUTING,
+        FINISHING,
+        Null,
+        AbortJobASAP,
+        Excution_Failed,
+        Excution_Canceled,
+        Reconstructed
     }
 }

@@ -33,5 +33,36 @@ namespace Pritatro.Common.CommonEntity
 		/// </summary>
 		FwdlExecutionJobProcessor = 4,
 
+        /// <summary>
+        /// Names the processors and the work item manager use for the same stages: an item set
+        /// under one of them is dispatched under another, so each stage's names share its value.
+        /// </summary>
+        Querying = QueryJobProcessor,
+        QUERY_JOB = QueryJobProcessor,
+        QueryJob = QueryJobProcessor,
+        NEW_WORK = QueryJobProcessor,
+        Downloading = DownloadJobProcessor,
+        DOWNLOAD_READY = DownloadJobProcessor,
+        DownloadJob = DownloadJobProcessor,
+        InWork = DownloadJobProcessor,
+        WORK_IN_PROCSSING = DownloadJobProcessor,
+        Executing = ExecutionJobProcessor,
+        PROGRAM_RADIO = ExecutionJobProcessor,
+        AwaitingExecution = ExecutionJobProcessor,
+        Uploading = UploadJobProcessor,
+        UPLOAD_READY = UploadJobProcessor,
+        SUCCESS = UploadJobProcessor,
+        Pending = UploadJobProcessor,
+        UploadingWaitingForResult = UploadJobProcessor,
+
+        /// <summary>
+        /// States outside the processing stages.
+        /// </summary>
+        WORK_DO_FINISHED = 5,
+        FATAL_ERROR = 6,
+        Processing = 7,
+        PROCESSED = 8,
+        RECEIVED = 9,
+
 	} /* WorkStatus */
 }

@@ -2,9 +2,9 @@ using System;
 using System.Runtime.Serialization;
 
 namespace Pritatro.CommonCPS.Server.CommonDBConstants {
-    public enum WorkMode { Any, Template, Configuration}
+    public enum WorkMode { Any, Template, Configuration, NORMAL_MODE, SHARED }
     [Serializable]
-    public enum SetRelationshipType { SameConfig, Refer}
+    public enum SetRelationshipType { SameConfig, Refer, SameConfiguration = SameConfig, IsreferenceTo = Refer }
     public enum ValidateFieldType { Radio, Codeplug, Template, Configuration, Package, MatrixKey,
         APXRadioSystem, APXDataProfile, Group, Job, JobContainer, PCRRadioSystem, DataMiningQueryGroup, DataMiningQuerySummary,
         ConfigurationSet, ApplicationFeatureSummary, PCRSiteSelection,
@@ -57,7 +57,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants {
     /// Members have no explicit values, so inserting one in the middle shifts every later value
     /// that is stored or sent.
     /// </summary>
-    public enum TaskType { TASK_TYPE_SW_UPGRADE, TASK_TYPE_CP_OVERRIDE, TASK_TYPE_CP_UPLOAD, TASK_TYPE_SWITCHOVER, TASK_TYPE_WRITE_AND_SWITCHOVER, TASK_TYPE_SW_RECOVER, TASK_TYPE_UPDATE_SERIAL_NUMBER, TASK_TYPE_CBI_PROGRAM, TASK_TYPE_NONE, TASK_TYPE_EXECUTE, TASK_TYPE_RESET_PASSWORD }
+    public enum TaskType { TASK_TYPE_SW_UPGRADE, TASK_TYPE_CP_OVERRIDE, TASK_TYPE_CP_UPLOAD, TASK_TYPE_SWITCHOVER, TASK_TYPE_WRITE_AND_SWITCHOVER, TASK_TYPE_SW_RECOVER, TASK_TYPE_UPDATE_SERIAL_NUMBER, TASK_TYPE_CBI_PROGRAM, TASK_TYPE_NONE, TASK_TYPE_EXECUTE, TASK_TYPE_RESET_PASSWORD,
+        READ, PROGRAM, RESET_REBOOT, READ_CST, COMPARE_SUMMARY, ReadData, WriteData, Provision }
     public enum SiteSelectionChangeType { None, Add, Modify, Remove, ReadOnly }
     public enum TGSASiteSelectionType { SiteSelName, Allowed, AlwaysStream}
     public enum TGSARecordFieldType { SystemUuid, TalkGroupID, QueuePriority, TGSASiteSelUuid, PriorityMonitor, TG_Preempt }

@@ -435,6 +435,46 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         [JobTypeAttribute(JobTypCategory.ReadWrite)]
         ResetPassword, // CR790638
 
+        // Job kinds of the device programmer and of the batch job parameters.
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        RD,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        RDREBOOT,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        READ_CST,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        NONE,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        Single = RD,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        OTAP,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        PROGRAMMING,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        CLONING,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        OfflineProgram,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        Network,
+        [JobTypeAttribute(JobTypCategory.ReadWrite)]
+        ReadWriteSingleRadio,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        ReadSystemTGSA,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        ApplyCustomFeatureSet,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        GroupApplyIPProgramSystem,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        ApplyCodePlug,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        ApplyFirmware,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        UpdateRadioPhysicalInfo,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        ApplyRadioID,
+        [JobTypeAttribute(JobTypCategory.BatchOperation)]
+        DiscardCPRFChanges,
+
         /// <summary>
         /// UnAssigned is fixed at 65535 and carries no category attribute, so it is the one member
         /// outside every category. It stays distinct however many members come before it, as long

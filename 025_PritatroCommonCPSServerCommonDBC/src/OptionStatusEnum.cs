@@ -7,6 +7,9 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
     {
         CFS_DISABLED,
         FREE,
-        CFS_ENABLED
+        CFS_ENABLED,
+        New,
+        Locked,
+        Removed
     }
 }

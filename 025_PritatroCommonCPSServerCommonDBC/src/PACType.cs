@@ -11,5 +11,12 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         PBB,
         MIXED,
         Converged,
+
+        /// <summary>
+        /// The executor's PAC (ASTRO OTAP device programmer): its job executors are keyed on ASTROOTAP.
+        /// </summary>
+        PACs_Z5M4,
+        ASTROOTAP = PACs_Z5M4,
+        UNRESTRICT,
     }
 }

@@ -11,6 +11,10 @@ namespace Pritatro.Common.CustomExp.ProxyExp
     {
         CCC,
         CMD_CPS,
-        iTMServer
+        iTMServer,
+        RMClient,
+        DataProvider,
+        DPServer,
+        DpCommon
     }
 }

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using System.Data.Common;
-using Pritatro.CommonCPS.Server.EntityModel.GenericModel.Serializer;
 
-namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.Pritatro.CommonCPS.Server.EntityModel.GenericModel
+namespace Pritatro.CommonCPS.Server.EntityModel
 {
     /// <summary>
     /// Device-programming job details passed between services. Nullable members stay null when the
@@ -13,7 +11,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.Pritatro.CommonCPS.
     /// </summary>
     [Serializable]
     [DataContract(IsReference = true)]
-    public class DPJobSummary : ExecutorJobBase
+    public class JobSummary : ExecutorJobBase
     {
         /// <summary>
         /// This is a public field rather than a property, yet it is still serialized because of
@@ -63,6 +61,69 @@ namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.Pritatro.CommonCPS.
 
         [DataMember]
         public string ForeignIP { set; get; }
+
+        [DataMember]
+        public string JobName { set; get; }
+
+        [DataMember]
+        public JobStatus JobStatus { set; get; }
+
+        [DataMember]
+        public JobType JobType { set; get; }
+
+        [DataMember]
+        public DateTime? CreatedDate { set; get; }
+
+        [DataMember]
+        public string DeviceID { set; get; }
+
+        [DataMember]
+        public string SoftwareVersion { set; get; }
+
+        [DataMember]
+        public string BpFirmwareVersion { set; get; }
+
+        [DataMember]
+        public string CodeplugVersion { set; get; }
+
+        [DataMember]
+        public string CommunicationPassword { set; get; }
+
+        [DataMember]
+        public string ProductIdentifier { set; get; }
+
+        [DataMember]
+        public int? WacnID { set; get; }
+
+        [DataMember]
+        public bool? IsSROJob { set; get; }
+
+        [DataMember]
+        public bool? UpgradeAbility { set; get; }
+
+        [DataMember]
+        public Guid? LastSetJobUUId { set; get; }
+
+        [DataMember]
+        public int? GroupDataJobId { set; get; }
+
+        [DataMember]
+        public int? DataGroupRadioAssignmentID { set; get; }
+
+        [DataMember]
+        public int? FwdlFirmwareFlavorType { set; get; }
+
+        [DataMember]
+        public int? FwdLanguagePack { set; get; }
+
+        [DataMember]
+        public string FwdLanguagePackVersion { set; get; }
+
+        [DataMember]
+        public bool? IsFwdlCodeplugWriteCompleted { set; get; }
+
+        [DataMember]
+        public bool? IsFwdlTalkgroupXcmpCompleted { set; get; }
 
         /// <summary>
         /// A single task within the job. Its Parameters are carried as a string.
