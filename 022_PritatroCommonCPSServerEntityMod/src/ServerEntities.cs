@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Pritatro.CommonCPS.Server.EntityModel
+{
+    // RM server entities that travel in server events (see ClientEventEntry's known types) and in
+    // the server's other contracts. The device programmer passes them on and reads none of their
+    // fields, so each carries only what its base holds.
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class APXCodeplug : Codeplug
+    {
+        [DataMember]
+        public List<ASTROVoiceAnnouncement> ASTROVoiceAnnouncements { get; set; }
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixCodeplug : Codeplug
+    {
+        [DataMember]
+        public int? RadioId { get; set; }
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBCodeplug : Codeplug
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class APXRadio : Radio
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixRadio : Radio
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBRadio : Radio
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RadioSummary : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class APXRadioSummary : RadioSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixRadioSummary : RadioSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBRadioSummary : RadioSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixKey : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixSymmetricKey : MatrixKey
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixRASKey : MatrixKey
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixPrivacyKey : MatrixKey
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class MatrixOTAPKey : MatrixKey
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class Job : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class JobContainer : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class JobContainerSummary : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class JobSummaryViewEntity : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class ReadWriteJobViewSummary : JobSummaryViewEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class APXDataProfile : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class APXRadioSystem : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRSiteSelectionList : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBPassword : IEntity
+    {
+    }
+}
