@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
 
-using Pritatro.Common.BaseModule;
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Common;
 using Pritatro.CommonCPS.CommonContract;

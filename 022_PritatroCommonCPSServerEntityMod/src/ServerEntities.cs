@@ -155,4 +155,93 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     public class PBBPassword : IEntity
     {
     }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRCodeplug : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRFirmware : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRDMR3Site
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRSiteSelectionItem
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBProvisioning : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class ReadWriteJob : Job
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class IPProgramSystem : IEntity
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class LanguageSettingDesc
+    {
+        [DataMember]
+        public string LanguageName { get; set; }
+
+        [DataMember]
+        public int LanguageID { get; set; }
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class ApkApplicationDesc
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBShortcutDesc
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRKeyData
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PCRDeviceCertificate
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class SyncData_FieldItem
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RecordModifier
+    {
+    }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 namespace Pritatro.CommonCPS.Server.CommonDBConstants {
-    public enum WorkMode { Any, Template, Configuration, NORMAL_MODE, SHARED }
+    public enum WorkMode { Any, Template, Configuration}
     [Serializable]
     public enum SetRelationshipType { SameConfig, Refer, SameConfiguration = SameConfig, IsreferenceTo = Refer }
     public enum ValidateFieldType { Radio, Codeplug, Template, Configuration, Package, MatrixKey,

@@ -1,6 +1,4 @@
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.CommonError;
-using Pritatro.CommonCPS.Server.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -10,7 +8,6 @@ using System.Runtime.Serialization;
 using Pritatro.CommonCPS.Server.EntityModel.GenericModel.DBNodeDataModels;
 using System.Data.SqlTypes;
 using System.IO.Compression;
-using Pritatro.CommonCPS.Server.CommonLib.Logging;
 using System.IO;
 using System.Xml;
 

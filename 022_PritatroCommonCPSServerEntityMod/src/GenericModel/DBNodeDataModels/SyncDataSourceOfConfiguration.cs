@@ -1,10 +1,7 @@
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.EntityModel.DBNodeDataModels.BLLConfigurationSyncDataModels;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pritatro.CommonCPS.Server.EntityModel.DBNodeModels;
-using Pritatro.CommonCPS.Server.EntityModel.DBNodeModels.BLLConfigurationSyncDataModels;
 
 namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.DBNodeDataModels
 {

@@ -1,0 +1,11 @@
+namespace Pritatro.CommonCPS.Server.CommonDBConstants
+{
+    /// <summary>
+    /// How a business-logic node's data may be used.
+    /// </summary>
+    [System.Serializable]
+    public enum DataUsage
+    {
+        READWRITE
+    }
+}
