@@ -18,7 +18,7 @@ namespace Pritatro.Common.Communication.CommonUtil
 		/// Counts CDMA links and connection type value 512 as radio data link devices; any other
 		/// type returns false.
 		/// </summary>
-		public static bool IsRRPDevice(DeviceInfo device)
+		public static bool IsRRPDevice(this DeviceInfo device)
 		{
 			if (device.ConnectionInfo.ConnectionType == ConnectionType.CDMA ||
 				(int)device.ConnectionInfo.ConnectionType == 512)
@@ -28,7 +28,7 @@ namespace Pritatro.Common.Communication.CommonUtil
 			return false;
 		}
 
-		public static bool IsOtapDevice(DeviceInfo device)
+		public static bool IsOtapDevice(this DeviceInfo device)
 		{
 			if (device.ConnectionInfo.ConnectionType == ConnectionType.NETWORK)
 			{

@@ -7,6 +7,6 @@ namespace Pritatro.Common.Communication.TLS
     /// </summary>
     internal interface ITlsConnectClient
     {
-        void Connect(TlsClient client);
+        void Connect(Org.BouncyCastle.Crypto.Tls.TlsClient client);
     }
 }

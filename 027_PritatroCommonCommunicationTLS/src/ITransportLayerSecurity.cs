@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.CommonError;
 
 namespace Pritatro.Common.Communication.TLS
 {

@@ -1,8 +1,6 @@
-using Pritatro.Common.Communication.CommonInterface;
 using Pritatro.Common.CustomException;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.CommunicationPipe;
-using Pritatro.Common.Communication.CommunicationUtility;
 
 namespace Pritatro.Common.Communication.TLS
 {

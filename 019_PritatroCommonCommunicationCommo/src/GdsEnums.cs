@@ -1,0 +1,115 @@
+namespace Pritatro.Common.Communication.CommonUtil
+{
+    /// <summary>
+    /// Firmware build kinds a group data (GDG) download carries. NONE and NotSet both mean "not
+    /// chosen yet".
+    /// </summary>
+    public enum enumFirmwareFlavor
+    {
+        NONE = 0,
+        NotSet = NONE,
+        Unknown,
+        ffInvalid,
+        PORTABLE,
+        MOBILE,
+        COMBO_PORTABLE,
+        COMBO_MOBILE,
+        SECURE,
+        SECURE_N,
+        ENH_SECURE_25KHZ,
+        ENH_SECURE_80MHZ,
+        FLAVOR_HCLHAL,
+        FLAVOR_MCLHAL,
+        FLAVOR_HMIMAGE,
+        FLAVOR_MMIMAGE,
+    }
+
+    /// <summary>
+    /// Language packs a GDG download can carry. NONE, None and LanguagePackNotSet all mean "no
+    /// language pack".
+    /// </summary>
+    public enum enumLanguagePack
+    {
+        NONE = 0,
+        None = NONE,
+        LanguagePackNotSet = NONE,
+        lpInvalid,
+        LANGUAGE_PACK_ONE,
+        LANGUAGE_PACK_TWO,
+        LANGUAGE_PACK_THREE,
+        LANGUAGE_PACK_FOUR,
+        LANGUAGE_PACK_FIVE,
+        LANGUAGE_PACK_SIX,
+        LANGUAGE_PACK_SEVEN,
+        LP_ARABIC,
+        LP_CHINESE,
+        LP_FRENCH,
+        LP_HEBREW,
+        LP_PORTUGUESE,
+        LP_RUSSIAN,
+        LP_SPANISH,
+    }
+
+    public enum enumGdsState
+    {
+        NEW = 0,
+        READY,
+        STARTED,
+        COMPLETE,
+        CANCELED,
+        GDS_ACTIVE_JOB,
+        SM_Software_Installer_Download,
+        SM_Software_Installer_Install,
+        gdsStateIdle,
+        gdsStateDataClear,
+        gdsStateDataReady,
+        gdsStateStarted,
+        gdsStateStopping,
+    }
+
+    public enum enumGdsAction
+    {
+        Start = 0,
+        Stop,
+        FAIL,
+        EndSession,
+        ActionComplete,
+        gdsActionClear,
+        gdsActionReady,
+        gdsActionStart,
+        gdsActionStop,
+    }
+
+    public enum enumGdsQueuedJobType
+    {
+        Add = 0,
+        CANCEL,
+        Fail,
+        MONITOR,
+        RESET,
+        RetryOtap,
+        UDPUpgrade,
+    }
+
+    /// <summary>
+    /// Where one radio is in a GDG firmware download.
+    /// </summary>
+    public enum GdgJobRadioState
+    {
+        TRANSFER_NOT_STARTED = 0,
+        TransferNotStarted = TRANSFER_NOT_STARTED,
+        TransferInProgress,
+        TRANSFERRED,
+        Transferred = TRANSFERRED,
+        COMPLETED,
+        Completed = COMPLETED,
+        FAILED,
+        Failed = FAILED,
+        DOWNLOAD_IN_PROGRESS,
+        DOWNLOAD_COMPLETED,
+        DOWNLOAD_REJECTED,
+        SW_INSTALL_NOT_STARTED,
+        RadioAffiliatedWithTG,
+        RadioDidNotAffiliateWithTgTimeout,
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Pritatro.Common.Communication.Pba
+{
+    /// <summary>
+    /// A language pack file: where it comes from and where it goes on the radio.
+    /// </summary>
+    public class LanguagePackBase
+    {
+        public string sourceFilePath { get; set; }
+
+        public string radioFilePath { get; set; }
+
+        public long radioFileSize { get; set; }
+    }
+
+    public class FilePackInfo : LanguagePackBase
+    {
+    }
+
+    /// <summary>
+    /// The language packs of a PBA and the room for them on the radio.
+    /// </summary>
+    public class LanguagePackData
+    {
+        [XmlArrayItem(typeof(FilePackInfo))]
+        public List<FilePackInfo> LanguagePacks { get; set; } = new List<FilePackInfo>();
+
+        public long AvailableSpace { get; set; }
+
+        public string ModelType { get; set; }
+    }
+}
