@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -6,6 +7,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// Names one codeplug block: its partition, type and ID.
     /// </summary>
+    [Serializable]
     public class IshHeader
     {
         public ushort Partition { get; set; }
@@ -36,6 +38,7 @@ namespace Pritatro.Common.Communication.Pba
         }
     }
 
+    [Serializable]
     public class IshItem
     {
         public byte[] Data { get; set; }
@@ -44,6 +47,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// Codeplug blocks keyed by header, in the order they were added.
     /// </summary>
+    [Serializable]
     public class IshItemCollection : IEnumerable<KeyValuePair<IshHeader, IshItem>>
     {
         private readonly List<KeyValuePair<IshHeader, IshItem>> items = new List<KeyValuePair<IshHeader, IshItem>>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
@@ -6,6 +7,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A language pack file: where it comes from and where it goes on the radio.
     /// </summary>
+    [Serializable]
     public class LanguagePackBase
     {
         public string sourceFilePath { get; set; }
@@ -15,6 +17,7 @@ namespace Pritatro.Common.Communication.Pba
         public long radioFileSize { get; set; }
     }
 
+    [Serializable]
     public class FilePackInfo : LanguagePackBase
     {
     }
@@ -22,6 +25,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// The language packs of a PBA and the room for them on the radio.
     /// </summary>
+    [Serializable]
     public class LanguagePackData
     {
         [XmlArrayItem(typeof(FilePackInfo))]

@@ -12,6 +12,7 @@ namespace Pritatro.Common.Communication.Pba
     /// put on it, and the files a job brings along. Stored as XML (.pba files, and the first part
     /// of an .xpba file).
     /// </summary>
+    [Serializable]
     [XmlRoot("Pba")]
     public class PbaObject
     {
@@ -211,6 +212,7 @@ namespace Pritatro.Common.Communication.Pba
         #endregion
     }
 
+    [Serializable]
     public class CodeplugData
     {
         public string CPVersion { get; set; }
@@ -220,6 +222,7 @@ namespace Pritatro.Common.Communication.Pba
         public List<DataPartition> DataPartitions { get; set; } = new List<DataPartition>();
     }
 
+    [Serializable]
     public class DataPartition
     {
         public ushort PartitionID { get; set; }
@@ -232,6 +235,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// One codeplug block (ISH item) and its bytes.
     /// </summary>
+    [Serializable]
     public class DataBlock
     {
         public ushort BlockID { get; set; }
@@ -244,6 +248,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A block named by partition, type and ID, as hash inputs list them.
     /// </summary>
+    [Serializable]
     public class DataBlockItem
     {
         public ushort PartitionID { get; set; }
@@ -253,6 +258,7 @@ namespace Pritatro.Common.Communication.Pba
         public ushort BlockID { get; set; }
     }
 
+    [Serializable]
     public class UpdateData
     {
         [XmlArrayItem(typeof(RadioImage)), XmlArrayItem(typeof(AstroMemoryImage))]
@@ -262,6 +268,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A named set of files a job carries, e.g. "BBF" for firmware packages.
     /// </summary>
+    [Serializable]
     public class FileSet
     {
         public string Name { get; set; }
@@ -272,6 +279,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A file of a file set: on disk at FilePath, or held in Data until written out.
     /// </summary>
+    [Serializable]
     public class FileItem
     {
         public string FileName { get; set; }

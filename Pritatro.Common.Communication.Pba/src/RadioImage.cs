@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,6 +7,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A firmware image to put on a radio: its kind and the file that holds it.
     /// </summary>
+    [Serializable]
     public class RadioImage
     {
         public enum UpdateFileType
@@ -46,6 +48,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A firmware image of one radio component.
     /// </summary>
+    [Serializable]
     public class AstroMemoryImage : RadioImage
     {
         public string ComponentName { get; set; }

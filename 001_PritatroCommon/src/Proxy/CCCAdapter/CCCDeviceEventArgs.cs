@@ -89,5 +89,8 @@ namespace Pritatro.Common.Proxy.CCCAdapter
         DEV_DETACH = 1,
         DEV_SWITCH_OVER = 2,
         RRP_MASTER_LOST = 3,
+        DeviceDetached = DEV_DETACH,
+        DeviceSubscribed = 4,
+        DeviceUnsubscribed = 5,
     }
 }
