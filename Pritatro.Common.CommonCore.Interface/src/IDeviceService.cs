@@ -13,7 +13,7 @@ namespace Pritatro.Common.CommonCore.Interface
     public interface IDeviceService
     {
         IDeviceOperationService CreateOperationService(DeviceInfo devInfo, IOperationEventHandler opEvtHandler, RadioOperation opType,
-                                                       int retryTimes, SessionParameter para, bool isFWDLProgramming);
+                                                       int retryTimes, SessionParameter para, bool pendingDeploy);
 
         string GetUnicodeSerialNumber(DeviceInfo devInfo);
 
