@@ -706,5 +706,45 @@ namespace Pritatro.Common.RMServer
                 CloseChannel(server);
             }
         }
+
+        public bool PerformAutoAddDevice(AutoAddRadioRequest request)
+        {
+            RMClient server = null;
+
+            try
+            {
+                server = DoOpenChannel();
+                return server.Methods.PerformAutoAddDevice(request);
+            }
+            catch (Exception ex)
+            {
+                _logger.Loging(string.Format("Exception in PerformAutoAddDevice() - {0}", ex), LogLevel.L6);
+                throw;
+            }
+            finally
+            {
+                CloseChannel(server);
+            }
+        }
+
+        public List<string> CheckCanceledOrRemovedJobs(List<string> downloadedStatusOffJobUuids)
+        {
+            RMClient server = null;
+
+            try
+            {
+                server = DoOpenChannel();
+                return server.Methods.CheckCanceledOrRemovedJobs(downloadedStatusOffJobUuids);
+            }
+            catch (Exception ex)
+            {
+                _logger.Loging(string.Format("Exception in CheckCanceledOrRemovedJobs() - {0}", ex), LogLevel.L6);
+                throw;
+            }
+            finally
+            {
+                CloseChannel(server);
+            }
+        }
     }
 }

@@ -108,6 +108,14 @@ namespace Pritatro.Common.RMServer
         }
 
         /// <summary>
+        /// Download the pre-shared keys.
+        /// </summary>
+        public Dictionary<string, string> ListPreSharedKeyKettle()
+        {
+            return _serverHelper.ListPreSharedKeyKettle();
+        }
+
+        /// <summary>
         /// Connect to the server and save the nessary info first time.
         /// </summary>
         /// <returns>Connect succeed or not.</returns>

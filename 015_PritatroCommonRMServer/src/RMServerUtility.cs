@@ -602,7 +602,7 @@ namespace Pritatro.Common.RMServer
                 _pipeClient?.DropConnection();
                 _pipeClient = new NamedPipeClient("PritatroRMNamedPipe");
 
-                byte[] messageBytes = Serializers.SerializeMessage(new PipeMessage(filePath, arguments, hash, executableFileName));
+                byte[] messageBytes = NamedPipes.Serializers.SerializeMessage(new PipeMessage(filePath, arguments, hash, executableFileName));
 
                 _logger.Loging("Start to send message to server.", LogLevel.INFO);
                 _pipeClient.SendMessage(messageBytes);

@@ -202,6 +202,14 @@ namespace Pritatro.Common.RMServer
             }
         }
 
+        public Dictionary<string, string> ListPreSharedKeyKettle()
+        {
+            lock (lock_ServerConnectEvent)
+            {
+                return rmClient.Methods.ListPreSharedKeyKettle();
+            }
+        }
+
         /// <summary>
         /// Runs for Faulted and Closed on the channel and after a failed probe; it unsubscribes
         /// first so closing the channel does not call this handler again.

@@ -116,6 +116,21 @@ namespace Pritatro.CommonCPS.Server.JobServerContract
         [FaultContract(typeof(CommonExceptionData))]
         List<Group> ListGroups();
 
+        [OperationContract]
+        [FaultContract(typeof(CommonExceptionData))]
+        Dictionary<string, string> ListPreSharedKeyKettle();
+
+        [OperationContract]
+        [FaultContract(typeof(CommonExceptionData))]
+        bool PerformAutoAddDevice(AutoAddRadioRequest request);
+
+        /// <summary>
+        /// Of the given job uuids, those the server has canceled or removed
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(CommonExceptionData))]
+        List<string> CheckCanceledOrRemovedJobs(List<string> jobUuids);
+
         #endregion
 
         #region Files
