@@ -1315,6 +1315,27 @@ namespace Pritatro.Common.ProxyCore
             return items;
         }
 
+        /// <summary>
+        /// The executing WiFi items, each with the time it was added.
+        /// </summary>
+        public List<Tuple<IWorkObject, DateTime>> GetActiveItemListToDispatcher()
+        {
+            lock (_criticalSection)
+            {
+                return new List<Tuple<IWorkObject, DateTime>>(_executingWiFiItems);
+            }
+        }
+
+        public void AddExecutingWiFiWorkItemToActiveJobList(IWorkObject item, DateTime timer)
+        {
+            lock (_criticalSection)
+            {
+                _executingWiFiItems.Add(Tuple.Create(item, timer));
+            }
+        }
+
+        private readonly List<Tuple<IWorkObject, DateTime>> _executingWiFiItems = new List<Tuple<IWorkObject, DateTime>>();
+
         public DeviceUniqueKey GetUniqueKey(IWorkObject workObj, ConnectionMethod keyMethod)
         {
             // Only WIFI builds a real key: it uses the JobSummary DeviceID when present, otherwise

@@ -8,8 +8,6 @@ using Pritatro.Common.CommonCore.Interface;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.Registry;
-using Pritatro.Common.Utilities;
 using Pritatro.Common.ProxyCore.Processor;
 using Pritatro.DPCommon.CommonCoreInterface;
 using Pritatro.CommonCPS.Server.CommonDBConstants;

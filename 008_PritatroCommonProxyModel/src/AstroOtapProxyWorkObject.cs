@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.Common.CommonEntity;
-using Pritatro.Common.CommonDBConstants;
 
 namespace Pritatro.Common.Proxy.Model
 {

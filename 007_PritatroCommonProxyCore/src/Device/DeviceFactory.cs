@@ -1,21 +1,13 @@
 using Pritatro.Common.CommonConfigFiles;
-using Pritatro.Common.CommonCore.StubImplementation;
 using Pritatro.Common.CommonEntity;
-using Pritatro.Common.CommonEntity.EntityModel;
 using Pritatro.Common.Communication.CommonUtil;
-using Pritatro.Common.Executor.CommonUtility;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.ProxyCore.Processor;
-using Pritatro.CommonCPS.BusinessLogic;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.DPCommon.CommonCoreInterface;
 using Pritatro.DPCommon.CommonUtility;
 using Pritatro.Common.CommonCore.Interface;
-using Pritatro.Common.CommonError.Interface;
-using Pritatro.Common.CommonCore.Instrument;
-using Pritatro.Common.CommonCore.ResourceRepositoryService.EntityModel;
-using Pritatro.Common.ConfigurationLibrary.Entity;
 using Pritatro.Common.CommonCore;
 
 namespace Pritatro.Common.ProxyCore.Device

@@ -222,7 +222,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
                                 //Note the programming progress for this guid
                                 ((IDPWorkItemManager)m_serviceFactory.GetWorkItemManager()).SetPendingXcmpFlag(item.FwdlRadioDeviceInfo.SerialNumber, true);
                                 _logger.Loging(string.Format("FWDL : Attempting to open session to update Talkgroup Version for Radio S/N: {0} ID: {1}", item.FwdlRadioDeviceInfo.SerialNumber, item.FwdlRadioDeviceInfo.RadioID), LogLevel.Debug);
-                                using (IDeviceOperationService devOpService = m_devService.CreateOperationService(item.FwdlRadioDeviceInfo, OpProgress, RadioOperation.UpgradeFirmware, m_retryCount, sessionparam, isFWDLProgramming: true))
+                                using (IDeviceOperationService devOpService = m_devService.CreateOperationService(item.FwdlRadioDeviceInfo, OpProgress, RadioOperation.UpgradeFirmware, m_retryCount, sessionparam, pendingDeploy: true))
                                 {
                                     _logger.Loging(string.Format("FWDL : Talkgroup session opened SUCCESFULLY for Radio S/N: {0} ID: {1}", item.FwdlRadioDeviceInfo.SerialNumber, item.FwdlRadioDeviceInfo.RadioID), LogLevel.Debug);
                                     //Call performs an XCMP operation to program the talkgroup using the infomration
@@ -244,7 +244,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
                                         //if its a cancel firmware download, no need to update talk group since its irrelevant for firmware download cancel
                                         if (item.RadioUpgradeFWVersion != "R00.00.00")
                                         {
-                                            ((IDPWorkItemManager)m_serviceFactory.GetWorkItemManager()).UpdateWorkObjXcmpTalkgroupForDevice(item.FwdlRadioDeviceInfo, isPreppedData: true);
+                                            ((IDPWorkItemManager)m_serviceFactory.GetWorkItemManager()).UpdateWorkObjXcmpTalkgroupForDevice(item.FwdlRadioDeviceInfo, isDeviceXcmpTalkgrouped: true);
                                         }
 
                                         //Flag the GDS Job list runner to wake up if necessary 

@@ -3,7 +3,6 @@ using Pritatro.Common.Communication;
 using Pritatro.Common.Communication.Pba;
 using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

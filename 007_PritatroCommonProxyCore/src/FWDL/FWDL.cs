@@ -13,24 +13,13 @@ using System.ServiceModel;
 using Pritatro.Common.Communication;
 
 using Pritatro.Common.Communication.CommonUtil;
-using Pritatro.Common.Resource;
 using Pritatro.ExternalServices.MGM;
 
-using Pritatro.Common.Proxy.Core;
-using Pritatro.Common.Proxy.Core.WorkItem;
-using Pritatro.Common.Proxy.Core.Communication;
-using Pritatro.Common.Proxy.Core.Presence;
-using Pritatro.Common.Proxy.Core.Common;
-using Pritatro.Common.Proxy.Interface;
-using Pritatro.Common.Proxy.PNServerAccess;
 
-using Pritatro.Common.Proxy.Core.ExceptionHandler;
-using Pritatro.Common.Proxy.Core.Utility;
 using Pritatro.Common.CommonCore.Interface;
 using Pritatro.Common.ProxyModel;
 
 
-using Pritatro.CommonCPS.ServerUtilities;
 using Pritatro.CommonCPS.Server.EntityModel;
 
 using Pritatro.Common.CommonConfigFiles;
@@ -43,32 +32,15 @@ using Microsoft.Win32;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.Pba.Client;
 using Pritatro.Common.ProxyCore;
-using Pritatro.Common.ProxyCore.Device.Common;
-using Pritatro.StarPlus.Web.Gui;
 using Pritatro.Common.ProxyCore.Processor;
 using Pritatro.Common.CommonCore;
-using Pritatro.Common.ProxyCore.DPServer;
-using Pritatro.StarPlus.Web.Gui.Resource;
-using Pritatro.Common.RM.Server.Interface;
-using IMW.IPCSubscriber;
-using IMW.IPCSubscriber.Controller;
-using IMW.IPCSubscriber.IPCAccesor;
 using Pritatro.DPCommon.JobServiceAccessor;
-using Pritatro.Common.Utilities;
-using Pritatro.Common.Security.SSLManager;
 using Pritatro.DPCommon.CommonCoreInterface;
-using Pritatro.ExternalServices.MGM.Model;
-using Pritatro.Common.TorlalioTrbo.Plugin.Common;
 using Pritatro.Common.RMServer;
-using Pritatro.Common.CommonExceptionHandling;
-using Pritatro.Common.CCCAdapter;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Executor.CommonUtility;
 using Pritatro.Common.UIController;
-using Pritatro.Common.Utilities.Resources;
-using Pritatro.DeviceManagement.Controller;
 
 namespace Pritatro.Common.ProxyCore.FWDL
 {

@@ -1563,7 +1563,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
                         }
                         else if (devInfo.GdgJobRadioStatusInfo.RadioJobState == GdgJobRadioState.COMPLETED)
                         {
-                            GdsJobsQueueItem theQueueItem = new GdsJobsQueueItem(devInfo.SerialNumber, job.FirmwareFlavor, job.FirmwareVersion, job.LanguagePack, job.LanguagePackVersion, enumGdsQueuedJobType.RESET);
+                            GdsJobsQueueItem theQueueItem = new GdsJobsQueueItem(devInfo.SerialNumber, job.FirmwareFlavor, job.FirmwareVersion, job.LanguagePack, job.LanguagePackVersion, enumGdsQueuedJobType.RESET, devInfo, null, null);
                             // The reset is queued only when both GDS queue threads are running.
                             // Otherwise no reset is sent for this completion.
                             if (GdsJobsQueue.bGdsListenerThreadAlive && GdsJobsQueue.bGdsMonitorThreadAlive)

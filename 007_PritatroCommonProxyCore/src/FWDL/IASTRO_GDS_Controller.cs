@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Pritatro.Common.Proxy.FWDL;
 
 namespace Pritatro.Common.ProxyCore.FWDL
 {

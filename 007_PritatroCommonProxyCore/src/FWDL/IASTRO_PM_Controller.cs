@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Pritatro.Common.Proxy.FWDL;
 
 namespace Pritatro.Common.ProxyCore.FWDL
 {

@@ -1,7 +1,5 @@
 using Pritatro.Common.CommonConfigFiles;
-using Pritatro.Common.CommonConfigFiles.JobExecutorService;
 using Pritatro.Common.CommonCore.Interface;
-using Pritatro.Common.CommonCustomErrorType;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CustomException;

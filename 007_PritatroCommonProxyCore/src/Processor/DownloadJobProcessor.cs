@@ -10,7 +10,6 @@ using Pritatro.Common.CustomExp.ProxyExp;
 using Pritatro.Common.GuiWcfContract;
 using Pritatro.Common.Proxy;
 using Pritatro.Common.Proxy.Model;
-using Pritatro.Common.ProxyCore.JobDataService;
 using Pritatro.Common.ProxyCore.Service;
 using Pritatro.Common.RMServer;
 using Pritatro.Common.UIController;

@@ -1,30 +1,19 @@
 using Pritatro.Common.CommonCore;
 using Pritatro.Common.CommonCore.Interface;
-using Pritatro.Common.CommonCore.JobServiceClient.JobService;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.CommonLoggingForUI;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.DeviceAccessor.Interface;
-using Pritatro.Common.Executor;
 using Pritatro.Common.GuiWcfContract;
-using Pritatro.Common.JobServiceAccessor;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.RMServer;
 using Pritatro.Common.UIController;
 using Pritatro.Common.Communication.CommonUtil;
-using Pritatro.Common.OTAP.Executor;
 using Pritatro.Common.ProxyCore.Service;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.DeviceHandler.Executor.CPSprotocol;
-using Pritatro.DPCommon.CommonConstant;
 using Pritatro.DPCommon.CommonCoreInterface;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.DPCommon.CommonUtility.PbaOperation;
-using Pritatro.DPCommon.Executor.COMHandler;
 using Pritatro.Executor.CommonUtility;
 using System;
-using Pritatro.DPCommon.CommonResources.ResourceManager;
 
 namespace Pritatro.Common.ProxyCore.Processor
 {

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Pritatro.Common.CommonConfigFiles;
-using Pritatro.Common.CommonCoreInterface;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CustomException;

@@ -1,9 +1,7 @@
 using Pritatro.Common.CommonCore;
 using Pritatro.Common.CommonCore.Interface;
-using Pritatro.Common.CommonCore.JobServiceClient.JobService;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.CommonLoggingForUI;
 using Pritatro.Common.CustomException;
 using Pritatro.Common.GuiWcfContract;
 using Pritatro.Common.Proxy.Model;
@@ -20,8 +18,6 @@ using System.IO;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using static Pritatro.Common.ProxyCore.Processor.JobExecutionProcessor.JobExecutionHandler;
-using Pritatro.DPCommon.Logging.Loggers;
 using System.Diagnostics;
 
 namespace Pritatro.Common.ProxyCore.Processor

@@ -122,7 +122,7 @@ namespace Pritatro.Common.ProxyCore.Service
             catch (Exception exc)
             {
                 _logger.Loging("Query Job Exception: " + exc.Message, LogLevel.FATAL);
-                string s = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string s = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
                 throw new CustomException<AdaptorLayerExpArg>(
                     new AdaptorLayerExpArg(AdaptorName.DPServer, "QueryJobForDevice", s + item),
                     innerException: null);
@@ -195,7 +195,7 @@ namespace Pritatro.Common.ProxyCore.Service
             }
             catch (Exception exc)
             {
-                string s = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string s = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
                 throw new CustomException<AdaptorLayerExpArg>(
                     new AdaptorLayerExpArg(AdaptorName.DPServer, "DownloadLastPBA", s + workItem),
                     innerException: null);
@@ -217,7 +217,7 @@ namespace Pritatro.Common.ProxyCore.Service
             }
             catch (Exception exc)
             {
-                string s = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string s = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
                 throw new CustomException<AdaptorLayerExpArg>(
                     new AdaptorLayerExpArg(AdaptorName.DPServer, "DownloadPackages", s + proxyWorkItem),
                     innerException: null);
@@ -331,7 +331,7 @@ namespace Pritatro.Common.ProxyCore.Service
                     LogLevel.FATAL);
                 workItem.ServerError.ServerErrorType = ServerErrorType.CommunicationError;
                 workItem.ServerError.ServerErrorCode = CommonErrorCode.CommunicationError;
-                string s = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string s = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
                 throw new CustomException<AdaptorLayerExpArg>(
                     new AdaptorLayerExpArg(AdaptorName.DPServer, "UpdateJobStatusToRunning", s + workItem),
                     innerException: null);
@@ -355,7 +355,7 @@ namespace Pritatro.Common.ProxyCore.Service
             }
             catch (Exception exc)
             {
-                string s = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string s = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
 
                 _logger.Loging(s, LogLevel.FATAL);
                 throw;
@@ -432,7 +432,7 @@ namespace Pritatro.Common.ProxyCore.Service
             }
             catch (Exception exc)
             {
-                string formatExceptionMsg = DPExecutorUtility.FormatExpMsg(exc, checkCommException: true);
+                string formatExceptionMsg = DPExecutorUtility.FormatExpMsg(exc, toConsole: true);
                 throw new CustomException<AdaptorLayerExpArg>(
                     new AdaptorLayerExpArg(AdaptorName.DPServer, "WirelessUpdateCPForProxy",
                         formatExceptionMsg + workItem), innerException: null);

@@ -3,15 +3,10 @@ using System.IO;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.ProxyCore.Device;
-using Pritatro.Common.UIController.EntityModel;
-using Pritatro.CommonCPS.BusinessLogic;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.DPCommon.CommonCoreInterface;
 using Pritatro.DPCommon.JobServiceAccessor;
-using Pritatro.Common.CommonError;
-using Pritatro.Common.UIController.Operation;
-using Pritatro.Common.Proxy.Model.ValidateTaskContent;
 
 namespace Pritatro.Common.ProxyCore.Service
 {

@@ -7,7 +7,6 @@ using Pritatro.Common.GuiWcfContract;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.UIController;
 using Pritatro.Common.Communication.CommonUtil;
-using Pritatro.Common.OTAP.Executor;
 
 namespace Pritatro.Common.ProxyCore.Processor.JobExecutionProcessor
 {
@@ -90,7 +89,7 @@ namespace Pritatro.Common.ProxyCore.Processor.JobExecutionProcessor
             }
         }
 
-        public void ReadRadio(ProxyWorkObject.TaskContent task, RadioOperation opType, bool pendingDeploy)
+        public void ReadRadio(ProxyWorkObject.TaskContent task, RadioOperation opType, bool pendingDeploy = false)
         {
             try
             {
