@@ -5,12 +5,9 @@ using System.IO.Compression;
 using System.Linq;
 
 using Pritatro.Common.CommonConfigFiles;
-using Pritatro.Common.CommonConstants;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.CommonServer;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.Helper;
 using Pritatro.Common.UIController;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;

@@ -1,9 +1,6 @@
-using AutoUpdate.XmlDataMakers;
 using Pritatro.Common.CommonConfigFiles;
-using Pritatro.Common.CommonConstants;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.CommonServer;
 using Pritatro.Common.CustomException;
 using Pritatro.Common.UIController;
 using Pritatro.CommonCPS.Server.CommonDBConstants;

@@ -1,20 +1,15 @@
 using System;
 using System.Linq;
-using Pritatro.Common.RMServer.Properties;
 
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CommonEntity;
 
 
 using Pritatro.DPCommon.JobServiceAccessor;
-using Pritatro.Common.ExceptionCode;
-using Pritatro.Common.CodeplugUtility;
-using Pritatro.Common.CommonConfigs;
 using Pritatro.Executor.CommonUtility;
 
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.RMDiscoveryServiceInterface;
-using Pritatro.Common.Executor.CommonUtility.CertificateUtility;
 using System.Security.Cryptography.X509Certificates;
 using Pritatro.CommonCPS.ResourceRepository;
 using Pritatro.Common.Communication.Pba;

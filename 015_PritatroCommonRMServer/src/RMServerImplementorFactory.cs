@@ -1,4 +1,3 @@
-using Pritatro.Common.CommonConstants;
 using Pritatro.Common.CommonLog;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;

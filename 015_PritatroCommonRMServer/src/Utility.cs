@@ -1,5 +1,3 @@
-using Pritatro.CommonCPS.Server.RMDiscoveryServiceInterface.Utility;
-using Pritatro.CommonCPS.Server.RMDiscoveryServiceInterface.Utility.GUIInterface;
 using System;
 using System.Globalization;
 

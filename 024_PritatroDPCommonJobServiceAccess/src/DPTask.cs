@@ -1,6 +1,5 @@
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.DPCommon.RMError;
 using System;
 
 namespace Pritatro.DPCommon.JobServiceAccessor

@@ -1,4 +1,3 @@
-using Pritatro.CommonCPS.Server.CommonConstants;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.EntityModel.CallBacks;

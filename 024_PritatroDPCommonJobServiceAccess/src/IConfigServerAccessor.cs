@@ -1,12 +1,9 @@
-using Pritatro.CommonCPS.Server.CommonConstants;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.DatabaseAgent;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.JobServerContract;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CustomException;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.DPCommon.RMError;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -14,8 +14,6 @@ using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CustomException;
 using System.Collections.Concurrent;
 using System.Xml.Serialization;
-using Pritatro.CommonCPS.Server.CommonConstants;
-using Pritatro.DPCommon.RMError;
 using Microsoft.Win32;
 using Pritatro.DPCommon.CommonUtility;
 

@@ -1,14 +1,9 @@
-using Pritatro.CommonCPS.Common.Utility;
-using Pritatro.CommonCPS.Server.CommonConstants;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.DatabaseAgent;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.JobServerContract;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CustomException;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.DPCommon.RMError;
-using Pritatro.TRS.CrunchAPI;
 using Microsoft.Win32;
 using NLog;
 using System;
