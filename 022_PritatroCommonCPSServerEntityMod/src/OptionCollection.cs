@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Common;
 using Pritatro.CommonCPS.CommonContract;
+using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel.GenericModel;
 using System.IO;

@@ -77,7 +77,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.DBNodeDataModels
                 return new KeyValuePair<string, List<System.Data.SqlClient.SqlParameter>>(sqlQuery, paramList);
             }
             else
-                throw new Common.CustomException.CommonException("Data model id cannot be null");
+                throw new Pritatro.Common.CustomException.CommonException("Data model id cannot be null");
         }
 
 
@@ -111,7 +111,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.DBNodeDataModels
                 }
             }
             else
-                throw new Common.CustomException.CommonException("target model  cannot be null ");
+                throw new Pritatro.Common.CustomException.CommonException("target model  cannot be null ");
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel.DBNodeDataModels
                 }
             }
             else
-                throw new Common.CustomException.CommonException("target model  cannot be null ");
+                throw new Pritatro.Common.CustomException.CommonException("target model  cannot be null ");
         }
     }
 
