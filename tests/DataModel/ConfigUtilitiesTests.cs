@@ -1,0 +1,47 @@
+using Pritatro.Common.CommonConfigFiles;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Xunit;
+
+namespace Pritatro.Tests.DataModel
+{
+    public class ConfigUtilitiesTests
+    {
+        [Fact]
+        public void The_over_the_air_configuration_supports_every_name_the_jobs_ask_for()
+        {
+            var saved = AppConfiguration.Instance.ConnectionMethods;
+            try
+            {
+                // The settings store connection method 2 for every proxy mode.
+                AppConfiguration.Instance.ConnectionMethods = 2;
+                foreach (var method in new[] { ConnectionMethod.AIR, ConnectionMethod.OTAP, ConnectionMethod.Wireless,
+                                               ConnectionMethod.OTA, ConnectionMethod.WiFi, ConnectionMethod.Enhanced })
+                {
+                    Assert.True(ConfigUtilities.IsConnectionTypeSupported(method), method.ToString());
+                }
+                Assert.False(ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.USB));
+                Assert.False(ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.WIFI));
+            }
+            finally
+            {
+                AppConfiguration.Instance.ConnectionMethods = saved;
+            }
+        }
+
+        [Fact]
+        public void A_job_takes_a_method_it_shares_and_any_widens_to_nile_and_ethernet()
+        {
+            Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.AIR, (int)ConnectionMethod.OTAP));
+            Assert.False(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.USB, (int)ConnectionMethod.OTAP));
+            Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Nile, (int)ConnectionMethod.CM_Any));
+            Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Ethernet_IP, (int)ConnectionMethod.CM_Any));
+            Assert.False(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Nile, (int)ConnectionMethod.OTAP));
+
+            int methods = 0;
+            ConfigUtilities.EnableConnectionMethod(ConnectionMethod.USB, ref methods);
+            ConfigUtilities.EnableConnectionMethod(ConnectionMethod.AIR, ref methods);
+            Assert.True(ConfigUtilities.IsConnTypeComptible(methods, (int)ConnectionMethod.Wireless));
+            Assert.False(ConfigUtilities.IsConnTypeComptible(methods, (int)ConnectionMethod.WIFI));
+        }
+    }
+}
