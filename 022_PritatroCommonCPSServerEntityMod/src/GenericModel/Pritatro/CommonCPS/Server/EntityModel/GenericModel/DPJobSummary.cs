@@ -125,6 +125,15 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         [DataMember]
         public bool? IsFwdlTalkgroupXcmpCompleted { set; get; }
 
+        [DataMember]
+        public int? FwdlDownloadProgress { set; get; }
+
+        /// <summary>
+        /// The connection methods the job may use, as ConnectionMethod flags.
+        /// </summary>
+        [DataMember]
+        public int ConnectionMethod { set; get; }
+
         /// <summary>
         /// A single task within the job. Its Parameters are carried as a string.
         /// </summary>
