@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 
 namespace Pritatro.CommonCPS.Server.EntityModel

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using Pritatro.Common.BaseModule;
+using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel.GenericModel;
 
