@@ -91,7 +91,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.ExcelFile
                 //Done setting up spreadsheet and placing data, attempt to save
                 using (FileStream fs = System.IO.File.Create(fileName))
                 {
-                    workbook.Write(fs, false);
+                    workbook.Write(fs);
                 }
 
             }
