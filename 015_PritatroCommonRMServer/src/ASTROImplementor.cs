@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pritatro.CommonCPS.Server.EntityModel;
-using Pritatro.Common.CRExecutor.ServiceClient;
 using Pritatro.DPCommon.JobServiceAccessor;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.Common;

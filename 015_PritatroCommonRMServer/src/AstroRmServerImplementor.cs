@@ -1,5 +1,4 @@
 using Pritatro.Common.CommonUtility;
-using Pritatro.Common.CRExecutor.ServiceClient;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.Pba;
 using Pritatro.Common.CommonLib;

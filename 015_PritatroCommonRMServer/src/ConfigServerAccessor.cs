@@ -1,6 +1,7 @@
 namespace Pritatro.Common.RMServer
 {
   using Pritatro.CommonCPS.Server.EntityModel;
+  using Pritatro.Common.CommonEntity;
   using Pritatro.DPCommon.JobServiceAccessor;
   using System;
   using System.Collections.Generic;
@@ -65,7 +66,7 @@ namespace Pritatro.Common.RMServer
       return pingresult;
     }
 
-    public List<Group> GetRadioGroupsFromServer(string ip, string port, string oneTimePassword, string authMethod)
+    public List<Pritatro.CommonCPS.Server.EntityModel.Group> GetRadioGroupsFromServer(string ip, string port, string oneTimePassword, string authMethod)
     {
       JobServiceAccessor.RMClient rmClient = null;
       try
