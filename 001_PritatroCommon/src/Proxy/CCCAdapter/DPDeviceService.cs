@@ -22,6 +22,7 @@ using Pritatro.ExternalServices.OAuth;
 using Pritatro.ExternalServices.MGM;
 using Pritatro.ExternalServices.IMW;
 using System.Net.WebSockets;
+using WorkMode = Pritatro.Common.Communication.CommonUtil.WorkMode;
 namespace Pritatro.Common.Proxy.CCCAdapter
 {
     public class DPDeviceService : IDeviceService
