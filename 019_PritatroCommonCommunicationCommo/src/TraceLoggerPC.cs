@@ -1,15 +1,29 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
+using Pritatro.Common.Communication.CommonUtility;
 
 namespace Pritatro.Common.Communication.CommonUtil
 {
     /// <summary>
-    /// The trace logger of the communication stack on a PC: writes to System.Diagnostics.Trace,
-    /// whose listeners the host sets up.
+    /// The trace logger of the communication stack on a PC: writes to the log file once a log
+    /// folder is given, else to System.Diagnostics.Trace.
     /// </summary>
     public class TraceLoggerPC : TraceLogger
     {
+        private static readonly object fileLock = new object();
+        private static string logFile;
+
+        /// <summary>
+        /// Makes the stack log into DeviceCommunicationLogs.log in the folder.
+        /// </summary>
+        public static void SetLogFolder(string folder)
+        {
+            Directory.CreateDirectory(folder);
+            logFile = Path.Combine(folder, GlobalConstants.DeviceComunicationLogsFolderName + ".log");
+        }
+
         public override TraceLevel Level
         {
             get { return TraceLevel.Verbose; }
@@ -61,7 +75,16 @@ namespace Pritatro.Common.Communication.CommonUtil
             {
                 text = format;
             }
-            Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}", DateTime.Now, level, text));
+            var line = String.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}", DateTime.Now, level, text);
+            if (logFile == null)
+            {
+                Trace.WriteLine(line);
+                return;
+            }
+            lock (fileLock)
+            {
+                File.AppendAllText(logFile, line + Environment.NewLine);
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common.Communication.Simulator;
+using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.CommunicationManager;
 
 namespace Pritatro.Common.Communication.Service
@@ -21,10 +22,15 @@ namespace Pritatro.Common.Communication.Service
 
         /// <summary>
         /// Starts finding radios; their arrivals and departures go to the event handler. A given
-        /// virtual radio folder becomes the simulator's folder.
+        /// log folder receives the stack's log, a given virtual radio folder becomes the
+        /// simulator's folder.
         /// </summary>
         public IDeviceDiscovery GetDeviceDiscoveryService(InitializedParameters para, IDiscoveryServiceEvent evtHandler)
         {
+            if (!String.IsNullOrEmpty(para?.LogFolder))
+            {
+                TraceLoggerPC.SetLogFolder(para.LogFolder);
+            }
             if (!String.IsNullOrEmpty(para?.VRFolder))
             {
                 VRDefinitions.VirtualDeviceFolder = para.VRFolder;
