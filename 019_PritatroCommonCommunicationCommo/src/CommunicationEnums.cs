@@ -38,7 +38,10 @@ namespace Pritatro.Common.Communication.CommonUtil
         CDMA = 2048,
         Cellular = 4096,
         CONNECTION_TYPE_PN = 8192,
+        USBBB = 16384,
+        MMC = 32768,
         Any = 65535,
+        Bootstrap = 65536,
     }
 
     /// <summary>

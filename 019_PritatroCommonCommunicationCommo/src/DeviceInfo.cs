@@ -1,28 +1,46 @@
 using System;
+using System.Runtime.Serialization;
 using Force.DeepCloner;
+using Pritatro.Common.CustomException;
 
 namespace Pritatro.Common.Communication.CommonUtil
 {
     /// <summary>
     /// What the program knows of one radio. Serializable, because .xpba files and cache files carry
-    /// it with BinaryFormatter.
+    /// it with BinaryFormatter; a data contract, because the monitor lists radios over WCF.
     /// </summary>
-    [Serializable]
+    [Serializable, DataContract]
+    [KnownType(typeof(ExtendedDeviceInfo)), KnownType(typeof(AstroDeviceInfo)), KnownType(typeof(AmpDeviceInfo))]
+    [KnownType(typeof(PBBDeviceInfo)), KnownType(typeof(PCRDeviceInfo))]
     public class DeviceInfo
     {
+        [DataMember]
         public ProductFamily Family { get; set; }
+        [DataMember]
         public string CodeplugVersion { get; set; }
+        [DataMember]
         public string ModelNumber { get; set; }
+        [DataMember]
         public string SerialNumber { get; set; }
+        [DataMember]
         public string SoftwareVersion { get; set; }
+        [DataMember]
         public string RadioID { get; set; }
+        [DataMember]
         public RadioState RadioState { get; set; }
+        [DataMember]
         public ConnectionInfo ConnectionInfo { get; set; }
+        [DataMember]
         public string RadioBBFSuiteVersion { get; set; }
+        [DataMember]
         public string PendingBBFSuiteVersion { get; set; }
+        [DataMember]
         public string CodeplugSessionID { get; set; }
+        [DataMember]
         public ushort DownloadPercent { get; set; }
+        [DataMember]
         public RadioStorage RadioStorage { get; set; }
+        [DataMember]
         public GdgJobRadioStatus GdgJobRadioStatusInfo { get; set; }
 
         /// <summary>
@@ -43,48 +61,70 @@ namespace Pritatro.Common.Communication.CommonUtil
         }
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public class ExtendedDeviceInfo : DeviceInfo
     {
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public class AstroDeviceInfo : ExtendedDeviceInfo
     {
+        [DataMember]
         public string UUID { get; set; }
+        [DataMember]
         public string TuneVersion { get; set; }
+        [DataMember]
         public string PsdtVersion { get; set; }
+        [DataMember]
         public string MaceFlashVersion { get; set; }
+        [DataMember]
         public string DspVersion { get; set; }
+        [DataMember]
         public string BootloaderVersion { get; set; }
+        [DataMember]
         public string OptionBoardFlashImageType { get; set; }
+        [DataMember]
         public string OptionBoardFlashImageVersion { get; set; }
+        [DataMember]
         public string OptionBoardHardwareHostVersion { get; set; }
+        [DataMember]
         public bool OptionBoardHardwareNotPresentFlag { get; set; }
+        [DataMember]
         public string OptionBoardHardwareType { get; set; }
+        [DataMember]
         public string OptionBoardName { get; set; }
+        [DataMember]
         public string ConsoletteBoardHardwareType { get; set; }
+        [DataMember]
         public string ConsoletteBoardHardwareHostVersion { get; set; }
+        [DataMember]
         public string MaceSecureHardwareType { get; set; }
+        [DataMember]
         public string MaceSecureHardwareVersion { get; set; }
+        [DataMember]
         public byte[] ESN { get; set; }
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public class AmpDeviceInfo : AstroDeviceInfo
     {
+        [DataMember]
         public string BpFirmwareVersion { get; set; }
+        [DataMember]
         public ProcessorType ProcessorType { get; set; }
+        [DataMember]
+        public Guid? LastSetJobUuid { get; set; }
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public class PBBDeviceInfo : AstroDeviceInfo
     {
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public class PCRDeviceInfo : ExtendedDeviceInfo
     {
+        [DataMember]
         public RRPWorkMode DeviceWorkMode { get; set; }
     }
 
@@ -116,13 +156,13 @@ namespace Pritatro.Common.Communication.CommonUtil
         public bool IsXcmpTalkGroupCompleted { get; set; }
         public bool IsFwdlRestartJob { get; set; }
         public string ServerJobGuid { get; set; }
-        public DateTime ServerJobTimeStamp { get; set; }
-        public DateTime GdgJobRadioLastUpdateTime { get; set; }
-        public string FwdlGroupDataJobId { get; set; }
-        public string DataGroupRadioAssignmentID { get; set; }
-        public int FailureErrorCode { get; set; }
-        public enumLanguagePack FwdLanguagePack { get; set; }
+        public byte[] ServerJobTimeStamp { get; set; }
+        public DateTime? GdgJobRadioLastUpdateTime { get; set; }
+        public int FwdlGroupDataJobId { get; set; }
+        public int DataGroupRadioAssignmentID { get; set; }
+        public CommonErrorCode FailureErrorCode { get; set; }
+        public int FwdLanguagePack { get; set; }
         public string FwdLanguagePackVersion { get; set; }
-        public enumFirmwareFlavor FirmwareFlavorType { get; set; }
+        public int FirmwareFlavorType { get; set; }
     }
 }
