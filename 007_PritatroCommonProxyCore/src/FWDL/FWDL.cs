@@ -13,6 +13,7 @@ using System.ServiceModel;
 using Pritatro.Common.Communication;
 
 using Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.Pba;
 using Pritatro.ExternalServices.MGM;
 
 
