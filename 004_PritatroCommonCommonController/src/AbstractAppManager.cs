@@ -74,6 +74,11 @@ namespace Pritatro.Common.CommonController
             }
         }
 
+        public void RecoverUploadCacheFile()
+        {
+            RecoverCacheJob();
+        }
+
         public void CacheUploadWorkItem()
         {
             List<IWorkObject> workItemsList = _workItemManager.ListWaitingWorkItemsOfStatus(WorkStatus.UploadingWaitingForResult);
