@@ -4,7 +4,7 @@ using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonCore;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.GuiWcfContract.GuiStatusInfo;
+using static Pritatro.Common.GuiWcfContract.GuiStatusInfo;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.UIController;
 using Pritatro.DPCommon.CommonCoreInterface;

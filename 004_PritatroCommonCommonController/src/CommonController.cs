@@ -10,16 +10,12 @@ using Pritatro.Common.ProxyCore.Device;
 using Pritatro.Common.ProxyCore.FWDL;
 using Pritatro.Common.ProxyCore.Processor;
 using Pritatro.Common.ProxyCore.Service;
-using Pritatro.Common.ProxyCore.TSM;
 using Pritatro.Common.RMServer;
 using Pritatro.DPCommon.CommonCoreInterface;
 using System;
 using System.ServiceModel;
 using Pritatro.Common.CommonCore.Interface;
 using System.Threading;
-using Pritatro.Common.ProxyCore.Common;
-using Pritatro.Common.Proxy.MGMAdapter.SystemMonitor;
-using Pritatro.Common.Proxy.IMW.AllFunctionManager;
 
 namespace Pritatro.Common.CommonController
 {
