@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.CommonCPS.RadioManagement.CommonControls.SubUserControls;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.ResourceRepository;
