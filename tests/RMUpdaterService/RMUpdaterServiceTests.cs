@@ -3,6 +3,8 @@ using System.CodeDom.Compiler;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
@@ -20,6 +22,9 @@ namespace Pritatro.Tests.RMUpdaterService
     [Collection("Log directory")]
     public class RMUpdaterServiceTests : IDisposable
     {
+        // The pipe name is fixed, so test runs on one machine take turns: a listening loopback port
+        // is the turn, freed even when a run dies.
+        readonly TcpListener turn = TakeTurn();
         readonly string drop = Path.Combine(Path.GetTempPath(), "rmus-" + Guid.NewGuid().ToString("N"));
         readonly object service = Activator.CreateInstance(Type.GetType("RMUpdaterService.RMUpdaterService, RMUpdaterService"));
 
@@ -35,6 +40,24 @@ namespace Pritatro.Tests.RMUpdaterService
         {
             service.GetType().GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
             ((IDisposable)service).Dispose();
+            turn.Stop();
+        }
+
+        static TcpListener TakeTurn()
+        {
+            for (int i = 0; ; i++)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 47033);
+                try
+                {
+                    listener.Start();
+                    return listener;
+                }
+                catch (SocketException) when (i < 1200)
+                {
+                    Thread.Sleep(100);
+                }
+            }
         }
 
         [Fact]
