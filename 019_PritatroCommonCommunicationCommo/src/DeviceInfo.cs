@@ -1,5 +1,6 @@
 using System;
 using Force.DeepCloner;
+using Pritatro.Common.CustomException;
 
 namespace Pritatro.Common.Communication.CommonUtil
 {
@@ -24,6 +25,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         public ushort DownloadPercent { get; set; }
         public RadioStorage RadioStorage { get; set; }
         public GdgJobRadioStatus GdgJobRadioStatusInfo { get; set; }
+        /// <summary>The last job the radio was set for, compared with the job's LastSetJobUUId.</summary>
+        public Guid? LastSetJobUuid { get; set; }
 
         /// <summary>
         /// The radio's identity on its link: the serial number, or the radio ID when no serial
@@ -102,6 +105,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         public string Location { get; set; }
         public bool IsTlsPskCompatible { get; set; }
         public ushort SessionID { get; set; }
+        /// <summary>The radio's link instance name, e.g. one holding "WiFi".</summary>
+        public string DeviceInstance { get; set; }
     }
 
     /// <summary>
@@ -116,13 +121,14 @@ namespace Pritatro.Common.Communication.CommonUtil
         public bool IsXcmpTalkGroupCompleted { get; set; }
         public bool IsFwdlRestartJob { get; set; }
         public string ServerJobGuid { get; set; }
-        public DateTime ServerJobTimeStamp { get; set; }
-        public DateTime GdgJobRadioLastUpdateTime { get; set; }
-        public string FwdlGroupDataJobId { get; set; }
-        public string DataGroupRadioAssignmentID { get; set; }
-        public int FailureErrorCode { get; set; }
-        public enumLanguagePack FwdLanguagePack { get; set; }
+        /// <summary>The server job's timestamp, as the job service hands it on.</summary>
+        public byte[] ServerJobTimeStamp { get; set; }
+        public DateTime? GdgJobRadioLastUpdateTime { get; set; }
+        public int FwdlGroupDataJobId { get; set; }
+        public int DataGroupRadioAssignmentID { get; set; }
+        public CommonErrorCode FailureErrorCode { get; set; }
+        public int FwdLanguagePack { get; set; }
         public string FwdLanguagePackVersion { get; set; }
-        public enumFirmwareFlavor FirmwareFlavorType { get; set; }
+        public int FirmwareFlavorType { get; set; }
     }
 }

@@ -88,7 +88,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         MONITOR,
         RESET,
         RetryOtap,
-        UDPUpgrade,
+        // The executor queues a UDP upgrade; the listener adds the radio to a GDS job for it.
+        UDPUpgrade = Add,
     }
 
     /// <summary>

@@ -14,6 +14,7 @@ using Pritatro.Common.Communication;
 
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.Pba;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.ExternalServices.MGM;
 
 

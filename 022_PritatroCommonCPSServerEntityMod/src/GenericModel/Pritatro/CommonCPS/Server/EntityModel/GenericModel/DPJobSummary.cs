@@ -146,6 +146,12 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
             [DataMember]
             public string Parameters { set; get; }
+
+            /// <summary>
+            /// The task's id, which the job service gives back when the task is done.
+            /// </summary>
+            [DataMember]
+            public Guid Uuid { set; get; }
         }
     }
 }
