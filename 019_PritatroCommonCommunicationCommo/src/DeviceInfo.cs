@@ -42,6 +42,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         public RadioStorage RadioStorage { get; set; }
         [DataMember]
         public GdgJobRadioStatus GdgJobRadioStatusInfo { get; set; }
+        /// <summary>The last job the radio was set for, compared with the job's LastSetJobUUId.</summary>
+        public Guid? LastSetJobUuid { get; set; }
 
         /// <summary>
         /// The radio's identity on its link: the serial number, or the radio ID when no serial
@@ -142,6 +144,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         public string Location { get; set; }
         public bool IsTlsPskCompatible { get; set; }
         public ushort SessionID { get; set; }
+        /// <summary>The radio's link instance name, e.g. one holding "WiFi".</summary>
+        public string DeviceInstance { get; set; }
     }
 
     /// <summary>
@@ -156,6 +160,7 @@ namespace Pritatro.Common.Communication.CommonUtil
         public bool IsXcmpTalkGroupCompleted { get; set; }
         public bool IsFwdlRestartJob { get; set; }
         public string ServerJobGuid { get; set; }
+        /// <summary>The server job's timestamp, as the job service hands it on.</summary>
         public byte[] ServerJobTimeStamp { get; set; }
         public DateTime? GdgJobRadioLastUpdateTime { get; set; }
         public int FwdlGroupDataJobId { get; set; }
