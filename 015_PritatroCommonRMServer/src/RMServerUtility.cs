@@ -24,6 +24,7 @@ using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Security.SamlCommonUtility;
 using Pritatro.DPCommon.CommonUtility;
 using Pritatro.Security.SamlTokenComponent;
+using ProxyExp = Pritatro.Common.CustomExp.ProxyExp;
 
 namespace Pritatro.Common.RMServer
 {
@@ -204,7 +205,7 @@ namespace Pritatro.Common.RMServer
                     _autoUpdateInfo = new GuiStatusInfo(
                                 autoUpdateJobUuid, GuiStatusInfo.GuiState.Queued, GuiStatusInfo.TaskType.RMUpgrade,
                                 string.Empty, string.Empty, 0, DateTime.Now, DateTime.Now, DateTime.Now,
-                                0, string.Empty, string.Empty, ConnectionMethod.RMClient, string.Empty, 0);
+                                0, string.Empty, string.Empty, ConnectionMethod.RMClient, string.Empty, 0, true, string.Empty);
 
                     _autoUpdateChangedGuiItemList.Add(_autoUpdateInfo);
                 }
@@ -281,7 +282,7 @@ namespace Pritatro.Common.RMServer
             }
             catch (Exception ex)
             {
-                string errMsg = ex.FormatExpMsg();
+                string errMsg = DPExecutorUtility.FormatExpMsg(ex);
                 throw new CustomException<ProxyExp.AdaptorLayerExpArg>(new ProxyExp.AdaptorLayerExpArg(ProxyExp.AdaptorName.RMClient, "OpenChannel", errMsg));
             }
         }

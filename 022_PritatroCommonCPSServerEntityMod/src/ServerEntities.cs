@@ -14,6 +14,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     {
         [DataMember]
         public List<ASTROVoiceAnnouncement> ASTROVoiceAnnouncements { get; set; }
+
+        [DataMember]
+        public List<LanguageSettingDesc> LanguageSetting { get; set; }
     }
 
     [Serializable]
