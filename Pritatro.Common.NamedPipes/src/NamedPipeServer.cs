@@ -51,9 +51,9 @@ namespace Pritatro.Common.NamedPipes
 
         private async void Listen(NamedPipeServerStream stream, CancellationToken token)
         {
-            try
+            while (!token.IsCancellationRequested)
             {
-                while (!token.IsCancellationRequested)
+                try
                 {
                     await stream.WaitForConnectionAsync(token).ConfigureAwait(false);
                     byte[] message = PipeFrame.Read(stream);
@@ -61,14 +61,30 @@ namespace Pritatro.Common.NamedPipes
                     // A handler may dispose this server; the loop then ends.
                     MessageReceived?.Invoke(this, new MessageEventArgs(message));
                 }
+                catch (Exception ex) when (token.IsCancellationRequested || ex is ObjectDisposedException)
+                {
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    // A broken or unreadable message is logged and the server listens again on a new pipe.
+                    Log(ex);
+                    try
+                    {
+                        InitiateNamedPipeServer();
+                    }
+                    catch (Exception restartEx)
+                    {
+                        Log(restartEx);
+                    }
+                    return;
+                }
             }
-            catch (Exception ex) when (token.IsCancellationRequested || ex is ObjectDisposedException)
-            {
-            }
-            catch (Exception ex)
-            {
-                LogManager.GetLogger(eventSource).WriteEventEntry("Named pipe " + pipeName + " failed. " + LoggerUtil.ExportExceptionInfo(ex), LoggingLevel.Error);
-            }
+        }
+
+        private void Log(Exception ex)
+        {
+            LogManager.GetLogger(eventSource).WriteEventEntry("Named pipe " + pipeName + " failed. " + LoggerUtil.ExportExceptionInfo(ex), LoggingLevel.Error);
         }
     }
 }
