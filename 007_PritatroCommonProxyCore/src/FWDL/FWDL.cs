@@ -13,6 +13,8 @@ using System.ServiceModel;
 using Pritatro.Common.Communication;
 
 using Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.Pba;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.ExternalServices.MGM;
 
 
