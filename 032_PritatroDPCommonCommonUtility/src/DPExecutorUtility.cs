@@ -4,6 +4,7 @@ using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
+using Pritatro.CommonCPS.Server.EntityModel.Tasks;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
+using Pritatro.CommonCPS.Server.EntityModel.Tasks;
 using Pritatro.DPCommon.CommonUtility;
 using Xunit;
 
