@@ -4,7 +4,7 @@ using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonCore;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
-using Pritatro.Common.GuiWcfContract.GuiStatusInfo;
+using static Pritatro.Common.GuiWcfContract.GuiStatusInfo;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.UIController;
 using Pritatro.DPCommon.CommonCoreInterface;
@@ -72,6 +72,11 @@ namespace Pritatro.Common.CommonController
                 deserializeThread.Start();
                 _logger.Loging("Starting Deserialize Upload Cache File Thread... ", LogLevel.VERBOSE);
             }
+        }
+
+        public void RecoverUploadCacheFile()
+        {
+            RecoverCacheJob();
         }
 
         public void CacheUploadWorkItem()
