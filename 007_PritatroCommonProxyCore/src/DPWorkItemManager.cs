@@ -1339,12 +1339,12 @@ namespace Pritatro.Common.ProxyCore
 
         public DeviceUniqueKey GetUniqueKey(IWorkObject workObj, ConnectionMethod keyMethod)
         {
-            // Only WIFI builds a real key: it uses the JobSummary DeviceID when present, otherwise
-            // the linked device's. Any other method returns a default DeviceUniqueKey, so all such
-            // items share one key.
+            // WIFI and the over-the-air items build a real key: it uses the JobSummary DeviceID when
+            // present, otherwise the linked device's. Any other method returns a default
+            // DeviceUniqueKey, so all such items share one key.
             AstroOtapProxyWorkObject workObject = workObj as AstroOtapProxyWorkObject;
             DeviceUniqueKey key = new DeviceUniqueKey();
-            if (keyMethod == ConnectionMethod.WIFI)
+            if (keyMethod == ConnectionMethod.WIFI || keyMethod == ConnectionMethod.OTAP)
             {
                 key.IdType = DeviceIDType.ProxyDeviceID;
                 if ((workObject.JobSummary != null) && (workObject.JobSummary.DeviceID != null))
