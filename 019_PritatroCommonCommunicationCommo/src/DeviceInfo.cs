@@ -42,8 +42,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         public RadioStorage RadioStorage { get; set; }
         [DataMember]
         public GdgJobRadioStatus GdgJobRadioStatusInfo { get; set; }
-        /// <summary>The last job the radio was set for, compared with the job's LastSetJobUUId.</summary>
-        public Guid? LastSetJobUuid { get; set; }
 
         /// <summary>
         /// The radio's identity on its link: the serial number, or the radio ID when no serial
