@@ -204,7 +204,7 @@ namespace Pritatro.Common.RMServer
                     _autoUpdateInfo = new GuiStatusInfo(
                                 autoUpdateJobUuid, GuiStatusInfo.GuiState.Queued, GuiStatusInfo.TaskType.RMUpgrade,
                                 string.Empty, string.Empty, 0, DateTime.Now, DateTime.Now, DateTime.Now,
-                                0, string.Empty, string.Empty, ConnectionMethod.RMClient, string.Empty, 0);
+                                0, string.Empty, string.Empty, ConnectionMethod.RMClient, string.Empty, 0, true, string.Empty);
 
                     _autoUpdateChangedGuiItemList.Add(_autoUpdateInfo);
                 }
