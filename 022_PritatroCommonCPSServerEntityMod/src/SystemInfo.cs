@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Runtime.Serialization;
 
 namespace Pritatro.CommonCPS.Server.EntityModel
@@ -24,5 +25,18 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         [DataMember]
         public int NetworkID { get; set; }
+
+        /// <summary>
+        /// The master's host name without its domain, as the monitor shows it; an IP address is
+        /// returned as it is.
+        /// </summary>
+        public string GetShortMasterHostNameOrAddress()
+        {
+            if (string.IsNullOrEmpty(MasterHostNameOrAddress) || IPAddress.TryParse(MasterHostNameOrAddress, out _))
+            {
+                return MasterHostNameOrAddress;
+            }
+            return MasterHostNameOrAddress.Split('.')[0];
+        }
     }
 }

@@ -4,9 +4,7 @@ using System.Threading;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.ConfigurationGUI.GuiWcfContractCallBack;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.DPCommonUtility;
 using Pritatro.Common.GuiWcfContract;
-using Pritatro.Common.Utilities;
 using Pritatro.DPCommon.JobServiceAccessor;
 
 namespace Pritatro.Common.ConfigurationGUI.Services

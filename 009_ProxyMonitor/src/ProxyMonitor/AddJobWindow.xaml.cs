@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
+using TaskType = Pritatro.Common.GuiWcfContract.GuiStatusInfo.TaskType;
 using Pritatro.Common.GuiWcfContract;
 using GuiState = Pritatro.Common.GuiWcfContract.GuiStatusInfo.GuiState;
 

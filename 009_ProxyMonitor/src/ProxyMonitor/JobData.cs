@@ -6,6 +6,7 @@ using System.Globalization;
 using Pritatro.Common.GuiWcfContract;
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
+using TaskType = Pritatro.Common.GuiWcfContract.GuiStatusInfo.TaskType;
 using Pritatro.CommonCPS.ResourceRepository;
 
 namespace ProxyMonitor

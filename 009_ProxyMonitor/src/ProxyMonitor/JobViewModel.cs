@@ -15,6 +15,7 @@ using Pritatro.Common.CommonLog;
 using ProxyMonitor;
 using ProxyMonitor.Control;
 using Pritatro.Common.JPDP_Resources;
+using JPDP_Resources = Pritatro.Common.JPDP_Resources;
 using Pritatro.Common.ProxyMonitor.Properties;
 using Pritatro.Executor.CommonUtility;
 using System.Threading;
