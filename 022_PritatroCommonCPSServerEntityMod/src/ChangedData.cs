@@ -1,3 +1,4 @@
+using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using System;
 using System.Collections.Generic;

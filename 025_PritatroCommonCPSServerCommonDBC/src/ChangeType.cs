@@ -1,0 +1,11 @@
+namespace Pritatro.CommonCPS.Server.CommonDBConstants
+{
+    /// <summary>
+    /// How a record changed.
+    /// </summary>
+    [System.Serializable]
+    public enum ChangeType
+    {
+        AutoDeleted
+    }
+}
