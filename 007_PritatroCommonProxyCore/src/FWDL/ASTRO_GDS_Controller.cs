@@ -1,3 +1,4 @@
+using AcpCryptoLib;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.Communication;
 using Pritatro.Common.Communication.Pba;
