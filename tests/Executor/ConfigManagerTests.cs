@@ -10,14 +10,17 @@ namespace Pritatro.Tests.Executor
     /// The executor's configuration as start-up builds it: settings, the saved user file, then the
     /// switches (an executor ID keeps the shared user file unwritten).
     /// </summary>
-    [Collection("Executor globals")]
+    [Collection("VirtualRadio")]
     public class ConfigManagerTests : IDisposable
     {
         readonly AppConfiguration config = new AppConfiguration();
+        readonly string vrPath = Globals.VRPath;
 
         public void Dispose()
         {
-            Globals.ExecutorID = Globals.LogPath = Globals.VRPath = string.Empty;
+            // The virtual radio tests of this collection keep their folder in Globals.VRPath.
+            Globals.ExecutorID = Globals.LogPath = string.Empty;
+            Globals.VRPath = vrPath;
         }
 
         void Initialize(params string[] args)
