@@ -142,6 +142,8 @@ namespace Pritatro.Common.Communication.CommonUtil
         public string Location { get; set; }
         public bool IsTlsPskCompatible { get; set; }
         public ushort SessionID { get; set; }
+        /// <summary>The radio's link instance name, e.g. one holding "WiFi".</summary>
+        public string DeviceInstance { get; set; }
     }
 
     /// <summary>
@@ -156,6 +158,7 @@ namespace Pritatro.Common.Communication.CommonUtil
         public bool IsXcmpTalkGroupCompleted { get; set; }
         public bool IsFwdlRestartJob { get; set; }
         public string ServerJobGuid { get; set; }
+        /// <summary>The server job's timestamp, as the job service hands it on.</summary>
         public byte[] ServerJobTimeStamp { get; set; }
         public DateTime? GdgJobRadioLastUpdateTime { get; set; }
         public int FwdlGroupDataJobId { get; set; }
