@@ -23,6 +23,14 @@ namespace Pritatro.Common.Communication.Pba
     }
 
     /// <summary>
+    /// An ASTRO radio's language pack file (the RM server client looks packs up by its radio file name).
+    /// </summary>
+    [Serializable]
+    public class AstroFilePackInfo : FilePackInfo
+    {
+    }
+
+    /// <summary>
     /// The language packs of a PBA and the room for them on the radio.
     /// </summary>
     [Serializable]
