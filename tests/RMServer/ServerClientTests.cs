@@ -9,6 +9,7 @@ using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.CustomException;
 using Pritatro.Common.RMServer;
+using Pritatro.Common.UIController;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.DPCommon.JobServiceAccessor;
 using Xunit;
@@ -16,11 +17,11 @@ using Xunit;
 namespace Pritatro.Tests.RMServer
 {
     /// <summary>
-    /// The package cache of the server client: Configuration.Storage under Globals.LogPath, set to a temp folder.
+    /// The RM server client without a server; its package cache (Configuration.Storage) under Globals.LogPath, a temp folder.
     /// </summary>
-    public class PackageCacheTests
+    public class ServerClientTests
     {
-        static PackageCacheTests()
+        static ServerClientTests()
         {
             Globals.LogPath = Path.Combine(Path.GetTempPath(), "PritatroTests-" + Guid.NewGuid());
             Directory.CreateDirectory(Globals.LogPath);
@@ -113,14 +114,37 @@ namespace Pritatro.Tests.RMServer
             }
         }
 
+        [Fact]
+        public void ConnectingWhereThePlatformIsRefusedReportsTheServerDisconnected()
+        {
+            var log = new TestLog();
+            var config = Config();
+            var accessor = new DPServerAccessor(new ChannelManagement(config, null, log), new GUIClientManager(null, config, log), null, config, log);
+            var disconnected = new ManualResetEventSlim(false);
+            accessor.ServerConnectEventHandler += (sender, e) => { if (!e.ServerConnected) disconnected.Set(); };
+            Globals.bRMServerConnected = null;
+
+            Assert.True(accessor.Connect());
+            Assert.True(disconnected.Wait(20000));
+            // The monitor tried to reconnect, logged the refusal and goes on (it retries every minute).
+            Assert.True(log.ReconnectFailed.Wait(20000));
+            Assert.False(accessor.Testavailble());
+        }
+
         private class TestLog : ICommonLog
         {
             public ManualResetEventSlim BlockDownloads;
             public readonly ManualResetEventSlim DownloadStarted = new ManualResetEventSlim(false);
             public int Downloads;
 
+            public readonly ManualResetEventSlim ReconnectFailed = new ManualResetEventSlim(false);
+
             public void Loging(string content, LogLevel level = LogLevel.Debug)
             {
+                if (content.StartsWith("_connect2JobServer got an exception", StringComparison.Ordinal))
+                {
+                    ReconnectFailed.Set();
+                }
                 if (content.StartsWith("[Downloader] Downloading file", StringComparison.Ordinal))
                 {
                     Interlocked.Increment(ref Downloads);
