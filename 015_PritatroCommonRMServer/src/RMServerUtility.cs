@@ -28,6 +28,7 @@ using ProxyExp = Pritatro.Common.CustomExp.ProxyExp;
 
 namespace Pritatro.Common.RMServer
 {
+    using Constants = Pritatro.Security.SamlCommonUtility.Constants;
     internal abstract class RMServerUtility : IDisposable
     {
         #region Private Fields
