@@ -21,13 +21,13 @@ namespace Pritatro.Common.CommonEntity
         DataChannel = 2,
 
         /// <summary>
-        /// Names the RM server client opens channels under: the main (GUI) channel, the share
-        /// channel, and the data channel that the job transfers use.
+        /// Names the RM server client opens channels under: the main (GUI) channel that takes
+        /// callbacks, the shared pool the job calls use, and the data pool of the file transfers.
         /// </summary>
         Main = MainChannel,
         GUI = MainChannel,
-        DPRPType = MainChannel,
-        RM = MainChannel,
+        DPRPType = ShareChannel,
+        RM = DataChannel,
         Share = ShareChannel,
         Data = DataChannel,
         HTTP = DataChannel,
