@@ -451,7 +451,7 @@ namespace Pritatro.Common.CommonController
                     AppConfiguration.GDGName != Pritatro.Common.JPDP_Resources.RMDeviceMontior.NONE &&
                     AppConfiguration.PMName != Pritatro.Common.JPDP_Resources.RMDeviceMontior.NONE)
                 {
-                    AstroFirmwareDownloadManager bxlMgr = _astroFirmwareDownloadManagerFactory.CreateAstroFirmwareDownloadManager();
+                    ASTRO_FWDL_Manager bxlMgr = _astroFirmwareDownloadManagerFactory.CreateAstroFirmwareDownloadManager();
                     bxlMgr.Start();
                 }
             }
