@@ -1,4 +1,4 @@
-namespace Pritatro.Common.Constants
+namespace Pritatro.Common.ProxyCore
 {
     /// <summary>
     /// Texts the job engine logs in place of device data it does not have.
