@@ -46,11 +46,13 @@ namespace Pritatro.Common.CommonEntity
         DownloadJob = DownloadJobProcessor,
         InWork = DownloadJobProcessor,
         WORK_IN_PROCSSING = DownloadJobProcessor,
+        // UPLOAD_READY: ready to write to the radio, which takes an execution slot; PROGRAM_RADIO:
+        // the radio is programmed and its result, restored from the upload cache, waits for upload.
         Executing = ExecutionJobProcessor,
-        PROGRAM_RADIO = ExecutionJobProcessor,
+        UPLOAD_READY = ExecutionJobProcessor,
         AwaitingExecution = ExecutionJobProcessor,
         Uploading = UploadJobProcessor,
-        UPLOAD_READY = UploadJobProcessor,
+        PROGRAM_RADIO = UploadJobProcessor,
         SUCCESS = UploadJobProcessor,
         Pending = UploadJobProcessor,
         UploadingWaitingForResult = UploadJobProcessor,

@@ -53,17 +53,17 @@ namespace Pritatro.Tests.JobEngine
             Assert.Single(dispatched, i => ((AstroOtapProxyWorkObject)i).SiteId == "site:A");
             Assert.Empty(manager.GetWorkItemListToDispatcher());
 
-            // Both come back ready to upload; only one execution slot is free.
+            // Both come back to be written to their radios; only one execution slot is free.
             foreach (var item in dispatched)
             {
-                item.WorkStatus = WorkStatus.Uploading;
+                item.WorkStatus = WorkStatus.Executing;
                 manager.PushAWorkItemToWaiting(item);
             }
-            var uploading = manager.GetWorkItemListToDispatcher();
-            Assert.Single(uploading);
+            var executing = manager.GetWorkItemListToDispatcher();
+            Assert.Single(executing);
             Assert.Empty(manager.GetWorkItemListToDispatcher());
 
-            manager.PushAWorkItemToWaiting(uploading[0]);
+            manager.PushAWorkItemToWaiting(executing[0]);
             Assert.Single(manager.GetWorkItemListToDispatcher());
         }
     }
