@@ -186,14 +186,14 @@ namespace Pritatro.Common.CommonController
 
         private void QueryJobs(long pollingCounter)
         {
-            int connectionType = (int)ConnectionTypes.None;
+            int connectionType = (int)ConnectionMethod.None;
             // Wireless jobs are queried on the first poll and after that only on every
             // WirelessPollingInterval-th poll. With an interval of 5, counters 0, 5 and 10 query
             // and 1 to 4 do not.
             if (ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.AIR) &&
                 ((pollingCounter == 0) || (pollingCounter % Globals.WirelessPollingInterval == 0)))
             {
-                connectionType |= (int)ConnectionTypes.Wireless;
+                connectionType |= (int)ConnectionMethod.Wireless;
             }
 
 
@@ -451,7 +451,7 @@ namespace Pritatro.Common.CommonController
                     AppConfiguration.GDGName != Pritatro.Common.JPDP_Resources.RMDeviceMontior.NONE &&
                     AppConfiguration.PMName != Pritatro.Common.JPDP_Resources.RMDeviceMontior.NONE)
                 {
-                    AstroFirmwareDownloadManager bxlMgr = _astroFirmwareDownloadManagerFactory.CreateAstroFirmwareDownloadManager();
+                    ASTRO_FWDL_Manager bxlMgr = _astroFirmwareDownloadManagerFactory.CreateAstroFirmwareDownloadManager();
                     bxlMgr.Start();
                 }
             }

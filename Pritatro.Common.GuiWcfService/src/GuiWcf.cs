@@ -100,7 +100,7 @@ namespace Pritatro.Common.GuiWcfService
 
         public bool AtLeastOneJobIsRunning()
         {
-            return _workItemManager.GetBufferedPNWorkList().Any(item => item.WorkListItemStatus == WorkListItemStatus.EXECUTING);
+            return BufferedWorkItems().Any(item => item.WorkListItemStatus == WorkListItemStatus.EXECUTING);
         }
 
         public List<DeviceInfo> ScanConnectedDevices(ConnectionType connectionType)
@@ -110,13 +110,20 @@ namespace Pritatro.Common.GuiWcfService
 
         private IWorkObject FindWorkItem(Guid workId)
         {
-            var workItem = _workItemManager.GetBufferedPNWorkList()
-                .FirstOrDefault(item => Guid.TryParse(item.WorkID?.WorkID, out Guid id) && id == workId);
+            var workItem = BufferedWorkItems().FirstOrDefault(item => Guid.TryParse(item.WorkID?.WorkID, out Guid id) && id == workId);
             if (workItem == null)
             {
                 throw new FaultException("No work item " + workId);
             }
             return workItem;
+        }
+
+        /// <summary>
+        /// The work item manager gives null for an empty buffer.
+        /// </summary>
+        private List<IWorkObject> BufferedWorkItems()
+        {
+            return _workItemManager.GetBufferedPNWorkList() ?? new List<IWorkObject>();
         }
     }
 }
