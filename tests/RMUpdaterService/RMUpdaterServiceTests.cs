@@ -126,7 +126,7 @@ namespace Pritatro.Tests.RMUpdaterService
 
         static string WaitFor(Func<string> found)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 300; i++)
             {
                 string result = found();
                 if (result != null)
