@@ -24,9 +24,12 @@ using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Security.SamlCommonUtility;
 using Pritatro.DPCommon.CommonUtility;
 using Pritatro.Security.SamlTokenComponent;
+using ProxyExp = Pritatro.Common.CustomExp.ProxyExp;
 
 namespace Pritatro.Common.RMServer
 {
+    using Constants = Pritatro.Security.SamlCommonUtility.Constants;
+
     internal abstract class RMServerUtility : IDisposable
     {
         #region Private Fields
@@ -281,7 +284,7 @@ namespace Pritatro.Common.RMServer
             }
             catch (Exception ex)
             {
-                string errMsg = ex.FormatExpMsg();
+                string errMsg = DPExecutorUtility.FormatExpMsg(ex);
                 throw new CustomException<ProxyExp.AdaptorLayerExpArg>(new ProxyExp.AdaptorLayerExpArg(ProxyExp.AdaptorName.RMClient, "OpenChannel", errMsg));
             }
         }
