@@ -5,7 +5,7 @@ using Pritatro.Common.GuiWcfContract;
 using ProxyMonitor;
 using Xunit;
 
-namespace Pritatro.Tests.Monitor
+namespace Pritatro.Tests.DeviceMonitor
 {
     /// <summary>
     /// The device monitor's view model without its connection: under Mono the generated client
