@@ -18,7 +18,7 @@ namespace Pritatro.Common.Communication.Pba
     }
 
     [Serializable]
-    public class FilePackInfo : LanguagePackBase
+    public class AstroFilePackInfo : LanguagePackBase
     {
     }
 
@@ -28,8 +28,8 @@ namespace Pritatro.Common.Communication.Pba
     [Serializable]
     public class LanguagePackData
     {
-        [XmlArrayItem(typeof(FilePackInfo))]
-        public List<FilePackInfo> LanguagePacks { get; set; } = new List<FilePackInfo>();
+        [XmlArrayItem(typeof(AstroFilePackInfo))]
+        public List<AstroFilePackInfo> LanguagePacks { get; set; } = new List<AstroFilePackInfo>();
 
         public long AvailableSpace { get; set; }
 
