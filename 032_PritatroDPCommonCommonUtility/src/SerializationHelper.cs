@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using Pritatro.Common.CommonLib;
+using Pritatro.CommonCPS.Common.CommonUtility;
 
 namespace Pritatro.DPCommon.CommonUtility
 {
@@ -59,23 +59,17 @@ namespace Pritatro.DPCommon.CommonUtility
 
         public static void DataContract_Serialize<T>(string path, T obj)
         {
-            using (var file = new FileStream(path, FileMode.Create))
-            {
-                new DataContractSerializer(typeof(T)).WriteObject(file, obj);
-            }
+            ObjectSerializeUtility.DataContract_SerializeToFile(path, obj);
         }
 
         public static void DataContract_SerializeToFile<T>(T obj, string path)
         {
-            DataContract_Serialize(path, obj);
+            ObjectSerializeUtility.DataContract_SerializeToFile(path, obj);
         }
 
         public static T DataContract_DeSerialize<T>(string path)
         {
-            using (var file = new FileStream(path, FileMode.Open, FileAccess.Read))
-            {
-                return (T)new DataContractSerializer(typeof(T)).ReadObject(file);
-            }
+            return ObjectSerializeUtility.DataContract_DeserializeFromFile<T>(path);
         }
     }
 }
