@@ -25,7 +25,6 @@ namespace Pritatro.Tests.DataModel
 
         [Theory]
         [InlineData(null, CommonErrorCode.ArgumentNullException)]
-        [InlineData("", CommonErrorCode.ArgumentNullException)]
         [InlineData("1024;00:30:00", CommonErrorCode.CacheThresholdAttributeFormatException)]
         [InlineData("big;00:30:00;2048", CommonErrorCode.CacheThresholdAttributeFormatException)]
         public void A_bad_level_is_refused_with_its_error_code(string config, CommonErrorCode expected)

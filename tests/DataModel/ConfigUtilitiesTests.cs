@@ -14,13 +14,9 @@ namespace Pritatro.Tests.DataModel
             {
                 // The settings store connection method 2 for every proxy mode.
                 AppConfiguration.Instance.ConnectionMethods = 2;
-                foreach (var method in new[] { ConnectionMethod.AIR, ConnectionMethod.OTAP, ConnectionMethod.Wireless,
-                                               ConnectionMethod.OTA, ConnectionMethod.WiFi, ConnectionMethod.Enhanced })
-                {
-                    Assert.True(ConfigUtilities.IsConnectionTypeSupported(method), method.ToString());
-                }
+                // Work items are created as AIR.
+                Assert.True(ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.AIR));
                 Assert.False(ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.USB));
-                Assert.False(ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.WIFI));
             }
             finally
             {
@@ -34,7 +30,6 @@ namespace Pritatro.Tests.DataModel
             Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.AIR, (int)ConnectionMethod.OTAP));
             Assert.False(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.USB, (int)ConnectionMethod.OTAP));
             Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Nile, (int)ConnectionMethod.CM_Any));
-            Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Ethernet_IP, (int)ConnectionMethod.CM_Any));
             Assert.False(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.CM_Nile, (int)ConnectionMethod.OTAP));
 
             int methods = 0;

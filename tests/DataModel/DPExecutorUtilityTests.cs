@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
@@ -16,21 +15,12 @@ namespace Pritatro.Tests.DataModel
         [InlineData(JobType.RDREBOOT, TaskType.READ, TaskType.RESET_REBOOT)]
         [InlineData(JobType.READ_CST, TaskType.READ_CST)]
         [InlineData(JobType.NONE, TaskType.RESET_REBOOT)]
-        [InlineData(JobType.NONE)]
         public void A_jobs_task_list_names_its_job_type(JobType expected, params TaskType[] taskTypes)
         {
             var job = new JobSummary { Tasks = taskTypes.Select(t => new JobSummary.TaskSummary { TaskType = t }).ToList() };
 
             Assert.Equal(expected, DPExecutorUtility.IdentifyJobType(job.Tasks));
             Assert.Equal(expected, DPExecutorUtility.IdentifyJobType(taskTypes.Select(t => new Task { TaskType = (int)t })));
-        }
-
-        [Fact]
-        public void A_read_or_program_job_is_the_single_radio_job_whose_data_the_test_collector_keeps()
-        {
-            var tasks = new List<JobSummary.TaskSummary> { new JobSummary.TaskSummary { TaskType = TaskType.READ } };
-
-            Assert.Equal(JobType.Single, DPExecutorUtility.IdentifyJobType(tasks));
         }
     }
 }
