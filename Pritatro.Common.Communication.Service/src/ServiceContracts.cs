@@ -93,9 +93,6 @@ namespace Pritatro.Common.Communication.Service
     /// </summary>
     public class SwitchOverEventArgs : EventArgs
     {
-        public DeviceInfo OldDeviceInfo { get; set; }
-
-        public DeviceInfo NewDeviceInfo { get; set; }
     }
 
     public enum SwitchOverOption
