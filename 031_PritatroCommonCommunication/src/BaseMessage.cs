@@ -1,5 +1,3 @@
-using System;
-
 namespace Pritatro.Common.Communication
 {
     /// <summary>
@@ -36,13 +34,6 @@ namespace Pritatro.Common.Communication
             return 0;
         }
 
-        /// <summary>
-        /// Keeps a copy of the reply bytes.
-        /// </summary>
-        public virtual void DecodeReplyMessage(byte[] replyBuffer, int offset, int length)
-        {
-            _myReplyBuffer = new byte[length];
-            Array.Copy(replyBuffer, offset, _myReplyBuffer, 0, length);
-        }
+        public abstract void DecodeReplyMessage(byte[] replyBuffer, int offset, int length);
     }
 }
