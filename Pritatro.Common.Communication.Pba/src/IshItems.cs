@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 
 namespace Pritatro.Common.Communication.Pba
 {
@@ -35,41 +33,6 @@ namespace Pritatro.Common.Communication.Pba
         public override int GetHashCode()
         {
             return (Partition << 24) ^ (IshType << 16) ^ IshID;
-        }
-    }
-
-    [Serializable]
-    public class IshItem
-    {
-        public byte[] Data { get; set; }
-    }
-
-    /// <summary>
-    /// Codeplug blocks keyed by header, in the order they were added.
-    /// </summary>
-    [Serializable]
-    public class IshItemCollection : IEnumerable<KeyValuePair<IshHeader, IshItem>>
-    {
-        private readonly List<KeyValuePair<IshHeader, IshItem>> items = new List<KeyValuePair<IshHeader, IshItem>>();
-
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
-        public void Add(IshHeader header, IshItem item)
-        {
-            items.Add(new KeyValuePair<IshHeader, IshItem>(header, item));
-        }
-
-        public IEnumerator<KeyValuePair<IshHeader, IshItem>> GetEnumerator()
-        {
-            return items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 }

@@ -13,8 +13,6 @@ namespace Pritatro.Common.Communication.Pba
         public string sourceFilePath { get; set; }
 
         public string radioFilePath { get; set; }
-
-        public long radioFileSize { get; set; }
     }
 
     [Serializable]
@@ -23,16 +21,12 @@ namespace Pritatro.Common.Communication.Pba
     }
 
     /// <summary>
-    /// The language packs of a PBA and the room for them on the radio.
+    /// The language packs of a PBA.
     /// </summary>
     [Serializable]
     public class LanguagePackData
     {
         [XmlArrayItem(typeof(AstroFilePackInfo))]
         public List<AstroFilePackInfo> LanguagePacks { get; set; } = new List<AstroFilePackInfo>();
-
-        public long AvailableSpace { get; set; }
-
-        public string ModelType { get; set; }
     }
 }

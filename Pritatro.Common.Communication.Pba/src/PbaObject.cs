@@ -27,10 +27,6 @@ namespace Pritatro.Common.Communication.Pba
 
         public CodeplugData CodeplugData { get; set; } = new CodeplugData();
 
-        public CodeplugData DifferetialCodeplugData { get; set; }
-
-        public bool IsRetoreJob { get; set; }
-
         public LanguagePackData LanguagePackData { get; set; }
 
         public UpdateData UpdateData { get; set; } = new UpdateData();
@@ -40,40 +36,6 @@ namespace Pritatro.Common.Communication.Pba
         public List<IshHeader> ValidationFields { get; set; } = new List<IshHeader>();
 
         public List<string> ValidationInfos { get; set; } = new List<string>();
-
-        /// <summary>
-        /// The codeplug blocks keyed by their ISH header.
-        /// </summary>
-        public IshItemCollection GetCodeplugInIshItemCollection()
-        {
-            var items = new IshItemCollection();
-            foreach (var partition in CodeplugData.DataPartitions)
-            {
-                foreach (var block in partition.DataBlocks)
-                {
-                    items.Add(new IshHeader(partition.PartitionID, block.BlockType, block.BlockID), new IshItem { Data = block.Data });
-                }
-            }
-            return items;
-        }
-
-        /// <summary>
-        /// Replaces the codeplug with the given blocks, one partition per partition ID.
-        /// </summary>
-        public void SetCodeplug(IshItemCollection items)
-        {
-            CodeplugData.DataPartitions.Clear();
-            foreach (var item in items)
-            {
-                var partition = CodeplugData.DataPartitions.FirstOrDefault(p => p.PartitionID == item.Key.Partition);
-                if (partition == null)
-                {
-                    partition = new DataPartition { PartitionID = item.Key.Partition };
-                    CodeplugData.DataPartitions.Add(partition);
-                }
-                partition.DataBlocks.Add(new DataBlock { BlockID = item.Key.IshID, BlockType = item.Key.IshType, Data = item.Value.Data });
-            }
-        }
 
         #region Files
 
@@ -261,7 +223,6 @@ namespace Pritatro.Common.Communication.Pba
     [Serializable]
     public class UpdateData
     {
-        [XmlArrayItem(typeof(RadioImage)), XmlArrayItem(typeof(AstroMemoryImage))]
         public List<RadioImage> MemoryImages { get; set; } = new List<RadioImage>();
     }
 

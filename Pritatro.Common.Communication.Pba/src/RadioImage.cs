@@ -44,13 +44,4 @@ namespace Pritatro.Common.Communication.Pba
             return images?.FirstOrDefault(i => i.FileType == fileType);
         }
     }
-
-    /// <summary>
-    /// A firmware image of one radio component.
-    /// </summary>
-    [Serializable]
-    public class AstroMemoryImage : RadioImage
-    {
-        public string ComponentName { get; set; }
-    }
 }
