@@ -35,8 +35,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         [DataMember]
         public string PendingBBFSuiteVersion { get; set; }
         [DataMember]
-        public string CodeplugSessionID { get; set; }
-        [DataMember]
         public ushort DownloadPercent { get; set; }
         [DataMember]
         public RadioStorage RadioStorage { get; set; }
@@ -140,7 +138,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         public string UniqueAddress { get; set; }
         /// <summary>Where on the link; for TLS-PSK radios the port.</summary>
         public string Location { get; set; }
-        public bool IsTlsPskCompatible { get; set; }
         public ushort SessionID { get; set; }
         /// <summary>The radio's link instance name, e.g. one holding "WiFi".</summary>
         public string DeviceInstance { get; set; }

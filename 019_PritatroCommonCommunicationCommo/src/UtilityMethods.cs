@@ -6,17 +6,6 @@ namespace Pritatro.Common.Communication.CommonUtil
     public static class UtilityMethods
     {
         /// <summary>
-        /// Throws a CommonException with the given code when the parameter is null.
-        /// </summary>
-        public static void CheckIfParameterIsNull(object parameter, CommonErrorCode errorCode = CommonErrorCode.InvalidParameter)
-        {
-            if (parameter == null)
-            {
-                throw new CommonException(errorCode);
-            }
-        }
-
-        /// <summary>
         /// "0A1B" gives { 0x0A, 0x1B }; null or empty gives an empty array.
         /// </summary>
         public static byte[] HexString2ByteArray(string hex)
