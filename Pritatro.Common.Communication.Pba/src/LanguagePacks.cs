@@ -13,34 +13,20 @@ namespace Pritatro.Common.Communication.Pba
         public string sourceFilePath { get; set; }
 
         public string radioFilePath { get; set; }
-
-        public long radioFileSize { get; set; }
     }
 
     [Serializable]
-    public class FilePackInfo : LanguagePackBase
+    public class AstroFilePackInfo : LanguagePackBase
     {
     }
 
     /// <summary>
-    /// An ASTRO radio's language pack file (the RM server client looks packs up by its radio file name).
-    /// </summary>
-    [Serializable]
-    public class AstroFilePackInfo : FilePackInfo
-    {
-    }
-
-    /// <summary>
-    /// The language packs of a PBA and the room for them on the radio.
+    /// The language packs of a PBA.
     /// </summary>
     [Serializable]
     public class LanguagePackData
     {
-        [XmlArrayItem(typeof(FilePackInfo))]
-        public List<FilePackInfo> LanguagePacks { get; set; } = new List<FilePackInfo>();
-
-        public long AvailableSpace { get; set; }
-
-        public string ModelType { get; set; }
+        [XmlArrayItem(typeof(AstroFilePackInfo))]
+        public List<AstroFilePackInfo> LanguagePacks { get; set; } = new List<AstroFilePackInfo>();
     }
 }
