@@ -7,7 +7,7 @@ namespace Pritatro.Tests.DataModel
     public class ConfigUtilitiesTests
     {
         [Fact]
-        public void The_over_the_air_configuration_supports_every_name_the_jobs_ask_for()
+        public void The_over_the_air_configuration_supports_air_and_not_usb()
         {
             var saved = AppConfiguration.Instance.ConnectionMethods;
             try
@@ -25,7 +25,7 @@ namespace Pritatro.Tests.DataModel
         }
 
         [Fact]
-        public void A_job_takes_a_method_it_shares_and_any_widens_to_nile_and_ethernet()
+        public void A_job_takes_a_method_it_shares_and_any_widens_to_nile()
         {
             Assert.True(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.AIR, (int)ConnectionMethod.OTAP));
             Assert.False(ConfigUtilities.IsConnTypeCompatibleWithJob(ConnectionMethod.USB, (int)ConnectionMethod.OTAP));
