@@ -168,18 +168,19 @@ namespace Pritatro.Common.CommonController
 
         /// <summary>
         /// Gives one cache file per job, for example
-        /// "&lt;cruncher&gt;/uploadRetryCruncherCacheFiles/&lt;jobUuid&gt;.ccp". The folder is
+        /// "&lt;proxy&gt;/uploadRetryProxyCacheFiles/&lt;jobUuid&gt;.pcp", where the upload processor
+        /// caches results and where cache recovery looks for them. The folder is
         /// created on demand, so the first call on a fresh install also works.
         /// </summary>
         protected override string GetCacheFileName(string jobUuId)
         {
             string cacheFileName = string.Empty;
-            string cruncherUploadFilesPath = Path.Combine(EnvironmentHelper.CruncherFolder, "uploadRetryCruncherCacheFiles");
+            string cruncherUploadFilesPath = Path.Combine(EnvironmentHelper.ProxyFolder, "uploadRetryProxyCacheFiles");
 
             if (!Directory.Exists(cruncherUploadFilesPath))
                 Directory.CreateDirectory(cruncherUploadFilesPath);
 
-            cacheFileName = Path.Combine(cruncherUploadFilesPath, jobUuId + ".ccp");
+            cacheFileName = Path.Combine(cruncherUploadFilesPath, jobUuId + ".pcp");
 
             return cacheFileName;
         }
