@@ -127,18 +127,18 @@ namespace Pritatro.Common.ProxyCore.Processor
                              "@@@@@@@@@@@@@@@" + Environment.NewLine +
                              "ExecutionJobProcessor Begin. " + Environment.NewLine +
                              "Work ID: [ " + CurrentProxyWorkItem.WorkID.WorkID + " ]" + Environment.NewLine +
-                             "Device ID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.DeviceID) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.DeviceID) + " ]" + Environment.NewLine +
-                             "Device RadioID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.RadioID) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.RadioID) + " ]" + Environment.NewLine +
-                             "Device LogicID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.LogicID) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.LogicID) + " ]" + Environment.NewLine +
+                             "Device ID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.DeviceID) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.DeviceID) + " ]" + Environment.NewLine +
+                             "Device RadioID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.RadioID) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.RadioID) + " ]" + Environment.NewLine +
+                             "Device LogicID: [ " + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.LogicID) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.LogicID) + " ]" + Environment.NewLine +
                              "@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@";
             _logger.Loging(infoString, LogLevel.INFO);
 
             var strInfo =
-                "Job Name: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.JobSummary.JobName) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.JobSummary.JobName) + "] , " +
+                "Job Name: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.JobSummary.JobName) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.JobSummary.JobName) + "] , " +
                 (CurrentProxyWorkItem.LinkedDevice.ConnectionType == ConnectionMethod.USB ? "USB Port: [" : "Device Radio ID: [") +
-                (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.RadioID) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.RadioID) + "], " +
-                "Device ID: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.DeviceID) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.DeviceID) + "], " +
-                "SiteID: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.SiteId) ? DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.SiteId) + "]" + Environment.NewLine;
+                (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.RadioID) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.RadioID) + "], " +
+                "Device ID: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.LinkedDevice.DeviceID) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.LinkedDevice.DeviceID) + "], " +
+                "SiteID: [" + (string.IsNullOrEmpty(CurrentProxyWorkItem.SiteId) ? Common.Constants.DeviceConfigConstants.DATA_NULL : CurrentProxyWorkItem.SiteId) + "]" + Environment.NewLine;
 
             _logger.Loging(strInfo + "Executing the job...", LogLevel.DEBUG);
         }

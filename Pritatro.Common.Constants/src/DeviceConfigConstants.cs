@@ -1,4 +1,4 @@
-namespace Pritatro.Common.ProxyCore
+namespace Pritatro.Common.Constants
 {
     /// <summary>
     /// Texts the job engine logs in place of device data it does not have.
