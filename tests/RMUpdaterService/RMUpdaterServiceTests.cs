@@ -78,6 +78,8 @@ namespace Pritatro.Tests.RMUpdaterService
             string zip = MakeInstaller("Corrupt");
             Send(zip, "AAAA", "setup.exe");
             WaitFor(() => Log().Substring(logStart).Contains("Installation file is corrupt") ? "" : null);
+            // The service listens again on a new pipe once the refusal is handled.
+            WaitFor(() => Log().Substring(logStart).Split(new[] { "Initialize pipserver finished" }, StringSplitOptions.None).Length > 2 ? "" : null);
 
             string text = Path.Combine(drop, "notes.txt");
             File.WriteAllText(text, "not an installer");
