@@ -53,7 +53,7 @@ namespace Pritatro.Tests.Communication
             Globals.VRPath = Folder;
             var builder = new ContainerBuilder();
             builder.RegisterModule(new RadioCommunicationModule { DeviceFamilySet = ProductFamily.ASTRO25 });
-            builder.RegisterInstance<ICommonLog>(new NoLog());
+            builder.RegisterInstance<ICommonLog>(new SilentLog());
             builder.RegisterType<DPDeviceService>().AsSelf().SingleInstance();
             container = builder.Build();
             Service = container.Resolve<DPDeviceService>();
@@ -77,13 +77,6 @@ namespace Pritatro.Tests.Communication
             Service.Stop();
             container.Dispose();
             Directory.Delete(Folder, true);
-        }
-
-        private class NoLog : ICommonLog
-        {
-            public void Loging(string content, LogLevel level = LogLevel.Debug) { }
-            public void Loging(Exception ex) { }
-            public void LogTrace(string content) { }
         }
     }
 

@@ -71,12 +71,5 @@ namespace Pritatro.Tests.JobEngine
                 + Presentity(radioId) + "\",\"networkAvailability\":{\"network\":[{\"connectionStatus\":\"" + connectionStatus
                 + "\",\"ipAddress\":\"" + ip + "\",\"site\":{\"siteId\":\"" + siteId + "\"}}]}}]}}]}}}";
         }
-
-        private sealed class SilentLog : ICommonLog
-        {
-            public void Loging(string content, LogLevel level = LogLevel.Debug) { }
-            public void Loging(Exception ex) { }
-            public void LogTrace(string content) { }
-        }
     }
 }

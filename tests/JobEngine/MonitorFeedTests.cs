@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonEntity;
-using Pritatro.Common.CommonLog;
 using Pritatro.Common.GuiWcfContract;
 using Pritatro.Common.Proxy.Model;
 using Pritatro.Common.ProxyCore.Device;
@@ -11,6 +10,7 @@ using Pritatro.Common.UIController;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Xunit;
+using static Pritatro.Tests.JobEngine.JobEngineItems;
 
 namespace Pritatro.Tests.JobEngine
 {
@@ -19,10 +19,7 @@ namespace Pritatro.Tests.JobEngine
         [Fact]
         public void EachRowChangeReachesEveryClientAndAFaultedClientIsDropped()
         {
-            GUIManager gui = null;
-            var clients = new GUIClientManager(new Lazy<GUIManager>(() => gui), new AppConfiguration(), Log);
-            gui = new GUIManager(clients, Log);
-            gui.ListInit();
+            var gui = Monitor(new AppConfiguration(), out var clients);
             var faulting = new MonitorChannel();
             var staying = new MonitorChannel();
             var faultingId = Guid.NewGuid();
@@ -49,15 +46,6 @@ namespace Pritatro.Tests.JobEngine
             Assert.False(clients.IsClientValid(faultingId));
             // An ended row leaves the list once its clients were told.
             Assert.Empty(gui.QueryGUIItems());
-        }
-
-        private static readonly ICommonLog Log = new SilentLog();
-
-        private sealed class SilentLog : ICommonLog
-        {
-            public void Loging(string content, LogLevel level = LogLevel.Debug) { }
-            public void Loging(Exception ex) { }
-            public void LogTrace(string content) { }
         }
 
         /// <summary>
