@@ -629,8 +629,8 @@ namespace Pritatro.Common.ProxyCore
                 throw new CommonException(CommonErrorCode.UnSupportedOperationError, "Null work item found to remove.");
             }
 
-            // The key is computed before the lock. For a non-WIFI connection, GetUniqueKey returns
-            // a default key.
+            // The key is computed before the lock. For a connection other than WIFI or OTAP,
+            // GetUniqueKey returns a default key.
             DeviceUniqueKey key = GetUniqueKey(workItem, workItem.ConnectionType);
 
             lock (_criticalSection)
@@ -1476,7 +1476,7 @@ namespace Pritatro.Common.ProxyCore
         {
             if (ConfigUtilities.IsConnectionTypeSupported(ConnectionMethod.WIFI))
             {
-                // The DEVICEID key is built through the WIFI-only path of GetUniqueKey, so it is
+                // The DEVICEID key is built outside the WIFI/OTAP path of GetUniqueKey, so it is
                 // the default key.
                 DeviceUniqueKey key = GetUniqueKey(item, ConnectionMethod.DEVICEID);
 
