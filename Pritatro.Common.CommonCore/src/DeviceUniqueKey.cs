@@ -30,10 +30,5 @@ namespace Pritatro.Common.CommonCore
                 return ((int)IdType * 397) ^ (Id != null ? Id.GetHashCode() : 0);
             }
         }
-
-        public override string ToString()
-        {
-            return IdType + ":" + Id;
-        }
     }
 }
