@@ -4,12 +4,15 @@ using System.Threading;
 using Autofac;
 using Common.Communication.Simulator;
 using Pritatro.Common.AstroPOP25RMExecutorService;
+using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.GuiWcfContract;
+using Pritatro.Common.ProxyCore;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.DPCommon.CommonCoreInterface;
 using Pritatro.Tests.Communication;
+using Pritatro.Tests.JobEngine;
 using Xunit;
 
 namespace Pritatro.Tests.Executor
@@ -49,6 +52,12 @@ namespace Pritatro.Tests.Executor
             client.Channel.OpenSession(client.Id);
             Assert.False(client.Channel.GetRMServerStatus());
             Assert.NotEmpty(VirtualDeviceManager.Instance.GetBufferedDevices(ConnectionType.Otap, VirtualRadioFixture.ReadRadio));
+            // The modules give the engine its work item manager, the app manager its service factory, and an executor for an OTAP job.
+            var services = container.Resolve<IServiceFactory>();
+            Assert.Same(container.Resolve<DPWorkItemManager>(), services.GetWorkItemManager());
+            Assert.Same(services, appManager.ServiceFactory);
+            var item = JobEngineItems.Item(container.Resolve<AppConfiguration>(), "501");
+            Assert.Same(item, ((IDPServiceFactory)services).CreateJobExecutor(item, null).WorkObject);
 
             appManager.Stop();
             Assert.ThrowsAny<Exception>(() => Client.Connect(client));
