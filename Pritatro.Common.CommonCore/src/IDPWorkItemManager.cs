@@ -16,7 +16,7 @@ namespace Pritatro.Common.CommonCore
         bool HasNewFwdlJobBeenScheduled(DeviceInfo devInfo);
         void RemoveWorkItemFromBufferedList(string uuid);
         void SetPendingXcmpFlag(string serialNum, bool value);
-        void UpdateWorkObjXcmpTalkgroupForDevice(DeviceInfo devInfo, bool isDeviceXcmpTalkgrouped);
+        void UpdateWorkObjXcmpTalkgroupForDevice(DeviceInfo devInfo, bool isPreppedData);
         void UpdateWorkObjDevInfoGdgJobRadioStatusInfo(DeviceInfo devInfo);
         void RemoveWorkItemForFwdlCancelledOrFailedJob(AstroOtapProxyWorkObject workItem);
         UpdateDPJobData CreateJobRequestForFwdl(AstroOtapProxyWorkObject workItem);

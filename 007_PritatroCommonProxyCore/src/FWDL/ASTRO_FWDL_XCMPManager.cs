@@ -244,7 +244,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
                                         //if its a cancel firmware download, no need to update talk group since its irrelevant for firmware download cancel
                                         if (item.RadioUpgradeFWVersion != "R00.00.00")
                                         {
-                                            ((IDPWorkItemManager)m_serviceFactory.GetWorkItemManager()).UpdateWorkObjXcmpTalkgroupForDevice(item.FwdlRadioDeviceInfo, isDeviceXcmpTalkgrouped: true);
+                                            ((IDPWorkItemManager)m_serviceFactory.GetWorkItemManager()).UpdateWorkObjXcmpTalkgroupForDevice(item.FwdlRadioDeviceInfo, isPreppedData: true);
                                         }
 
                                         //Flag the GDS Job list runner to wake up if necessary 
