@@ -29,6 +29,7 @@ using ProxyExp = Pritatro.Common.CustomExp.ProxyExp;
 namespace Pritatro.Common.RMServer
 {
     using Constants = Pritatro.Security.SamlCommonUtility.Constants;
+    using Serializers = Pritatro.Common.NamedPipes.Serializers;
 
     internal abstract class RMServerUtility : IDisposable
     {
@@ -605,7 +606,7 @@ namespace Pritatro.Common.RMServer
                 _pipeClient?.DropConnection();
                 _pipeClient = new NamedPipeClient("PritatroRMNamedPipe");
 
-                byte[] messageBytes = NamedPipes.Serializers.SerializeMessage(new PipeMessage(filePath, arguments, hash, executableFileName));
+                byte[] messageBytes = Serializers.SerializeMessage(new PipeMessage(filePath, arguments, hash, executableFileName));
 
                 _logger.Loging("Start to send message to server.", LogLevel.INFO);
                 _pipeClient.SendMessage(messageBytes);
