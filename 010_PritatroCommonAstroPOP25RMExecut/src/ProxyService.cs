@@ -16,10 +16,7 @@ namespace Pritatro.Common.AstroPOP25RMExecutorService
     internal class ProxyService : ServiceBase, IApplicationService
     {
         private readonly Lazy<IAppManager> _appManager;
-        private readonly ConfigManager _configManager;
         private readonly RunningMode _runningMode;
-        private readonly IConfigServerAccessor _configServerAccessor;
-        private readonly ConfigFileManager _configFileManager;
         private readonly AppConfiguration _appConfiguration;
         private readonly ICommonLog _logger;
 
@@ -27,10 +24,7 @@ namespace Pritatro.Common.AstroPOP25RMExecutorService
             IConfigServerAccessor configServerAccessor, ConfigFileManager configFileManager, AppConfiguration appConfiguration, ICommonLog logger)
         {
             _appManager = appManager;
-            _configManager = configManager;
             _runningMode = runningMode;
-            _configServerAccessor = configServerAccessor;
-            _configFileManager = configFileManager;
             _appConfiguration = appConfiguration;
             _logger = logger;
             ServiceName = appConfiguration.GetProxyServiceFullName;
