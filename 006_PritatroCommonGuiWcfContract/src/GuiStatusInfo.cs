@@ -273,8 +273,9 @@ namespace Pritatro.Common.GuiWcfContract
             [GuiStateAttributes(GUIDisplayState.Finished)]
             Cancelled,
 
+            // The job engine sets Canceled; the GUI manager and the monitor read Cancelled.
             [GuiStateAttributes(GUIDisplayState.Finished)]
-            Canceled,
+            Canceled = Cancelled,
 
             [GuiStateAttributes(GUIDisplayState.Finished)]
             ServerCanceled,
