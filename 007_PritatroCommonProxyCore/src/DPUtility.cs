@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.Proxy.Model;
@@ -45,8 +44,6 @@ namespace Pritatro.Common.ProxyCore
             {
                 workTasks.AddTask(new ProxyWorkObject.TaskContent(task.Uuid, ToTaskOpType(task.TaskType)));
             }
-
-            workTasks.IsIdentical = workTasks.TasksList.Select(t => t.TaskOpType).Distinct().Count() <= 1;
             item.Task = workTasks;
             return item;
         }

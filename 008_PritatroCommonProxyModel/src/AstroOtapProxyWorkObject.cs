@@ -57,8 +57,8 @@ namespace Pritatro.Common.Proxy.Model
         {
 
             // This is false only for an ASTRO_OTAP connection in FORCE mode; any other connection
-            // type or mode may execute the codeplug at once. The item itself is not ready to work
-            // until a presence notification makes it so.
+            // type or mode is ready at once. It reaches the base class as readyToWork, not the
+            // readyToExecuteCpg field.
             bool readyToExecuteCpg = (connType != ConnectionMethod.ASTRO_OTAP)
                   || (mode != PNMode.FORCE);
             // Checked before construction because the presence, site and address are all read from
@@ -66,8 +66,7 @@ namespace Pritatro.Common.Proxy.Model
             if (defaultPresence == null)
                 throw new ArgumentNullException("defaultPresence");
             AstroOtapProxyWorkObject awo = new AstroOtapProxyWorkObject(device, workStatus, connType, presentity, defaultPresence.PresenceInfo,
-                 defaultPresence.SiteID, defaultPresence.IpAddress, deviceState, job);
-            awo.readyToExecuteCpg = readyToExecuteCpg;
+                 defaultPresence.SiteID, defaultPresence.IpAddress, deviceState, job, readyToExecuteCpg);
 
             return awo;
         }

@@ -134,7 +134,7 @@ namespace Pritatro.Common.CustomException
         RMMultipleCertificateFound = 10118,
         RMServiceUnavailable = 10119,
         RMVersionInCompatibity = 10120,
-        RM_IncompatibleComponentError = 10121,
+        RM_IncompatibleComponentError = RMVersionInCompatibity,
         RadioModelNumberMissMatch = 10122,
         RadioNotDiscoverable = 10123,
         RadioWriteFailedGeneric = 10124,

@@ -20,9 +20,12 @@ namespace Pritatro.Tests.JobEngine
     {
         internal static readonly ICommonLog Log = new SilentLog();
 
+        /// <summary>
+        /// PN mode FORCE: the mode in which an OTAP item waits for its radio's presence.
+        /// </summary>
         internal static AppConfiguration Config(int executionSlots = 2)
         {
-            return new AppConfiguration { UnitTestMode = true, WorkItemMaxCount = 4, WirelessMaxConcurrentReadWrite = executionSlots };
+            return new AppConfiguration { UnitTestMode = true, WorkItemMaxCount = 4, WirelessMaxConcurrentReadWrite = executionSlots, PNMode = PNMode.FORCE };
         }
 
         internal static GUIManager Monitor(AppConfiguration config, out GUIClientManager clients)

@@ -49,8 +49,9 @@ namespace Pritatro.Common.ProxyCore.Service
 
         private IProcessor CreateProcessor(WorkStatus workStatus)
         {
-            // Only the four stages below map to a processor. Any other status throws, and the
-            // public overload wraps that in a generic exception.
+            // Only the four stages below map to a processor; a job that failed while running
+            // (FATAL_ERROR) goes to the upload stage, which reports the failure. Any other status
+            // throws, and the public overload wraps that in a generic exception.
             switch (workStatus)
             {
                 case WorkStatus.Querying:
@@ -63,6 +64,7 @@ namespace Pritatro.Common.ProxyCore.Service
                     return new ExecutionJobProcessor(_packagesDepository, _guiManager, _dpWorkItemFactory,
                         _guiClientManager, ServiceFactory, _appConfiguration, _logger);
                 case WorkStatus.Uploading:
+                case WorkStatus.FATAL_ERROR:
                     // The upload processor is the only one given the work item manager, and it
                     // gets no GUI client manager or configuration.
                     return new UploadJobProcessor(_packagesDepository, _guiManager,_dpWorkItemFactory, _workItemManager, ServiceFactory, _logger);
