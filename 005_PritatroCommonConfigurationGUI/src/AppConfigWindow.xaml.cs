@@ -27,6 +27,8 @@ namespace Pritatro.Common.ConfigurationGUI
         private readonly IConfigServerAccessor configServerAccessor;
         private readonly ICommonLog logger;
         private GetGroupNamesStatus groupNamesStatus = GetGroupNamesStatus.NotStarted;
+        // The accessor Test Connection used; its reconnect thread runs until it is disposed.
+        private GuiWcfAccessor<IGuiWcfContract> guiWcfAccessor;
 
         public AppConfigWindow(bool isRelease, ConfigFileManager fileManager, AppConfiguration appConfiguration,
             IDeviceService pnService, IConfigServerAccessor configServerAccessor, ICommonLog logger)
@@ -90,7 +92,7 @@ namespace Pritatro.Common.ConfigurationGUI
             string port = viewModel.ITMServerPort;
             string otp = viewModel.OneTimePassword;
             string authMethod = viewModel.SelectedAuthMethod;
-            Task.Run(() => GuiWcfAccessor<IGuiWcfContract>.Instance.PingRmServer(name, port, otp, true, authMethod))
+            Task.Run(() => (guiWcfAccessor = GuiWcfAccessor<IGuiWcfContract>.Instance).PingRmServer(name, port, otp, true, authMethod))
                 .ContinueWith(task =>
                 {
                     TestProgress.Stop();
@@ -110,6 +112,12 @@ namespace Pritatro.Common.ConfigurationGUI
                         LoadGroups();
                     }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            guiWcfAccessor?.Dispose();
+            base.OnClosed(e);
         }
 
         /// <summary>
