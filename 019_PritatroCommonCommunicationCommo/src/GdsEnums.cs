@@ -1,15 +1,15 @@
 namespace Pritatro.Common.Communication.CommonUtil
 {
     /// <summary>
-    /// Firmware build kinds a group data (GDG) download carries. NONE and NotSet both mean "not
-    /// chosen yet".
+    /// Firmware build kinds a group data (GDG) download carries. NONE, NotSet and ffInvalid all mean
+    /// "not chosen yet".
     /// </summary>
     public enum enumFirmwareFlavor
     {
         NONE = 0,
         NotSet = NONE,
+        ffInvalid = NONE,
         Unknown,
-        ffInvalid,
         PORTABLE,
         MOBILE,
         COMBO_PORTABLE,
@@ -25,15 +25,15 @@ namespace Pritatro.Common.Communication.CommonUtil
     }
 
     /// <summary>
-    /// Language packs a GDG download can carry. NONE, None and LanguagePackNotSet all mean "no
-    /// language pack".
+    /// Language packs a GDG download can carry. NONE, None, LanguagePackNotSet and lpInvalid all
+    /// mean "no language pack".
     /// </summary>
     public enum enumLanguagePack
     {
         NONE = 0,
         None = NONE,
         LanguagePackNotSet = NONE,
-        lpInvalid,
+        lpInvalid = NONE,
         LANGUAGE_PACK_ONE,
         LANGUAGE_PACK_TWO,
         LANGUAGE_PACK_THREE,
@@ -50,17 +50,21 @@ namespace Pritatro.Common.Communication.CommonUtil
         LP_SPANISH,
     }
 
+    /// <summary>
+    /// A GDG job's state. GdsJob moves it on the gdsState names; the job list manager, the GDS
+    /// controller and monitor and FWDL read it under the names that share their values.
+    /// </summary>
     public enum enumGdsState
     {
-        NEW = 0,
-        READY,
-        STARTED,
-        COMPLETE,
-        CANCELED,
-        GDS_ACTIVE_JOB,
-        SM_Software_Installer_Download,
-        SM_Software_Installer_Install,
-        gdsStateIdle,
+        NEW = gdsStateStarted,
+        READY = gdsStateDataReady,
+        STARTED = gdsStateDataReady,
+        COMPLETE = gdsStateDataClear,
+        CANCELED = gdsStateDataClear,
+        GDS_ACTIVE_JOB = gdsStateDataReady,
+        SM_Software_Installer_Download = gdsStateDataReady,
+        SM_Software_Installer_Install = gdsStateDataReady,
+        gdsStateIdle = 0,
         gdsStateDataClear,
         gdsStateDataReady,
         gdsStateStarted,
@@ -69,12 +73,12 @@ namespace Pritatro.Common.Communication.CommonUtil
 
     public enum enumGdsAction
     {
-        Start = 0,
-        Stop,
-        FAIL,
-        EndSession,
-        ActionComplete,
-        gdsActionClear,
+        Start = gdsActionStart,
+        Stop = gdsActionStop,
+        FAIL = gdsActionClear,
+        EndSession = gdsActionClear,
+        ActionComplete = gdsActionReady,
+        gdsActionClear = 0,
         gdsActionReady,
         gdsActionStart,
         gdsActionStop,
