@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Pritatro.Common.CCL.ASM.Logger;
 using Pritatro.Common.CustomException;
-using Pritatro.Common.DebugInfo;
 
 namespace Pritatro.Common.Communication
 {

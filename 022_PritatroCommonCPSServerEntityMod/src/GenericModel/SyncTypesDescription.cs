@@ -1,6 +1,5 @@
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel.DBNodeDataModels;
-using Pritatro.CommonCPS.Server.EntityModel.DBResolver;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
