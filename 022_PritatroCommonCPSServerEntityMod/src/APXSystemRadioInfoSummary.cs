@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pritatro.Common.BaseModule;
 using Pritatro.CommonCPS.Common;
 using Pritatro.CommonCPS.CommonContract;
 using Pritatro.CommonCPS.Server.CommonDBConstants;

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace Pritatro.CommonCPS.Server.EntityModel
 {
     // RM server entities that travel in server events (see ClientEventEntry's known types) and in
-    // the server's other contracts. The device programmer passes them on and reads none of their
-    // fields, so each carries only what its base holds.
+    // the server's other contracts, and the server types the 022 models name. Each carries only the
+    // members that code here names.
 
     [Serializable]
     [DataContract(IsReference = true)]
@@ -205,11 +205,6 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [DataContract(IsReference = true)]
     public class LanguageSettingDesc
     {
-        [DataMember]
-        public string LanguageName { get; set; }
-
-        [DataMember]
-        public int LanguageID { get; set; }
     }
 
     [Serializable]
@@ -245,6 +240,102 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [Serializable]
     [DataContract(IsReference = true)]
     public class RecordModifier
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class CloneableObj
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RadioFeatureRequest
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RadioFeatureSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RecordSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RSExtentions
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class ConfigurationViewSummary
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class BLVersion
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class BLEditSaveDataArg
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBFirmware
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBHomeSet
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBApplication
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class PBBCertificate
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class JobRequest
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class SecurityFieldRequest
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class RelationshipMap
+    {
+    }
+
+    [Serializable]
+    [DataContract(IsReference = true)]
+    public class DBUpdate
     {
     }
 }

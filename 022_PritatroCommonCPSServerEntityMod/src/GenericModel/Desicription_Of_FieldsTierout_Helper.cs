@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.CommonLib;
-using Pritatro.CommonCPS.Server.EntityModel.GenericModel.Serializer;
-using Pritatro.CommonCPS.Server.EntityModel.DBNodeModels;
-using Pritatro.CommonCPS.Server.EntityModel.DBNodeModels.BLLConfigurationSyncDataModels;
 
 namespace Pritatro.CommonCPS.Server.EntityModel.GenericModel
 {
