@@ -28,7 +28,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         Bluetooth = 32,
         CONNECTION_TYPE_BLUETOOTH_CONVENTIONAL = Bluetooth,
         WIFI = 64,
-        Wifi = WIFI,
         CONNECTION_TYPE_WIFI_TRUNKING = WIFI,
         Fudally = 128,
         Provisioning = 256,
@@ -36,7 +35,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         RRP = DMR3Network,
         VirtualConnection = 1024,
         CDMA = 2048,
-        Cellular = 4096,
         CONNECTION_TYPE_PN = 8192,
         USBBB = 16384,
         MMC = 32768,
@@ -50,12 +48,7 @@ namespace Pritatro.Common.Communication.CommonUtil
     public enum OTAPConnectionType
     {
         NONE = 0,
-        APN,
-        WiFi,
-        Ethernet,
         DirectOTAP,
-        CPSDirectOTA,
-        RCPOTAP,
         TCP,
         UDP,
         Proxy,
@@ -71,20 +64,17 @@ namespace Pritatro.Common.Communication.CommonUtil
     public enum ProductFamily
     {
         UNKNOWN = 0,
-        NOT_SUPPORTED = UNKNOWN,
         ASTRO25 = 1,
         Astro = ASTRO25,
         PROD_TYPE_ASTRO = 2,
         PMD_PRODUCT_FAMILY_ASTRO_LEGACY = PROD_TYPE_ASTRO,
         PROD_TYPE_STAR_ASTRO = 4,
         ASTRO_MASTERCOM = 8,
-        Unknown_Amp = 16,
         XPR_Satellite = 32,
         ProductFamilies_IVISTAR = 64,
         ProductFamilies_IVISTAR_FB = 128,
         ProductFamilies_PALLADIO = 256,
         ProductFamilies_SAGAMORE = 512,
-        ALL = 1023,
     }
 
     /// <summary>
@@ -103,25 +93,17 @@ namespace Pritatro.Common.Communication.CommonUtil
     public enum RadioOperation
     {
         None = 0,
-        Connect,
         Read,
-        READPROGRAM = Read,
-        ReadCodeplug = Read,
         READ_RADIO = Read,
         RI_RADIO_RAW_READ = Read,
         Write,
-        WRITEPROGRAM = Write,
-        WriteCodeplug = Write,
         RI_RADIO_WRITE = Write,
-        RadioManagement,
         FragmentRead,
         GoSecure,
         DeviceClone,
         UnSecure,
         ReadDeviceInfo,
         READ_DEVICE_INFO = ReadDeviceInfo,
-        QueryStatus,
-        TXPROGRAM,
         UpgradeFirmware,
         RW_WRITE_WIRELESS_FW = UpgradeFirmware,
         DETECTONLY,
@@ -130,37 +112,12 @@ namespace Pritatro.Common.Communication.CommonUtil
     public enum ProgressStatus
     {
         None = 0,
-        SentCodeplugData,
-        SendCodeplugCompleted,
-        ReceivingCodeplugData,
-        ReceiveCodeplugCompleted,
-        StartNonCodeplugWrite,
-        LanguagePackWriteNotification,
-        SuccessfulLanguagePackWriteNotification,
-        RadioUpgradeWriteCodeplugCompleted,
-        FlashRadioFileSystemCompleted,
-        FlashingKernel,
-        FlashingPrimaryApplication,
-        FlashingBasicApplication,
-        FlashingFileSystem,
     }
 
     public enum RadioState
     {
         Normal = 0,
         CPS,
-    }
-
-    public enum RadioStorage
-    {
-        NOR = 0,
-        EMMC,
-    }
-
-    public enum ProcessorType
-    {
-        OldAmpProcessor = 0,
-        NewAmpProcessor,
     }
 
     public enum RRPWorkMode

@@ -37,8 +37,6 @@ namespace Pritatro.Common.Communication.CommonUtil
         [DataMember]
         public ushort DownloadPercent { get; set; }
         [DataMember]
-        public RadioStorage RadioStorage { get; set; }
-        [DataMember]
         public GdgJobRadioStatus GdgJobRadioStatusInfo { get; set; }
 
         /// <summary>
@@ -108,8 +106,6 @@ namespace Pritatro.Common.Communication.CommonUtil
     {
         [DataMember]
         public string BpFirmwareVersion { get; set; }
-        [DataMember]
-        public ProcessorType ProcessorType { get; set; }
         [DataMember]
         public Guid? LastSetJobUuid { get; set; }
     }

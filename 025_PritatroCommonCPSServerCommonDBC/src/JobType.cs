@@ -435,7 +435,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         [JobTypeAttribute(JobTypCategory.ReadWrite)]
         ResetPassword, // CR790638
 
-        // Job kinds of the device programmer and of the batch job parameters.
+        // Job kinds of the device programmer.
         [JobTypeAttribute(JobTypCategory.ReadWrite)]
         RD,
         [JobTypeAttribute(JobTypCategory.ReadWrite)]
@@ -456,24 +456,6 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         OfflineProgram,
         [JobTypeAttribute(JobTypCategory.ReadWrite)]
         Network,
-        [JobTypeAttribute(JobTypCategory.ReadWrite)]
-        ReadWriteSingleRadio,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        ReadSystemTGSA,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        ApplyCustomFeatureSet,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        GroupApplyIPProgramSystem,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        ApplyCodePlug,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        ApplyFirmware,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        UpdateRadioPhysicalInfo,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        ApplyRadioID,
-        [JobTypeAttribute(JobTypCategory.BatchOperation)]
-        DiscardCPRFChanges,
 
         /// <summary>
         /// UnAssigned is fixed at 65535 and carries no category attribute, so it is the one member

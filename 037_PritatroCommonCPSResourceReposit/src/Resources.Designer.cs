@@ -302,12 +302,6 @@ namespace Pritatro.CommonCPS.ResourceRepository {
             }
         }
         
-        public static string Communication_SequenceManager_Astro_Commit_Fail {
-            get {
-                return ResourceManager.GetString("Communication_SequenceManager_Astro_Commit_Fail", resourceCulture);
-            }
-        }
-        
         public static string AutoUpdateAuthenticationFailed {
             get {
                 return ResourceManager.GetString("AutoUpdateAuthenticationFailed", resourceCulture);

@@ -13,11 +13,6 @@ namespace Pritatro.Common.Communication.Pba
         public enum UpdateFileType
         {
             FIRMWARE = 0,
-            Kernel,
-            PrimaryApplication,
-            BasicApplication,
-            FileSystem,
-            OTAP_IMAGE,
             UPD_OTAP_FW_PACK,
             CodeplugVersion,
         }
