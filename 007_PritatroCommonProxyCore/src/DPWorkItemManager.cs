@@ -30,7 +30,6 @@ namespace Pritatro.Common.ProxyCore
     using System.Net.WebSockets;
     using System.Text;
     using System.Threading.Tasks;
-    using Task = System.Threading.Tasks.Task;
     using System.Web.Script.Serialization;
 
     /// <summary>

@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using Pritatro.CommonCPS.ResourceRepository;
 using Pritatro.DPCommon.CommonUtility;
-using Pritatro.Common.Communication.CommonUtil;
 using CommonUtil = Pritatro.Common.Communication.CommonUtil;
 
 namespace Pritatro.Common.ProxyCore.FWDL

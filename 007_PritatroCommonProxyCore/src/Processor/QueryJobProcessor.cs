@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Task = System.Threading.Tasks.Task;
 using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLog;

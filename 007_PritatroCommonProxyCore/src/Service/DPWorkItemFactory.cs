@@ -13,7 +13,6 @@ using Pritatro.DPCommon.JobServiceAccessor;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using System.Threading.Tasks;
-using Task = System.Threading.Tasks.Task;
 
 namespace Pritatro.Common.ProxyCore.Service
 {
