@@ -266,7 +266,7 @@ namespace Pritatro.Common.UIController
                         DeviceAlias = item.JobSummary.RadioAlias != null ? item.JobSummary.RadioAlias : "",
                         ModifiedTime = DateTime.UtcNow,
                         Progress = -1,
-                        JobCreatedTime = item.JobSummary.CreatedDate.GetValueOrDefault(),
+                        JobCreatedTime = item.JobSummary.CreatedDate,
                         SN = item.JobSummary.SerialNumber != null ? item.JobSummary.SerialNumber : "",
                         ConnMethod = item.ConnectionType,
                         JobTaskType = GUIItemTask(item.Task),

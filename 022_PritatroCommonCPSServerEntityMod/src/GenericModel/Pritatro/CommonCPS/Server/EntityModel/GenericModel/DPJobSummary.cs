@@ -72,7 +72,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public JobType JobType { set; get; }
 
         [DataMember]
-        public DateTime? CreatedDate { set; get; }
+        public DateTime CreatedDate { set; get; }
 
         [DataMember]
         public string DeviceID { set; get; }
