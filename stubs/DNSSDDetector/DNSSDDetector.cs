@@ -1,12 +1,10 @@
+// Stand-in for the detector of radios announcing themselves by DNS service discovery on the
+// network (shared discovery mode), which the repository lacks. This machine has no such radios:
+// it starts, finds none and raises no events. Compiled into Pritatro.Common.
 using Pritatro.Common.Communication.CommonUtil;
 
 namespace Pritatro.Common.Communication.DeviceDiscovery
 {
-    /// <summary>
-    /// Plain stand-in for the detector of radios announcing themselves by DNS service discovery on
-    /// the network (shared discovery mode). This machine has no such radios: it starts, finds
-    /// none and raises no events.
-    /// </summary>
     public class DNSSDDetector : IDeviceDetector
     {
         public DeviceDetectorType DetectorType
