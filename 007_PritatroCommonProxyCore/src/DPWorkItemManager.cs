@@ -542,6 +542,16 @@ namespace Pritatro.Common.ProxyCore
                 // The dispatch lists are refreshed from the buffer first, so newly ready radios
                 // are included in this pass.
                 SetNextRadioForDispatcher();
+                // An active item whose site was busy when it was added enters its site once the site
+                // is free; a finished direct OTAP blank write, taken off its site, stays off.
+                foreach (AstroOtapProxyWorkObject active in _activeWorkDic.Values)
+                {
+                    if (active.WorkStatus != WorkStatus.WORK_DO_FINISHED && !dispatchingWorkItemContainer.ContainsValue(active))
+                    {
+                        dispatchingWorkItemContainer.Add(active.SiteId, active);
+                    }
+                }
+
                 foreach (KeyValuePair<string, IWorkObject> item in dispatchingWorkItemContainer)
                 {
                     if (item.Value != null)

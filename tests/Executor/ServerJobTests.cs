@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using Autofac;
 using Pritatro.Common.AstroPOP25RMExecutorService;
@@ -26,6 +27,7 @@ namespace Pritatro.Tests.Executor
     {
         readonly VirtualRadioFixture radios;
         readonly RMServerStandIn server = new RMServerStandIn();
+        readonly Dictionary<Guid, object> reports = new Dictionary<Guid, object>();
         readonly IAppManager appManager;
         readonly DPWorkItemManager workItems;
         readonly string vrPath = Globals.VRPath;
@@ -59,10 +61,13 @@ namespace Pritatro.Tests.Executor
             var written = PbaObject.DeserializeFromBytes(parts[0]);
             written.CodeplugData.DataPartitions[0].DataBlocks[0].Data = new byte[] { 7, 7, 7 };
             server.LastPba = CombineTool.Encode(new[] { written.SerializeToBytes(), parts[1] });
+            // Two read jobs in one list: without presence both radios are on one site.
+            var read = server.AddJob(VirtualRadioFixture.ReadRadio, 11, TaskType.READ);
+            var secondRead = server.AddJob(VirtualRadioFixture.WriteRadio, 14, TaskType.READ);
             appManager.Start();
 
-            var readResult = Assert.IsType<UpdateDPJobData>(Run(server.AddJob(VirtualRadioFixture.ReadRadio, 11, TaskType.READ)));
-            Assert.Equal(VirtualRadioFixture.ReadRadio, ((DeviceInfo)CombineTool.ByteArrayToObject(CombineTool.Decode(readResult.XpbaData)[1])).SerialNumber);
+            Assert.Equal(VirtualRadioFixture.ReadRadio, SerialNumberUploaded(Run(read)));
+            Assert.Equal(VirtualRadioFixture.WriteRadio, SerialNumberUploaded(Run(secondRead)));
             var writeResult = Assert.IsType<UpdateDPJobData>(Run(server.AddJob(VirtualRadioFixture.WriteRadio, 12, TaskType.PROGRAM, Guid.NewGuid())));
             Assert.False(writeResult.IsIdenticalWrite);
             var uploaded = PbaObject.DeserializeFromBytes(CombineTool.Decode(writeResult.XpbaData)[0]);
@@ -70,18 +75,23 @@ namespace Pritatro.Tests.Executor
             Assert.Equal(CommonErrorCode.DEVICE_NOT_CONNECT_ERROR, Run(server.AddJob("VR_NONE", 13, TaskType.READ)));
         }
 
+        private static string SerialNumberUploaded(object result)
+            => ((DeviceInfo)CombineTool.ByteArrayToObject(CombineTool.Decode(Assert.IsType<UpdateDPJobData>(result).XpbaData)[1])).SerialNumber;
+
         /// <summary>
         /// Wakes the job polling, as the server's new-job event does, and waits for what the
-        /// executor reports for the job, then for its work item to go. Without presence every
-        /// radio is on one site, which takes one job at a time.
+        /// executor reports for the job, then for its work item to go.
         /// </summary>
         private object Run(JobSummary job)
         {
             Globals.PollingAwakeEvent.Set();
-            Assert.True(server.Reports.TryTake(out var report, TimeSpan.FromSeconds(60)));
-            Assert.Equal(job.JobUuid, report.Key);
+            while (!reports.ContainsKey(job.JobUuid))
+            {
+                Assert.True(server.Reports.TryTake(out var report, TimeSpan.FromSeconds(60)));
+                reports.Add(report.Key, report.Value);
+            }
             Assert.True(SpinWait.SpinUntil(() => !workItems.HasWorkItemForDevice(DPWorkItemManager.GetUniqueKey(ConnectionMethod.OTAP, job.DeviceID)), 10000));
-            return report.Value;
+            return reports[job.JobUuid];
         }
     }
 }
