@@ -37,7 +37,8 @@ namespace Pritatro.Common.Proxy.CCCAdapter
         private readonly DeviceServiceManager _deviceServiceManager;
 
         /// <summary>
-        /// Dispose(false) still closes an open session, because the disposing flag is not checked.
+        /// Dispose(false) does not close the session, so no managed object is touched on the
+        /// finalizer thread.
         /// </summary>
         ~DPDeviceOperationService()
         {
@@ -59,7 +60,7 @@ namespace Pritatro.Common.Proxy.CCCAdapter
         protected virtual void Dispose(bool disposing)
         {
             //close device operation session
-            if ((_devOp != null) && _Inited)
+            if (disposing && (_devOp != null) && _Inited)
             {
                 try
                 {
@@ -151,8 +152,17 @@ namespace Pritatro.Common.Proxy.CCCAdapter
                 Dispose();
                 Thread.Sleep(ReOpSessionInterval);
                 _devOp = _deviceServiceManager.GetDeviceOperationService(_evtHandler);
+                RadioOperation prevOpType = _opType;
                 _opType = opType;
-                OpenSessionWithRetry(new SessionParameter(_devInfo.ConnectionInfo.SessionID, true, null));
+                try
+                {
+                    OpenSessionWithRetry(new SessionParameter(_devInfo.ConnectionInfo.SessionID, true, null));
+                }
+                catch
+                {
+                    _opType = prevOpType;
+                    throw;
+                }
             }
         }
 
