@@ -404,8 +404,7 @@ namespace Pritatro.Common.Proxy.CCCAdapter
                     clientHandler.ClientCertificates.Add(customerCert);
                 }
                 // Modify the validation behavior for the serve+r certificate.                                                                         
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 |
-                                                                  System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
                 clientHandler.ServerCertificateValidationCallback = (s, certificate, chain, sslPolicyErrors) =>
                 {
                     bool bret = false;
@@ -489,8 +488,7 @@ namespace Pritatro.Common.Proxy.CCCAdapter
                     clientHandler.ClientCertificates.Add(customerCert);
                 }
                 // Modify the validation behavior for the serve+r certificate.                                                                         
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 |
-                                                                  System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls13;
                 clientHandler.ServerCertificateValidationCallback = (s, certificate, chain, sslPolicyErrors) =>
                 {
                     bool bret = false;
