@@ -113,6 +113,21 @@ namespace Pritatro.Executor.CommonUtility
 
                     }
                 }
+
+                // Positions follow the entries actually added, so skipped codes do not shift the index.
+                if (String.IsNullOrEmpty(LanguageSetting))
+                {
+                    int pos = 0;
+                    foreach (var entry in this.localizedLanguages)
+                    {
+                        if (entry.Value == this.SelectedLangCode)
+                        {
+                            this.SelectedLangIndex = pos;
+                            break;
+                        }
+                        pos++;
+                    }
+                }
             }
             return this.localizedLanguages;
         }
