@@ -106,7 +106,7 @@ namespace Pritatro.Executor.CommonUtility
         {
             ExecutorServiceController serviceController = new ExecutorServiceController(serviceName);
 
-            string processCommandline = (serviceController)?.CommandLine.ToUpperInvariant();
+            string processCommandline = (serviceController)?.CommandLine?.ToUpperInvariant();
             if (processCommandline is null)
             {
                 return false;
