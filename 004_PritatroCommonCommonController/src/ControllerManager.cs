@@ -146,7 +146,10 @@ namespace Pritatro.Common.CommonController
                     }
 
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    _logger.Loging("EventArrivedDispatcherHandler got an exception. " + ex.Message, LogLevel.ERROR);
+                }
 
 
 
