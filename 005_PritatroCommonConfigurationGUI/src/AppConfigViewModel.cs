@@ -216,6 +216,7 @@ namespace Pritatro.Common.ConfigurationGUI
             _appConfiguration.LanguageCode = locale.SelectedLangCode;
             _appConfiguration.LanguageIndex = locale.SelectedLangIndex;
             LanguageIndex = _appConfiguration.LanguageIndex;
+            LanguageCode = _appConfiguration.LanguageCode;
             // This keeps the starting index so that LanguageSelectionChanged can report whether
             // the user picked another language.
             initLangIndex = LanguageIndex;
