@@ -40,6 +40,8 @@ namespace Pritatro.Common.ConfigurationGUI
             AppConfiguration appConfiguration)
         {
             PNValue = appConfig.PNValue;
+            ITMServerName = appConfig.ITMServerName;
+            ITMServerPort = appConfig.ITMServerPort;
             AstroSystemType = appConfiguration.AstroSystemType;
             AstroSystemID = appConfiguration.AstroSystemId;
             AstroCnvGroupSystemNumber = appConfiguration.AstroCnvGroupSystemNumber;
