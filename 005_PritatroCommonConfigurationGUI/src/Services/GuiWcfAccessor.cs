@@ -159,7 +159,17 @@ namespace Pritatro.Common.ConfigurationGUI.Services
                     continue;
                 }
                 // Try to use the connection to see whether it is really lost
-                if( !_guiWcfClient.Ping( _guiWcfClientGuid ) )
+                var client = _guiWcfClient;
+                bool alive;
+                try
+                {
+                    alive = client != null && client.Ping( _guiWcfClientGuid );
+                }
+                catch
+                {
+                    alive = false;
+                }
+                if( !alive )
                 {
                     // Cannot use the connection, tag the connection to be lost
                     DisposeWcfChannel();
