@@ -86,7 +86,7 @@ namespace Pritatro.Common.ConfigurationGUI
             }
             // A visible splash is held for 3 seconds before closing. The wait runs on the calling
             // thread, so when called on the UI thread the window freezes for that time.
-            if (SplashScreen.Visibility == System.Windows.Visibility.Visible)
+            if (SplashScreen.Dispatcher.Invoke(() => SplashScreen.Visibility) == System.Windows.Visibility.Visible)
             {
                 System.Threading.Thread.Sleep(3000);
             }
