@@ -16,9 +16,10 @@ namespace Pritatro.Common.ConfigurationGUI.UserControl
         {
             try
             {
-                // Uses the thread culture, not the binding's culture; a null value throws here and
+                // Uses the binding's culture; a null value throws here and
                 // is shown as "0".
-                return value.ToString();
+                IFormattable formattable = value as IFormattable;
+                return formattable != null ? formattable.ToString(null, culture) : value.ToString();
             }
             catch (Exception)
             {
