@@ -54,8 +54,8 @@ namespace Pritatro.Common.ConfigurationGUI.UserControl
         }
 
         /// <summary>
-        /// The default collection is created once here, and every selector that does not set its
-        /// own uses that same instance.
+        /// The default collection is created once here; each selector replaces it with its own
+        /// instance in its constructor.
         /// </summary>
         public static readonly DependencyProperty NodeLayoutsProperty = DependencyProperty.Register(
                  name: "NodeLayouts",
@@ -109,8 +109,8 @@ namespace Pritatro.Common.ConfigurationGUI.UserControl
         public GroupsTreeComboSelector()
         {
             InitializeComponent();
-            // The change callback never fires for the default value, so the default layouts are
-            // copied into the tree here.
+            // Each selector gets its own collection, and its layouts are copied into the tree here.
+            SetValue(NodeLayoutsProperty, new NodeLayoutCollection());
             VerifyNodeLayoutState();
         }
         #endregion
@@ -189,6 +189,8 @@ namespace Pritatro.Common.ConfigurationGUI.UserControl
         {
             // This level is checked before descending, so a shallower match wins over a deeper
             // one.
+            if (groups == null)
+                return false;
             var group = groups.FirstOrDefault(g => g.Uuid == targetGroupId);
             if (group != null)
             {
@@ -242,7 +244,7 @@ namespace Pritatro.Common.ConfigurationGUI.UserControl
 
         private void EditModeTextBox_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            Popup.IsOpen = Popup.IsOpen;
+            Popup.IsOpen = !Popup.IsOpen;
         }
 
         private void DropDownTree_Loaded(object sender, RoutedEventArgs e)
