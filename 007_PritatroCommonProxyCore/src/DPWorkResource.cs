@@ -169,6 +169,12 @@ namespace Pritatro.Common.ProxyCore
 
             ConnectionMethod key = proxyWorkObject.ConnectionType;
 
+            // OTC connections are counted under the Wireless key, not their own.
+            if (key == ConnectionMethod.OTC)
+            {
+                key = ConnectionMethod.Wireless;
+            }
+
             lock (_criticalSection)
             {
                 // Release is guarded by the flag, so releasing twice, or releasing an object that
