@@ -177,6 +177,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
         {
             AutoResetEvent waitHandler = (AutoResetEvent)state;
 
+            try
+            {
             lock (xcmpJobListProcessLock)
             {
                 foreach (XCMPQueueItem item in xcmpJobProcessList)
@@ -280,9 +282,16 @@ namespace Pritatro.Common.ProxyCore.FWDL
                 }
                 xcmpJobProcessList.Clear();
             }
-            // Must run on every path so that the handler's WaitAll returns. An exception escaping
-            // the loop would skip it and block the listener.
-            waitHandler.Set();
+            }
+            catch (Exception)
+            {
+                _logger.Loging("FWDL : Exception occurred while processing the XCMP job list", LogLevel.Warn);
+            }
+            finally
+            {
+                // Must run on every path so that the handler's WaitAll returns.
+                waitHandler.Set();
+            }
         }
 
         /// <summary>
