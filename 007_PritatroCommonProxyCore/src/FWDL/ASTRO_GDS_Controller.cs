@@ -838,10 +838,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
           httpRequestMessageArray[index] = new HttpRequestMessage(
             System.Net.Http.HttpMethod.Get, requestUri);
 
-          httpRequestMessageArray[index].Content = new StringContent(serializer.Serialize(getFwInfoRequest));
           httpRequestMessageArray[index].Headers.Add("ContentType", "application/json");
-          httpRequestMessageArray[index].Content.Headers.ContentType
-                = new MediaTypeHeaderValue("application/json");
         }
 
         HttpResponseMessage startResp = await this.SendAsyncWithRetries(httpRequestMessageArray);
