@@ -201,7 +201,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
             {
                 GdsJobListManager gdsManager = _gdsJobListManager;
 
-                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls13 | System.Net.SecurityProtocolType.Tls12 | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls;
+                System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls13 | System.Net.SecurityProtocolType.Tls12;
 
                 if (gdsManager != null)
                 {
