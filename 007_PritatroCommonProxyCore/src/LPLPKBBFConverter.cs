@@ -23,8 +23,8 @@ namespace Pritatro.Common.ProxyCore
         private int lpFileSectionsSize;
 
         /// <summary>
-        /// Writes a 512-byte file header. Any parse or length failure is swallowed, so str1 may
-        /// come out short and every later offset will shift.
+        /// Writes a 512-byte file header. Any parse or length failure is rethrown, so the
+        /// conversion stops instead of writing a short header.
         /// </summary>
         private void CreateBBFFileHeader(XmlDocument xml)
         {
@@ -149,6 +149,7 @@ namespace Pritatro.Common.ProxyCore
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -238,6 +239,7 @@ namespace Pritatro.Common.ProxyCore
             }
             catch (Exception)
             {
+                throw;
             }
             // Assumes the header was exactly 512 bytes, so this is the manifest section size
             // including its 64-byte header.
@@ -288,8 +290,8 @@ namespace Pritatro.Common.ProxyCore
                 str1.Add((byte)255);
                 str1.Add((byte)255);
 
-                // Section names run lp1, lp2 and so on. Names over 8 bytes throw, and that file
-                // section is then left partly written.
+                // Section names run lp1, lp2 and so on. Names over 8 bytes throw, and the
+                // conversion stops.
                 string tmp = "lp" + lpFileOrder;
                 if (Encoding.ASCII.GetByteCount(tmp) > 8)		// limit length from CPS
                     throw new Exception();
@@ -329,6 +331,7 @@ namespace Pritatro.Common.ProxyCore
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -353,7 +356,7 @@ namespace Pritatro.Common.ProxyCore
                 int count = lpNodeLists.Count;
 
                 // Files are numbered from 1 in document order. A missing attribute or child
-                // element throws, and the remaining files are skipped.
+                // element throws, and the conversion stops.
                 for (int i = 0; i < count; i++)
                 {
                     XmlNode tmpNode = lpNodeLists[i];
@@ -367,6 +370,7 @@ namespace Pritatro.Common.ProxyCore
             }
             catch (Exception)
             {
+                throw;
             }
             // Total bytes of all file sections, worked out from the header and manifest sizes.
             lpFileSectionsSize = str1.Count - manifestSectionSize - 512;
