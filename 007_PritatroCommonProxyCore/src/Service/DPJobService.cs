@@ -397,7 +397,7 @@ namespace Pritatro.Common.ProxyCore.Service
                     jobData.UpdateRequest.SessionID = !workItem.JobSummary.SessionID.HasValue ? 0
                         : workItem.JobSummary.SessionID.Value;
                     jobData.UpdateRequest.IsOTAPJob = workItem.ConnectionType == ConnectionMethod.WiFi;
-                    jobData.UpdateRequest.IsWiFiJob = workItem.DevInfo.ConnectionInfo.DeviceInstance != null &&
+                    jobData.UpdateRequest.IsWiFiJob = workItem.DevInfo.ConnectionInfo?.DeviceInstance != null &&
                         workItem.DevInfo.ConnectionInfo.DeviceInstance.Contains("WiFi");
                     jobData.UpdateRequest.IsFWDLJob = workItem.DevInfo != null && workItem.DevInfo.ConnectionInfo != null
                     && workItem.DevInfo.ConnectionInfo.OtapConnectionType == OTAPConnectionType.Proxy && workItem.Task != null
