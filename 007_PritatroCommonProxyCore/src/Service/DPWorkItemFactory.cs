@@ -103,9 +103,14 @@ namespace Pritatro.Common.ProxyCore.Service
                 return null;
             }
 
-            // Checked only after locking, so a job with no WACN stays locked with no work item.
+            // Checked after locking, so a job with no WACN is unlocked again with no work item.
             if(job.WacnID == null)
             {
+                serverAccessor.UnlockJob(new ExecutorJobBase
+                {
+                    JobUuid = job.JobUuid,
+                    TimeStamp = job.TimeStamp
+                });
                 return null;
             }
             string presityJson = CreatePresentityForDevice(job.WacnID.ToString(), _appConfiguration.AstroSystemId, device.RadioID, _appConfiguration.AgencySIPDomain);
@@ -197,17 +202,16 @@ namespace Pritatro.Common.ProxyCore.Service
                                 devInfo.ConnectionInfo = new ConnectionInfo();
                                 devInfo.ConnectionInfo.ConnectionType = ConnectionType.Network;
                                 devInfo.GdgJobRadioStatusInfo = new GdgJobRadioStatus();
-                                // The .Value reads here throw InvalidOperationException if the
-                                // server left any of these nullable fields empty. That aborts the
-                                // whole rebuild, not just this job.
-                                devInfo.GdgJobRadioStatusInfo.GdgJobRadioProgress = rJob.FwdlDownloadProgress.Value;
-                                devInfo.GdgJobRadioStatusInfo.IsCodeplugUpdated = rJob.IsFwdlCodeplugWriteCompleted.Value;
-                                devInfo.GdgJobRadioStatusInfo.IsXcmpTalkGroupCompleted = rJob.IsFwdlTalkgroupXcmpCompleted.Value;
+                                // Nullable fields the server left empty take their default values
+                                // here.
+                                devInfo.GdgJobRadioStatusInfo.GdgJobRadioProgress = rJob.FwdlDownloadProgress.GetValueOrDefault();
+                                devInfo.GdgJobRadioStatusInfo.IsCodeplugUpdated = rJob.IsFwdlCodeplugWriteCompleted.GetValueOrDefault();
+                                devInfo.GdgJobRadioStatusInfo.IsXcmpTalkGroupCompleted = rJob.IsFwdlTalkgroupXcmpCompleted.GetValueOrDefault();
                                 devInfo.GdgJobRadioStatusInfo.ServerJobGuid = rJob.JobUuid.ToString();
                                 devInfo.GdgJobRadioStatusInfo.ServerJobTimeStamp = rJob.TimeStamp;
                                 // Marks the radio status as a restarted firmware download job.
                                 devInfo.GdgJobRadioStatusInfo.IsFwdlRestartJob = true;
-                                devInfo.GdgJobRadioStatusInfo.FwdLanguagePack = rJob.FwdLanguagePack.Value;
+                                devInfo.GdgJobRadioStatusInfo.FwdLanguagePack = rJob.FwdLanguagePack.GetValueOrDefault();
                                 devInfo.GdgJobRadioStatusInfo.FwdLanguagePackVersion = rJob.FwdLanguagePackVersion;
 
                                 DPUtility.AssignJobInformationForWorkItem(workObject, rJob, _logger);
