@@ -127,9 +127,9 @@ namespace Pritatro.Common.Proxy.Model
             set
             {
                 _jobSummary = value;
-                // JobSummary must not be null when assigned, because its TimeStamp is copied
+                // The job's TimeStamp, or null when there is no job, is copied
                 // straight into TimeStamp; that copy keeps the two in step.
-                TimeStamp = _jobSummary.TimeStamp;
+                TimeStamp = _jobSummary?.TimeStamp;
             }
         }
         /// <summary>
@@ -309,6 +309,8 @@ namespace Pritatro.Common.Proxy.Model
 
         public override int GetHashCode()
         {
+            if (_jobSummary != null && _jobSummary.JobUuid != null)
+                return _jobSummary.JobUuid.GetHashCode();
             return base.GetHashCode();
         }
 
@@ -915,7 +917,8 @@ namespace Pritatro.Common.ProxyCore.Device
         {
             if (other == null) return false;
             if (ReferenceEquals(this, other)) return true;
-            return Equals(other.RadioIdentific, RadioIdentific);
+            return ReferenceEquals(other.RadioIdentific, RadioIdentific)
+                || (other.RadioIdentific != null && other.RadioIdentific.Equals(RadioIdentific));
         }
         #endregion
 
@@ -953,7 +956,7 @@ namespace Pritatro.Common.ProxyCore.Device
         #region IEqualityComparer member
         public bool Equals(AstroDevice x, AstroDevice y)
         {
-            return x.RadioIdentific == y.RadioIdentific;
+            return x == null ? y == null : x.Equals(y);
         }
 
         public int GetHashCode(AstroDevice obj)
