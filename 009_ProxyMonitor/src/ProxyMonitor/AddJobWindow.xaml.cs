@@ -69,7 +69,15 @@ namespace ProxyMonitor
 
         private void button1_Click(object sender, RoutedEventArgs e)
         {
-            GetGUIData();
+            try
+            {
+                GetGUIData();
+            }
+            catch (FormatException ex)
+            {
+                MessageBox.Show(this, ex.Message);
+                return;
+            }
 
             JobData newItem = new JobData(Guid.NewGuid(),
                 state,
