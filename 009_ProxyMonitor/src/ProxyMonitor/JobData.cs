@@ -102,6 +102,7 @@ namespace ProxyMonitor
             this.connMethod = connMethod;
             this.jobTaskType = job_task_type;
             this.modelNumber = model_number;
+            this.jobName = job_name;
             this.autoUpdateClient = isAutoUpdateClient;
             this.siteId = site_id;
         }
