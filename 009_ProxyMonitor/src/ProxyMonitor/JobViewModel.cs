@@ -440,18 +440,18 @@ namespace ProxyMonitor
         {
             try
             {
-                if (client != null)
-                {
-                    client.EndSession(clientId);
-                    client = null;
-                }
-
                 if (callbackMessageHandler != null)
                 {
                     // A ThreadAbortException is re-raised at the end of each catch block in the
                     // worker's loop, so the loop cannot swallow it.
                     callbackMessageHandler.Abort();
                     callbackMessageHandler = null;
+                }
+
+                if (client != null)
+                {
+                    client.EndSession(clientId);
+                    client = null;
                 }
                
             }
@@ -493,7 +493,13 @@ namespace ProxyMonitor
            
             if (client != null)
             {
-                client.Close();
+                try
+                {
+                    client.Close();
+                }
+                catch (Exception)
+                {
+                }
             }
 
             if (guiItemMsgEvent != null)
