@@ -380,9 +380,9 @@ namespace Pritatro.Common.AstroPOP25RMExecutorService
                                 break;
 
                             case "LogEnable":
-                                // Any text at all enables logging, including "False", so this
-                                // setting can be turned on by the file but never off.
-                                _appConfiguration.LogEnable = true;
+                                // The stored text is parsed as a boolean, so the file can turn
+                                // logging on or off.
+                                _appConfiguration.LogEnable = Convert.ToBoolean(reader.Value);
                                 break;
 
                             case "GDGName":
