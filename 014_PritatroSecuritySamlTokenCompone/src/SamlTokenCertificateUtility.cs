@@ -272,6 +272,10 @@ namespace Pritatro.Security.SamlTokenComponent
                 // PersistKeySet keeps the imported private key after cert is disposed at the end
                 // of the using block.
                 X509KeyStorageFlags flags = X509KeyStorageFlags.PersistKeySet;
+                if (storeLocation == StoreLocation.LocalMachine)
+                {
+                    flags |= X509KeyStorageFlags.MachineKeySet;
+                }
                 using (X509Certificate2 cert = new X509Certificate2(fileName, psw, flags))
                 {
                     strCN = GetCNfromDN(cert.SubjectName);
