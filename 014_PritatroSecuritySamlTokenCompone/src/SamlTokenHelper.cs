@@ -2076,7 +2076,7 @@ namespace Pritatro.Security.SamlTokenComponent
                     string name = null;
 
                     // write to registry
-                    RegistryKey regKey = Registry.LocalMachine.OpenSubKey(ClientAuthMethodRegistryKey.BasePath);
+                    RegistryKey regKey = Registry.LocalMachine.OpenSubKey(ClientAuthMethodRegistryKey.BasePath, true);
 
                     if (regKey != null)
                     {
