@@ -53,7 +53,7 @@ namespace Pritatro.Common.RMServer
                 apxLanguagePack.PackageName = string.Empty;
                 apxLanguagePack.LpID = languageID;
                 apxLanguagePack.PackageVersion = languageVersion;
-                apxLanguagePack.PackageLanguage = "Pritatro.CommonCPS.ResourceRepository.ResourceHelper.GetASTROCPSResourceValueByResourceID(packID.Replace('-', '_'))";
+                apxLanguagePack.PackageLanguage = Pritatro.CommonCPS.ResourceRepository.ResourceHelper.GetCommonErrorMessageByID(languageID.Replace('-', '_'));
                 apxLanguagePack.CreatedDate = apxLanguagePack.ModifiedDate = DateTime.UtcNow;
                 //Get the CompatibleVersion from deviceinfo that comes along with language pack.
                 if (deviceInfoBuffer != null)
