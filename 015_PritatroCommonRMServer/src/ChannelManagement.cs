@@ -195,9 +195,13 @@ namespace Pritatro.Common.RMServer
     {
       JobServiceAccessor.RMClient server = null;
 
-      // The result of Wait is ignored. After 60 seconds the body runs anyway and then calls
-      // Release, so the semaphore count can go above one.
-      dataChSem.Wait(SEMWaitTimeout);
+      // Waits up to 60 seconds for the semaphore. If it is not taken in time, no channel is
+      // returned and the semaphore is not released.
+      if (!dataChSem.Wait(SEMWaitTimeout))
+      {
+        _logger.LogTrace("Timed out waiting for data channel");
+        return null;
+      }
       try
       {
         // New data channels are opened until the pool reaches MaxDataChannelCount. After that,
