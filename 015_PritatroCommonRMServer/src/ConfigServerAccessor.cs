@@ -24,7 +24,7 @@ namespace Pritatro.Common.RMServer
     /// </summary>
     public PingResultEnum Ping(string RMServerIP, string RMSeverPort, string oneTimePassword = "", bool serviceMode = true, string testConnetionAuthMethod = "", string cruncherCpsPath = "")
     {
-      var pingresult = PingResultEnum.Ok;
+      var pingresult = PingResultEnum.ServerNotAvailable;
       JobServiceAccessor.RMClient rmClient = null;
 
       try
@@ -37,6 +37,7 @@ namespace Pritatro.Common.RMServer
           if (rmClient.Channel.State == CommunicationState.Opened)
           {
             rmClient.Methods.Ping();
+            pingresult = PingResultEnum.Ok;
           }
         }
       }
