@@ -70,7 +70,7 @@ namespace Pritatro.Common.RMServer
                 try
                 {
                     isDownloaded.Size = Downloader.Process(_channelManager, id, cacheCode, _appConfiguration.ServerInteractRetry, _logger);
-                    isDownloaded.Success = isDownloaded.Size == Downloader.DOWNLOAD_FAILED;
+                    isDownloaded.Success = isDownloaded.Size != Downloader.DOWNLOAD_FAILED;
                 }
                 finally
                 {
