@@ -30,7 +30,7 @@ namespace Pritatro.Common.RMServer
                     catch (Exception)
                     {
                     }
-                    return DOWNLOAD_FAILED;
+                    return (int)new FileInfo(filePath).Length;
                 }
 
                 logger.Loging(string.Format(CultureInfo.InvariantCulture, "[Downloader] Downloading file [{0}]", id), LogLevel.INFORMATION);
