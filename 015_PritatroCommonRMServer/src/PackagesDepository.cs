@@ -27,6 +27,7 @@ namespace Pritatro.Common.RMServer
 
         private Task _task;
         private readonly AutoResetEvent _processTask;
+        private volatile bool _disposed;
 
         readonly TaskManager _taskManager;
 
@@ -67,7 +68,7 @@ namespace Pritatro.Common.RMServer
             PackagesDepository depository = (PackagesDepository)para;
 
             bool isNextTask = false;
-            while ((isNextTask || depository._processTask.WaitOne()))
+            while (!depository._disposed && (isNextTask || depository._processTask.WaitOne()))
             {
                 isNextTask = true;
 
@@ -146,6 +147,7 @@ namespace Pritatro.Common.RMServer
         public IAsyncResult Apply( string groupId, KeyValuePair<string, DownlaodItemParam>[] items)
         {
             IAsyncResult ar = null;
+            bool added = false;
 
             try
             {
@@ -169,6 +171,7 @@ namespace Pritatro.Common.RMServer
                     workGroup.Status = Status.Created;
 
                     _groups.Add(workGroup.Id, workGroup);
+                    added = true;
 
                     Tracer.Write(Tracer.GetMethodName(), Tracer.GetLineNumber(), Tracer.Type.INFORMATION,
                         "[GROUP] Add " + workGroup.Id);
@@ -218,6 +221,24 @@ namespace Pritatro.Common.RMServer
             {
                 Tracer.Write(Tracer.GetMethodName(), Tracer.GetLineNumber(), Tracer.Type.EXCEPTION, e.Message);
                 _logger.Loging(e.Message, LogLevel.L5);
+
+                lock (_lock)
+                {
+                    if (added)
+                    {
+                        _groups.Remove(groupId);
+                        AsyncResult registered = null;
+                        if (_events.TryGetValue(groupId, out registered) && registered == ar)
+                        {
+                            _events.Remove(groupId);
+                        }
+                    }
+                }
+
+                AsyncResult failed = (ar as AsyncResult) ?? new AsyncResult();
+                failed.AsyncState = new CommonException(CommonErrorCode.DownloadFileFailed, e);
+                failed.Complete();
+                ar = failed;
             }
 
             return ar;
@@ -289,6 +310,12 @@ namespace Pritatro.Common.RMServer
         {
             string reason = "";
 
+            if (_disposed)
+            {
+                task.Dispose();
+                return;
+            }
+
             if (task.IsFaulted)
             {
                 reason = task.Exception.Message;
@@ -311,6 +338,20 @@ namespace Pritatro.Common.RMServer
 
         protected virtual void Dispose(bool disposing)
         {
+            if (_disposed)
+            {
+                return;
+            }
+
+            _disposed = true;
+            _processTask?.Set();
+            try
+            {
+                _task?.Wait();
+            }
+            catch (AggregateException)
+            {
+            }
             _task?.Dispose();
             _processTask?.Dispose();
         }
