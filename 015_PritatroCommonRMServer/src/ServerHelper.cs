@@ -95,7 +95,7 @@ namespace Pritatro.Common.RMServer
             // The previous value is captured so listeners hear only transitions, not every probe;
             // a null start counts as a change on the first pass.
             bool? connected = Globals.bRMServerConnected;
-            Globals.bRMServerConnected = CheckServerAvailable();
+            Globals.bRMServerConnected = CheckServerAvailable() && IsChannelAvailable();
             // A reconnect that succeeds later in the same pass raises its own event, so one pass
             // can notify twice.
             if (connected != Globals.bRMServerConnected)
