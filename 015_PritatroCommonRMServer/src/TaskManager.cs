@@ -26,6 +26,7 @@ namespace Pritatro.Common.RMServer
         private readonly Task[] _tasks = new Task[Configuration.AmountOfChannels];
         private AutoResetEvent _processTask = new AutoResetEvent(false);
         private AutoResetEvent _startWork= new AutoResetEvent(false);
+        private volatile bool _disposed;
 
         public TaskManager(DownloadItems downloadItems, PackagesDepository packagesDepository, AppConfiguration appConfiguration, ICommonLog logger)
         {
@@ -62,7 +63,7 @@ namespace Pritatro.Common.RMServer
         {
             TaskManager taskManager = (TaskManager)para;
             
-            while (taskManager._processTask.WaitOne())
+            while (taskManager._processTask.WaitOne() && !taskManager._disposed)
             {
                 try
                 {
@@ -141,7 +142,7 @@ namespace Pritatro.Common.RMServer
             Group taskGroup = null;
             Item waitingTask = null;
 
-            while (isNextTask || taskManager._startWork.WaitOne())
+            while ((isNextTask || taskManager._startWork.WaitOne()) && !taskManager._disposed)
             {
                 isNextTask = true;
 
@@ -256,6 +257,9 @@ namespace Pritatro.Common.RMServer
                     }
                 }
             }
+
+            // Passes the stop on to the next worker waiting on the same event.
+            taskManager._startWork.Set();
         }
 
         private static bool UpdateGroupStatus(ref Group group)
@@ -313,6 +317,12 @@ namespace Pritatro.Common.RMServer
         {
             string reason = "";
 
+            if (_disposed)
+            {
+                task.Dispose();
+                return;
+            }
+
             if (task.IsFaulted)
             {
                 reason = task.Exception.Message;
@@ -353,6 +363,22 @@ namespace Pritatro.Common.RMServer
 
         protected virtual void Dispose(bool disposing)
         {
+            if (_disposed)
+            {
+                return;
+            }
+
+            _disposed = true;
+            _processTask?.Set();
+            _startWork?.Set();
+            try
+            {
+                _task?.Wait();
+                Task.WaitAll(_tasks);
+            }
+            catch (AggregateException)
+            {
+            }
             _task?.Dispose();
 
             _processTask ?.Dispose();
