@@ -277,8 +277,8 @@ namespace Pritatro.Common.CommonEntity
                 return true;
             }
 
-            // Falls back to comparing JobUuid, but GetHashCode stays reference based, so equal
-            // summaries can hash differently in a set or dictionary.
+            // Falls back to comparing JobUuid; GetHashCode is based on JobUuid as well, so equal
+            // summaries hash the same in a set or dictionary.
             return this.JobUuid == (obj as OfflineJobInfoSummary)?.JobUuid;
         }
 
@@ -288,7 +288,7 @@ namespace Pritatro.Common.CommonEntity
         /// <returns>Hash code value.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.JobUuid?.GetHashCode() ?? 0;
         }
     }
 }
