@@ -115,11 +115,11 @@ namespace Pritatro.Common.CustomExp
         /// <param name="obj">The <see cref="T:System.Object"/> to compare with the current <see cref="T:System.Object"/>. </param><filterpriority>2</filterpriority>
         public override bool Equals(object obj)
         {
-            // The cast yields null when obj is a different type; only obj itself is checked for
-            // null before exp is dereferenced.
+            // The cast yields null when obj is null or a different type; exp is checked for
+            // null before it is dereferenced.
             var exp = obj as CustomException<TExceptionArgs>;
 
-            if (obj == null)
+            if (exp == null)
             {
                 return false;
             }
