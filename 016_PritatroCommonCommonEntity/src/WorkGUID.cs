@@ -132,9 +132,13 @@ namespace Pritatro.Common.CommonEntity
         /// <filterpriority>2</filterpriority>
         public override int GetHashCode()
         {
-            // Reference-based hash and equality: Equals(object) and a Dictionary with no comparer
-            // treat instances with the same WorkID as different.
-            return base.GetHashCode();
+            // Hash of WorkID, matching the typed Equals; Equals(object) remains reference-based.
+            if (WorkID == null)
+            {
+                return 0;
+            }
+
+            return WorkID.GetHashCode();
         }
 
         /// <summary>
