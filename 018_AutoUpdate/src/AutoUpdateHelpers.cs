@@ -453,7 +453,7 @@ namespace AutoUpdate
                     returnAutoUpgradeFile.Hash = await GetFileByHttpSingleThread(installerLink.Url, filePath, installerLink.FileLength, token, progressReport);
                 }
 
-                if (!string.IsNullOrEmpty(installerLink.Hash) && installerLink.Hash != returnAutoUpgradeFile.Hash)
+                if (string.IsNullOrEmpty(installerLink.Hash) || installerLink.Hash != returnAutoUpgradeFile.Hash)
                 {
                     throw new CommonException(CommonErrorCode.AutoUpdateAuthenticationFailed,
                         ResourceHelper.GetCommonErrorMessageByID(CommonErrorCode.AutoUpdateAuthenticationFailed.ToString(), null));
