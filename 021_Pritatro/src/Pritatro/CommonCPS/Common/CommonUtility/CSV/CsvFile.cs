@@ -91,8 +91,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
             get
             {
                 CsvRecord row = this.Records[recordIndex];
-                // A name that is not found leaves the index at -1. -1 is less than Fields.Count,
-                // so the indexer then throws instead of returning null.
+                // A name that is not found leaves the index at -1, and null is returned.
                 int matchingColumnIndex = -1;
                 for (int iCol = 0; iCol < this.Headers.Count; ++iCol)
                 {
@@ -102,7 +101,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
                         break;
                     }
                 }
-                if (matchingColumnIndex < row.Fields.Count)
+                if (matchingColumnIndex >= 0 && matchingColumnIndex < row.Fields.Count)
                     return (row.Fields[matchingColumnIndex]);
                 else
                     return (null);
@@ -195,8 +194,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
             {
                 rdr.HasHeaderRow = hasHeaderRow;
                 rdr.HasHeaderAlias = hasHeaderAlias;
-                // Only this file-path overload passes HasHeaderRangeRow on to the reader; the
-                // stream and string overloads do not.
+                // HasHeaderRangeRow is passed on to the reader.
                 rdr.HasHeaderRangeRow = this.HasHeaderRangeRow;
                 rdr.TrimColumns = trimColumns;
                 this.PopulateCsvFile(rdr);
@@ -243,6 +241,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
             CsvReader rdr = new CsvReader(stream, encoding);
             rdr.HasHeaderRow = hasHeaderRow;
             rdr.HasHeaderAlias = hasHeaderAlias;
+            rdr.HasHeaderRangeRow = this.HasHeaderRangeRow;
             rdr.TrimColumns = trimColumns;
             using (rdr)
             {
@@ -289,6 +288,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
             {
                 reader.HasHeaderRow = hasHeaderRow;
                 reader.HasHeaderAlias = hasHeaderAlias;
+                reader.HasHeaderRangeRow = this.HasHeaderRangeRow;
                 reader.TrimColumns = trimColumns;
                 this.PopulateCsvFile(reader);
             }
@@ -431,10 +431,13 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
         /// <param name="headerValidationList">Validation for first data row.</param>
         public void ExportToCSV(string fileName, List<string> headerList, List<List<string>> dataRecords, List<string> headerListAlias = null, List<string> headerValidationList = null)
         {
-            // Lists are appended to whatever this instance already holds, so exporting twice from
-            // one instance repeats the earlier rows.
+            // The lists this instance already holds are replaced by the given values.
             using (CsvWriter wrt = new CsvWriter())
             {
+                Headers.Clear();
+                HeaderAlias.Clear();
+                HeaderValidation.Clear();
+                Records.Clear();
 
                 //Set headers if present
                 if (headerList != null)
@@ -479,6 +482,10 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.CSV
                 // This overload keeps line breaks inside fields and leaves out the "sep=," line.
                 wrt.ReplaceCarriageReturnsAndLineFeedsFromFieldValues = false;
                 wrt.WriteSeparator = false;
+                Headers.Clear();
+                HeaderAlias.Clear();
+                HeaderValidation.Clear();
+                Records.Clear();
                 //Set headers if present
                 if (headerList != null)
                     Headers.AddRange(headerList);
