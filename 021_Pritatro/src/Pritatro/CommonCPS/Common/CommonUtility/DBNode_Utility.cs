@@ -105,11 +105,14 @@ namespace Pritatro.CommonCPS.Common.CommonUtility
                 var topDbNodeList_FromServer = SpliceForceLoadDBNodeIntoTopNode(topDbNode_FromServer, false);
                 if (topDbNodeList_FromServer != null && topDbNodeList_FromServer.Count > 0)
                 {
-                    // Only the first spliced RefSet is read here.
-                    var topForceRefer_FromServer = (topDbNodeList_FromServer[0] as RefSet).ChildNodesList;
-                    foreach (var item in topForceRefer_FromServer)
+                    // Every spliced RefSet is read here.
+                    foreach (var refSetNode in topDbNodeList_FromServer)
                     {
-                        resultDictionary[Guid.Parse(((item as Record).UUID))] = (item as Record).Timestamp;
+                        var topForceRefer_FromServer = (refSetNode as RefSet).ChildNodesList;
+                        foreach (var item in topForceRefer_FromServer)
+                        {
+                            resultDictionary[Guid.Parse(((item as Record).UUID))] = (item as Record).Timestamp;
+                        }
                     }
                 }
             }
