@@ -85,7 +85,7 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.ExcelFile
                 }
 
                 //Set all columns to autoresize
-                for (int i = 0; i < sheet.GetRow(0).PhysicalNumberOfCells; i++)
+                for (int i = 0; sheet.GetRow(0) != null && i < sheet.GetRow(0).PhysicalNumberOfCells; i++)
                     sheet.AutoSizeColumn(i);
 
                 //Done setting up spreadsheet and placing data, attempt to save
@@ -127,7 +127,19 @@ namespace Pritatro.CommonCPS.Common.CommonUtility.ExcelFile
         /// <param name="isHeader">True if row being applied is a header, otherwise false.</param>
         public static void ApplyRowStyle(IWorkbook workbook, IRow row, bool isHeader = false)
         {
-            //Set the style we want to apply. Creating it once per row, stored in the row, so that
+            //Data rows reuse the style of the data row two above, which has the same background color.
+            if (!isHeader && row.RowNum >= 2)
+            {
+                IRow previous = row.Sheet.GetRow(row.RowNum - 2);
+                short expectedColor = (row.RowNum % 2 == 0) ? IndexedColors.White.Index : IndexedColors.Grey25Percent.Index;
+                if (previous != null && previous.RowStyle != null && previous.RowStyle.FillForegroundColor == expectedColor)
+                {
+                    row.RowStyle = previous.RowStyle;
+                    return;
+                }
+            }
+
+            //Set the style we want to apply. Otherwise creating it for the row, stored in the row, so that
             // we can just set the style once when writing to cells later without a lot of resource re-allocation.
             ICellStyle cellStyle = workbook.CreateCellStyle();
             IFont font = workbook.CreateFont();
