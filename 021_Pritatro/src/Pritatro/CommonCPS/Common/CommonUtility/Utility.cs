@@ -130,13 +130,13 @@ namespace Pritatro.CommonCPS.Common.CommonUtility
         {
             if (lps != null && lps.Count > 0)
             {
-                // PackageVersion strings are compared ordinally, character by character, so "10.0"
-                // sorts below "9.0". On equal versions the earliest pack in the list is kept.
+                // PackageVersion strings are compared part by part, numerically where both parts are
+                // digits, so "10.0" sorts above "9.0". On equal versions the earliest pack in the list is kept.
                 var maxver = lps[0].PackageVersion;
                 var retLP = lps[0];
                 for (int index = 1; index < lps.Count; index++)
                 {
-                    if (String.Compare(maxver, lps[index].PackageVersion, StringComparison.Ordinal) < 0)
+                    if (CompareVersionStrings(maxver, lps[index].PackageVersion) < 0)
                     {
                         maxver = lps[index].PackageVersion;
                         retLP = lps[index];
@@ -146,6 +146,27 @@ namespace Pritatro.CommonCPS.Common.CommonUtility
             }
             // A null or empty list returns null rather than throwing.
             return null;
+        }
+
+        private static int CompareVersionStrings(string a, string b)
+        {
+            var pa = (a ?? string.Empty).Split('.');
+            var pb = (b ?? string.Empty).Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string x = i < pa.Length ? pa[i] : "0";
+                string y = i < pb.Length ? pb[i] : "0";
+                long nx, ny;
+                int c = (long.TryParse(x, NumberStyles.None, CultureInfo.InvariantCulture, out nx)
+                         && long.TryParse(y, NumberStyles.None, CultureInfo.InvariantCulture, out ny))
+                    ? nx.CompareTo(ny)
+                    : String.Compare(x, y, StringComparison.Ordinal);
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
         }
         #endregion
         #region Extension.
