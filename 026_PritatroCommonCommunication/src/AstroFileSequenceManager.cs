@@ -661,12 +661,17 @@ namespace Pritatro.Common.Communication
                         eraseOption = true;
                     }
 
+                    bool upgradeSemAcquired = false;
                     try
                     {
                         // Only one upgrade job holds the upgrade file at a time. The wait is
                         // bounded at 600000 ms, which is ten minutes.
                         System.GC.WaitForPendingFinalizers();
-                        AutoReleasedSemaphore.addUpgradeJobSem.WaitOne(600000);
+                        upgradeSemAcquired = AutoReleasedSemaphore.addUpgradeJobSem.WaitOne(600000);
+                        if (!upgradeSemAcquired)
+                        {
+                            throw new CommonException("UpdateDevice - upgrade job lock wait timed out");
+                        }
                         // The upgrade file is always taken from the first memory image's path,
                         // whatever its type.
                         upgradeFile = new FlashportUpgradeFile(pbaObject.UpdateData.MemoryImages[0].FilePath);
@@ -684,7 +689,10 @@ namespace Pritatro.Common.Communication
                     {
                         upgradeFile = null;
                         System.GC.Collect();
-                        AutoReleasedSemaphore.addUpgradeJobSem.Release();
+                        if (upgradeSemAcquired)
+                        {
+                            AutoReleasedSemaphore.addUpgradeJobSem.Release();
+                        }
                     }
                 }
             }
