@@ -66,10 +66,9 @@ namespace Pritatro.Common.Communication
             }
             catch (CommonException CommonEx)
             {
-                // A radio that stops answering, or that reports a checksum mismatch, on exit does
-                // not fail the close; every other error is rethrown.
-                if (CommonEx.ErrorCode != CommonErrorCode.RsrRadioNotResponding1
-                    && CommonEx.ErrorCode != CommonErrorCode.CheckSumMatchFailed)
+                // A radio that stops answering on exit does not fail the close; every other
+                // error is rethrown.
+                if (CommonEx.ErrorCode != CommonErrorCode.RsrRadioNotResponding1)
                 {
                     throw;
                 }
@@ -199,7 +198,7 @@ namespace Pritatro.Common.Communication
             {
                 ProgressIndicator?.SetCurrentScope(0, 60);
                 // Over Wi-Fi or cellular, language packs are written only when the first pack's
-                // source file exists. Otherwise the first pack gets a warning code and the write
+                // source file exists. Otherwise a file-pack first pack gets a warning code and the write
                 // continues.
                 if ((ExtendedDeviceInfo.ConnectionInfo.ConnectionType == ConnectionType.Wifi ||
                      ExtendedDeviceInfo.ConnectionInfo.ConnectionType == ConnectionType.Cellular))
@@ -209,9 +208,9 @@ namespace Pritatro.Common.Communication
                     {
                         WriteLanguagePacks(writePBA.LanguagePackData);
                     }
-                    else
+                    else if (x != null)
                     {
-                        // When x is null this line throws NullReferenceException.
+                        // A first pack of another type gets no warning code.
                         x.WarningOtapErrorCode = CommonErrorCode.TransferLanguageFileFailure;
                     }
                 }
