@@ -371,11 +371,10 @@ namespace Pritatro.Common.Communication
                 {
                     string plainText = string.Empty;
                     int length = item.Value.Data.Length;
-                    // The field spans bytes 396 to 428, so shorter blocks are not touched. This
-                    // returns from the whole method, so blocks later in the collection are skipped
-                    // too.
+                    // The field spans bytes 396 to 428, so shorter blocks are not touched. Blocks
+                    // later in the collection are still processed.
                     if (length < 430)
-                        return;
+                        continue;
 
                     CalcuateCRC16(item.Value.Data, 1, length - 3);
                     int ishValOffset = 0x18c;
@@ -579,14 +578,16 @@ namespace Pritatro.Common.Communication
                     byte[] pwdByte = System.Text.Encoding.BigEndianUnicode.GetBytes(targetPwdHead);
                     byte[] pwdByte2 = System.Text.Encoding.BigEndianUnicode.GetBytes(targetPwdTail);
                     // The head allows at most 4 characters (8 bytes) and the tail at most 17
-                    // characters (34 bytes). Shorter values overwrite only their own length, so
-                    // older bytes after them stay in place.
+                    // characters (34 bytes). Both regions are cleared first, so shorter values
+                    // leave no older bytes after them.
                     if ((pwdByte.Length > 8) || (pwdByte2.Length > 34))
                     {
                         throw new CommonException(CommonErrorCode.EncryptPassWordFailed);
                     }
                     else
                     {
+                        System.Array.Clear(item.Value.Data, ishValOffset, 8);
+                        System.Array.Clear(item.Value.Data, ishValOffset2, 34);
                         //First 8 bytes
                         System.Array.Copy(pwdByte, 0, item.Value.Data, ishValOffset, pwdByte.Length);
                         //Second 34 bytes
