@@ -50,9 +50,7 @@ namespace Pritatro.Common.Communication.TLS
             char[] pass = password.GetPassword();
 
             Pkcs12Store pfx = new Pkcs12Store(certFileStream, pass);
-            var enumerator = pfx.Aliases.GetEnumerator();
-            enumerator.MoveNext();
-            string alias = enumerator.Current as string;
+            string alias = pfx.Aliases.Cast<string>().FirstOrDefault(a => pfx.IsKeyEntry(a));
 
             serverCertificate = new Certificate(new[] { pfx.GetCertificate(alias).Certificate.CertificateStructure });
             asymmetricKeyParameter = pfx.GetKey(alias).Key;
