@@ -45,8 +45,9 @@ namespace Pritatro.Common.UIController
         {
             int i = 0;
 
-            // The index moves forward only after a successful callback. The first client that
-            // fails or has no callback ends the loop, and later clients do not get this update.
+            // The index moves past each client still registered after its callback, so a client
+            // that fails or has no callback does not stop later clients getting this update.
+            lock(collectionLock)
             while (i < regsterdClientDic.Count)
             {
                 var curClient = regsterdClientDic.ElementAt(i);
@@ -68,7 +69,12 @@ namespace Pritatro.Common.UIController
                 catch (Exception e)
                 {
                     _logger.Loging("Can not contact with RM Device Monitor because: " + e.Message, LogLevel.Info);
-                    break;
+                    // A channel that faulted during the call has already been removed, and the
+                    // next client now sits at index i.
+                    if (regsterdClientDic.ContainsKey(curClient.Key))
+                    {
+                        i++;
+                    }
                 }
             }
         }
@@ -155,13 +161,14 @@ namespace Pritatro.Common.UIController
 
         }
         /// <summary>
-        /// Tells clients whether the RM server is connected. This uses the same
-        /// stop-at-first-failure walk as UpdateMasterStatus.
+        /// Tells clients whether the RM server is connected. This uses the same walk as
+        /// UpdateMasterStatus.
         /// </summary>
         public void NotifyMonitorRMStatus(bool status)
         {
             int i = 0;
 
+            lock(collectionLock)
             while (i < regsterdClientDic.Count)
             {
                 var curClient = regsterdClientDic.ElementAt(i);
@@ -182,7 +189,12 @@ namespace Pritatro.Common.UIController
                 catch (Exception e)
                 {
                     _logger.Loging("Can not contact with RM Device Monitor because: " + e.Message, LogLevel.Info);
-                    break;
+                    // A channel that faulted during the call has already been removed, and the
+                    // next client now sits at index i.
+                    if (regsterdClientDic.ContainsKey(curClient.Key))
+                    {
+                        i++;
+                    }
                 }
             }
         }
@@ -215,7 +227,12 @@ namespace Pritatro.Common.UIController
                 catch (Exception e)
                 {
                     _logger.Loging("Can not contact with RM Device Monitor because: " + e.Message, LogLevel.Info);
-                    break;
+                    // A channel that faulted during the call has already been removed, and the
+                    // next client now sits at index i.
+                    if (regsterdClientDic.ContainsKey(curClient.Key))
+                    {
+                        i++;
+                    }
                 }
             }
         }
