@@ -60,7 +60,7 @@ namespace Pritatro.Common.Communication.AmpRequest
         {
             // A missing delta becomes TimeSpan.Zero, and zero is not in the table, so RetryAfter
             // becomes zero rather than throwing.
-            var retryAfterValue = response.Headers.RetryAfter.Delta.GetValueOrDefault();
+            var retryAfterValue = (response.Headers.RetryAfter?.Delta).GetValueOrDefault();
 
             if (TimeoutValues.Contains(retryAfterValue.TotalSeconds))
             {
