@@ -31,7 +31,7 @@ namespace Pritatro.Common.Communication
             }         
             // The stream is opened here and released only when the content is disposed; a clone
             // opens a second stream.
-            HttpContent appContent = new StreamContent(new FileStream(_appFullName, FileMode.Open))
+            HttpContent appContent = new StreamContent(new FileStream(_appFullName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 Headers = { ContentType = new MediaTypeHeaderValue(HttpWrapperContentTypes.OctetStream)}
             };
