@@ -27,7 +27,7 @@ namespace Pritatro.Common.Communication
             {
                 throw new CommonException(CommonErrorCode.CommonFileOrPathNotFound, _certFullName + " not exist");
             }
-            HttpContent certContent = new StreamContent(new FileStream(_certFullName, FileMode.Open))
+            HttpContent certContent = new StreamContent(new FileStream(_certFullName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 Headers = { ContentType = new MediaTypeHeaderValue(HttpWrapperContentTypes.OctetStream) }
             };
