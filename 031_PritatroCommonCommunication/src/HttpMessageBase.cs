@@ -39,7 +39,7 @@ namespace Pritatro.Common.Communication
         public override void DecodeReplyMessage(byte[] replyBuffer, int offset, int length)
         {
             _myReplyBuffer = new byte[length];
-            Array.Copy(replyBuffer, 0, _myReplyBuffer, offset, length);
+            Array.Copy(replyBuffer, offset, _myReplyBuffer, 0, length);
         }
 
         /// <summary>
