@@ -33,7 +33,7 @@ namespace Pritatro.Common.Communication
             {
                 throw new CommonException(CommonErrorCode.CommonFileOrPathNotFound, _provisioningPackageFullName + " not exist");
             }
-            HttpContent packageContent = new StreamContent(new FileStream(_provisioningPackageFullName, FileMode.Open))
+            HttpContent packageContent = new StreamContent(new FileStream(_provisioningPackageFullName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 Headers = { ContentType = new MediaTypeHeaderValue(HttpWrapperContentTypes.OctetStream) }
             };
