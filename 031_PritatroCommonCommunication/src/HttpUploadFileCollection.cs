@@ -29,7 +29,7 @@ namespace Pritatro.Common.Communication
             }
             // The content type is application/xml, unlike the other uploads, which are
             // octet-stream.
-            HttpContent outputContent = new StreamContent(new FileStream(_manifestFileName, FileMode.Open))
+            HttpContent outputContent = new StreamContent(new FileStream(_manifestFileName, FileMode.Open, FileAccess.Read))
             {
                 Headers = { ContentType = new MediaTypeHeaderValue(HttpWrapperContentTypes.Xml) }
             };
