@@ -159,7 +159,7 @@ namespace Pritatro.DPCommon.CommonUtility
 
         public static string RemoveInvalidCharsForFileName(string fileName)
         {
-            return new string(fileName.Except(Path.GetInvalidFileNameChars()).ToArray());
+            return new string(fileName.Where(c => !Path.GetInvalidFileNameChars().Contains(c)).ToArray());
         }
 
         public static string GetDeviceUniqueID(Pritatro.Common.Communication.CommonUtil.DeviceInfo devInfo)
