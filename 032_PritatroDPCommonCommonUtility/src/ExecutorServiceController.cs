@@ -22,9 +22,11 @@ namespace Pritatro.DPCommon.CommonUtility
             get
             {
                 System.IntPtr serviceHandle = System.IntPtr.Zero;
+                SafeHandle ownedHandle = null;
                 try
                 {
-                    serviceHandle = ServiceHandle.DangerousGetHandle();
+                    ownedHandle = ServiceHandle;
+                    serviceHandle = ownedHandle.DangerousGetHandle();
                     int bytesNeeded;
                     // This first call passes no buffer and only learns the size. It is expected to
                     // fail with ERROR_INSUFFICIENT_BUFFER; any other error is a real failure.
@@ -59,8 +61,8 @@ namespace Pritatro.DPCommon.CommonUtility
                 }
                 finally
                 {
-                    if (serviceHandle != System.IntPtr.Zero)
-                        NativeMethods.CloseServiceHandle(serviceHandle);
+                    if (ownedHandle != null)
+                        ownedHandle.Dispose();
                 }
             }
         }
