@@ -98,7 +98,13 @@ namespace Pritatro.DPCommon.CommonUtility
             flags.Content.Wait();
 
             // After waking, the entry is dropped so the next Hold starts with a fresh semaphore.
-            Remove(key);
+            lock (syncLock)
+            {
+                if (GetValueByKey(key) == flags)
+                {
+                    Remove(key);
+                }
+            }
 
             return flags.GuiItemGuid;
 
