@@ -22,11 +22,39 @@ namespace Pritatro.DPCommon.CommonUtility
                     // assembly.
                     if (string.IsNullOrEmpty(allowedType.Item2) || assemblyName.Equals(allowedType.Item2))
                     {
-                        return base.BindToType(assemblyName, typeName);
+                        var type = base.BindToType(assemblyName, typeName);
+                        foreach (var arg in type.GetGenericArguments())
+                        {
+                            if (!IsAllowedArgument(arg))
+                                throw new JsonSerializationException("Request type `" + typeName + "` from assembly `" + assemblyName + "` not supported");
+                        }
+                        return type;
                     }
                 }
             }
             throw new JsonSerializationException("Request type `" + typeName + "` from assembly `" + assemblyName + "` not supported");
+        }
+
+        private static bool IsAllowedArgument(Type type)
+        {
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                || type == typeof(DateTime) || type == typeof(Guid))
+                return true;
+            var assembly = type.Assembly.GetName().Name;
+            foreach (var allowedType in _allowedTypes)
+            {
+                if (type.FullName != null && type.FullName.StartsWith(allowedType.Item1)
+                    && (string.IsNullOrEmpty(allowedType.Item2) || assembly.Equals(allowedType.Item2)))
+                {
+                    foreach (var arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowedArgument(arg))
+                            return false;
+                    }
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
