@@ -181,7 +181,7 @@ namespace RMUpdaterService
         {
             FileSystemAccessRule fsAccessRule = new FileSystemAccessRule(
               new SecurityIdentifier(WellKnownSidType.WorldSid, null),
-              FileSystemRights.FullControl,
+              FileSystemRights.ReadAndExecute,
               InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
               PropagationFlags.InheritOnly,
               AccessControlType.Allow);
