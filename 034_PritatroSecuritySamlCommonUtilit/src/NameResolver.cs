@@ -103,9 +103,8 @@ namespace Pritatro.Security.SamlCommonUtility
                     referencedDomainName.EnsureCapacity((int)cchReferencedDomainName);
                     err = 0;
 
-                    // The retry passes null as the system name, so the lookup runs on the local
-                    // machine whatever systemName was given.
-                    if (!NativeMethods.LookupAccountName(null, accountName, sid, ref cbSid, referencedDomainName, ref cchReferencedDomainName, out sidUse))
+                    // The retry passes the same system name as the first call.
+                    if (!NativeMethods.LookupAccountName(systemName, accountName, sid, ref cbSid, referencedDomainName, ref cchReferencedDomainName, out sidUse))
                     {
                         err = Marshal.GetLastWin32Error();
                     }
@@ -159,9 +158,8 @@ namespace Pritatro.Security.SamlCommonUtility
                     referencedDomainName.EnsureCapacity((int)cchReferencedDomainName);
                     err = 0;
 
-                    // The retry passes null as the system name, so resolution happens on the local
-                    // machine.
-                    if (NativeMethods.LookupAccountName(null, accountName, sid, ref cbSid, referencedDomainName, ref cchReferencedDomainName, out sidUse))
+                    // The retry passes the same system name as the first call.
+                    if (NativeMethods.LookupAccountName(systemName, accountName, sid, ref cbSid, referencedDomainName, ref cchReferencedDomainName, out sidUse))
                     {
                         outDomainName = referencedDomainName.ToString();
                         securityIdentifier = new SecurityIdentifier(sid, 0);
