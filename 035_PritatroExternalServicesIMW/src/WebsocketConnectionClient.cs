@@ -240,6 +240,10 @@ namespace Pritatro.ExternalServices.IMW
                         // copy ReceivedData rather than keep a reference to args.
                         responseData.Clear(); //clears the StringBuilder for future use
                     }
+                    else if (receiveResult.EndOfMessage)
+                    {
+                        responseData.Clear();
+                    }
                 }
             }
             return receiveResult;
