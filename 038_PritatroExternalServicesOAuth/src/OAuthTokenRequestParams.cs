@@ -7,15 +7,14 @@ namespace Pritatro.ExternalServices.OAuth
     /// </summary>
     public class OAuthTokenRequestParams : IOAuthTokenRequestParams
     {
-        static Dictionary<string, string> tokenRequestParams;
+        Dictionary<string, string> tokenRequestParams;
 
         /// <summary>
         /// Class default constructor
         /// </summary>
         public OAuthTokenRequestParams()
         {
-            // The dictionary is static, so each new instance resets every instance's parameters to
-            // these four keys with empty values.
+            // Each new instance starts with these four keys with empty values.
             tokenRequestParams = new Dictionary<string, string>()
             {
                 { "client_id","" },
