@@ -15,7 +15,7 @@ namespace Pritatro.ExternalServices.OAuth
         readonly IOAuthTokenRequestParams tokenRequestParam;
         readonly IHttpHandler httpHandler;
         readonly string tokenEndpointUri;
-        static Dictionary<string, string> accessTokenRequestResponse;        
+        Dictionary<string, string> accessTokenRequestResponse;        
         readonly int maxConnRetries = 3;
 
         /// <summary>
@@ -28,8 +28,6 @@ namespace Pritatro.ExternalServices.OAuth
         {
             tokenRequestParam = param;
             tokenEndpointUri = uri;           
-            // This dictionary is static, so building any requestor clears the response seen
-            // through every other instance.
             accessTokenRequestResponse = new Dictionary<string, string>();
             this.httpHandler = handler;
         }
@@ -110,7 +108,7 @@ namespace Pritatro.ExternalServices.OAuth
                         }
                         else if (!ResponseMessage.IsSuccessStatusCode && ResponseMessage.StatusCode == HttpStatusCode.Unauthorized)
                         {
-                            ErrorMessage = ResponseMessage.ReasonPhrase + " : " + accessTokenRequestResponse["error_description"] + ".";
+                            ErrorMessage = ResponseMessage.ReasonPhrase + " : " + (accessTokenRequestResponse.ContainsKey("error_description") ? accessTokenRequestResponse["error_description"] : string.Empty) + ".";
 
                             if (accessTokenRequestResponse.ContainsKey("error"))
                             {
