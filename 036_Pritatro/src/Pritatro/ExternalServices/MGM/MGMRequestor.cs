@@ -75,7 +75,7 @@ namespace Pritatro.ExternalServices.MGM
                     content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     content.Headers.Add(apiKey, apiKeyHandler.getAPIKey());
                     string createGroupURI = imwEndpointUri + "?access_token=" + accessToken;
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     ResponseMessage = await httpHandler.PostAsync(createGroupURI, content);                    
                     if (ResponseMessage == null)
                     {
@@ -207,7 +207,7 @@ namespace Pritatro.ExternalServices.MGM
                 try
                 {
                     string deleteGroupURI = imwEndpointUri + "?access_token=" + accessToken + "&" + apiKey + "=" + apiKeyHandler.getAPIKey();
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     ResponseMessage = await httpHandler.DeleteAsync(deleteGroupURI);
                     if (ResponseMessage != null)
                     {
@@ -296,7 +296,7 @@ namespace Pritatro.ExternalServices.MGM
                     serializedData = "{\"groupmember\":" + serializedData + "}";
                     var content = new StringContent(serializedData, Encoding.UTF8, "application/json");
                     content.Headers.Add(apiKey, apiKeyHandler.getAPIKey());
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     ResponseMessage = await httpHandler.PostAsync(addRadioURI, content);
                     if (ResponseMessage != null)
                     {
@@ -441,7 +441,7 @@ namespace Pritatro.ExternalServices.MGM
                 try
                 {
                     string removeRadioURI = imwEndpointUri + "/" + groupMemberId.MemberId + "?access_token=" + accessToken + "&" + apiKey + "=" + apiKeyHandler.getAPIKey();
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     ResponseMessage = await httpHandler.DeleteAsync(removeRadioURI);
                     if (ResponseMessage != null)
                     {
