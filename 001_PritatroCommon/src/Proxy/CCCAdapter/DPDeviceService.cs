@@ -359,7 +359,7 @@ namespace Pritatro.Common.Proxy.CCCAdapter
             string hostName = System.Net.Dns.GetHostName();
 
             domainName = "." + domainName;
-            if (!hostName.EndsWith(domainName, StringComparison.Ordinal)) // if hostname does not already include domain name
+            if (domainName != "." && !hostName.EndsWith(domainName, StringComparison.Ordinal)) // if hostname does not already include domain name
             {
                 hostName += domainName;   // add the domain name part
             }
