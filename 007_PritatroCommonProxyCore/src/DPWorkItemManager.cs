@@ -728,9 +728,8 @@ namespace Pritatro.Common.ProxyCore
                     // longer running.
                     workItem.WorkListItemStatus = WorkListItemStatus.WAITING;
 
-                    // IsFwdlCodeplugWriteCompleted is read with .Value, so a null there throws
-                    // while the lock is held.
-                    if (!workItem.JobSummary.IsFwdlCodeplugWriteCompleted.Value && workItem.Task.TasksList[0].TaskOpType == TaskOpType.CPGXCMPTGRW)
+                    // An empty IsFwdlCodeplugWriteCompleted counts as not completed.
+                    if (!workItem.JobSummary.IsFwdlCodeplugWriteCompleted.GetValueOrDefault() && workItem.Task.TasksList[0].TaskOpType == TaskOpType.CPGXCMPTGRW)
                     {
                         workItem.WorkStatus = WorkStatus.UPLOAD_READY;
                     }

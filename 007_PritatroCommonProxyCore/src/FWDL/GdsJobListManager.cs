@@ -436,9 +436,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
                     GdsJob recreatedJob = null;
                     if (workObj.JobSummary != null)
                     {
-                        // .Value throws if IsFwdlCodeplugWriteCompleted is null. That exception
-                        // stops the rebuild for all remaining work objects.
-                        if (!workObj.JobSummary.IsFwdlCodeplugWriteCompleted.Value)
+                        // An empty IsFwdlCodeplugWriteCompleted counts as not completed.
+                        if (!workObj.JobSummary.IsFwdlCodeplugWriteCompleted.GetValueOrDefault())
                         {
                             //stage 2 not complete
                             DeviceInfo recreatedDevinfo = new DeviceInfo();
@@ -716,7 +715,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
             if (workObj != null && workObj.JobSummary != null)
             {
                 result.FirmwareVersion = workObj.JobSummary.FirmwareVer;
-                result.LanguagePack = TranslateEnumLanguagePack((int)workObj.JobSummary.FwdLanguagePack);
+                result.LanguagePack = TranslateEnumLanguagePack(workObj.JobSummary.FwdLanguagePack.GetValueOrDefault());
                 result.LanguagePackVersion = workObj.JobSummary.FwdLanguagePackVersion;
                 result.GdsTalkGroupID = (int)workObj.JobSummary.GroupDataJobId;
                 result.DataGroupRadioAssignmentID = (int)workObj.JobSummary.DataGroupRadioAssignmentID;
@@ -1202,9 +1201,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
                 {   
                     gdsJob.RadioList.Add(recreatedDevinfo.SerialNumber, recreatedDevinfo);
 
-                    // .Value throws if IsFwdlTalkgroupXcmpCompleted is null. The catch below then
-                    // returns false, after the radio has already been added to the job.
-                    if (!workObj.JobSummary.IsFwdlTalkgroupXcmpCompleted.Value)
+                    // An empty IsFwdlTalkgroupXcmpCompleted counts as not completed.
+                    if (!workObj.JobSummary.IsFwdlTalkgroupXcmpCompleted.GetValueOrDefault())
                     {
                         XCMPQueueItem xcmpItem = new XCMPQueueItem(gdsJob.FirmwareVersion,
                                                     (UInt16)gdsJob.GdsTalkGroupID,
