@@ -21,7 +21,7 @@ namespace Pritatro.Common.Communication
         public override void DecodeReplyMessage(byte[] replyBuffer, int offset, int length)
         {
             base.DecodeReplyMessage(replyBuffer, offset, length);
-            string data = Encoding.UTF8.GetString(_myReplyBuffer, offset, length);
+            string data = Encoding.UTF8.GetString(_myReplyBuffer, 0, length);
             ResponseData = JSONHelper.Parse<DeviceInventory>(data);
         }
 

@@ -28,7 +28,7 @@ namespace Pritatro.Common.Communication
             {
                     throw new CommonException(CommonErrorCode.CommonFileOrPathNotFound, _licFullName + " not exist"); 
             }
-            HttpContent licContent = new StreamContent(new FileStream(_licFullName, FileMode.Open))
+            HttpContent licContent = new StreamContent(new FileStream(_licFullName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 Headers = { ContentType = new MediaTypeHeaderValue(HttpWrapperContentTypes.OctetStream) }
             };
