@@ -48,6 +48,25 @@ namespace Pritatro.Tests.JobEngine
             Assert.Empty(gui.QueryGUIItems());
         }
 
+        [Fact]
+        public void AClientWhoseChannelFaultsDuringItsCallbackDoesNotStopLaterClients()
+        {
+            var config = Config();
+            var gui = Monitor(config, out var clients);
+            var faulting = new MonitorChannel();
+            var staying = new MonitorChannel();
+            clients.AddClient(new ClientInfo(Guid.NewGuid(), faulting, clients, Log));
+            clients.AddClient(new ClientInfo(Guid.NewGuid(), staying, clients, Log));
+            var item = Item(config, "302");
+            gui.AddNewGUIItem(item, GuiStatusInfo.GuiState.WORKITEM_STARTED);
+
+            faulting.FaultOnCall = true;
+            gui.UpdateGUIItemsProgress(Guid.Parse(item.WorkID.WorkID), 40);
+
+            Assert.Equal(3, staying.Received.Count);
+            Assert.Equal(40, staying.Received[2].GuiInfoList[0].Progress);
+        }
+
         /// <summary>
         /// A monitor's callback channel.
         /// </summary>
@@ -57,8 +76,15 @@ namespace Pritatro.Tests.JobEngine
 
             public CommunicationState State { get; private set; } = CommunicationState.Opened;
 
+            /// <summary>Set to make the channel fault during the next callback.</summary>
+            public bool FaultOnCall;
+
             public void GuiItemChangedCallbackMethod(GuiItemChangedEventArgs guiItemChangedEvent)
             {
+                if (FaultOnCall)
+                {
+                    Fault();
+                }
                 if (State != CommunicationState.Opened)
                 {
                     throw new CommunicationObjectFaultedException();
