@@ -52,6 +52,18 @@ namespace Pritatro.Tests.Firmware
             File.Delete(firmware);
         }
 
+        [Fact]
+        public void TheProgramsHandlerFindsTheFirmwareFileAlreadyOnTheGdg()
+        {
+            using (var servers = new GdgPmLoopback())
+            {
+                var gdg = new ASTRO_GDS_Controller("dp.test", "http://127.0.0.1", servers.Port, Config(), Log, new WebRequestHandler());
+                var job = new GdsJob { FirmwareFlavor = enumFirmwareFlavor.PORTABLE, FirmwareVersion = "R01.02.03", GdsFileId = 5 };
+
+                Assert.True(gdg.GetFirmwareFileInfo(job).Result);
+            }
+        }
+
         /// <summary>
         /// The GDG and PM REST servers on this machine (plain HTTP on 127.0.0.1), answering the calls
         /// that start a firmware download: the GDG echoes the uploaded file and the session's file and
@@ -85,6 +97,9 @@ namespace Pritatro.Tests.Firmware
                     case "/firmware/":
                         Uploaded = (string)sent["rawDataBase64"];
                         reply = new JArray(new JObject { ["fileID"] = "5", ["firmwareType"] = sent["firmwareType"], ["version"] = sent["version"] }).ToString();
+                        break;
+                    case "/firmware/5":
+                        reply = new JArray(new JObject { ["fileID"] = "5", ["firmwareType"] = "7", ["version"] = "01.02.03" }).ToString();
                         break;
                     case "/firmware/sessions/":
                         reply = new JArray(new JObject { ["status"] = "PENDING_START", ["fileID"] = sent["fileID"], ["resourceID"] = sent["resourceID"], ["sessionID"] = "9" }).ToString();
