@@ -80,7 +80,7 @@ namespace Pritatro.Tests.Executor
         public List<Package> GetVAPacakgesList(PACType pacType) => throw new NotSupportedException();
         public JobStatusUpdateResult UpdateFWDLProgressJob(UpdateDPJobData dpJobData) => throw new NotSupportedException();
         public JobStatusUpdateResult MoveDpJobToPending(Guid jobUuid, byte[] timeStamp) => throw new NotSupportedException();
-        public List<JobSummary> ListRunningFwdlDPJobs() => throw new NotSupportedException();
+        public List<JobSummary> ListRunningFwdlDPJobs() => ListPendingDPJobs(0);
         public bool CheckRadioFeatures(string radioSN, List<int> featureNames) => throw new NotSupportedException();
         public void GetLicense(string ID, out byte[] response) => throw new NotSupportedException();
         public bool PerformAutoAddDevice(AutoAddRadioRequest request) => throw new NotSupportedException();

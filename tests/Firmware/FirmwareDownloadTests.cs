@@ -1,16 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using Pritatro.Common.CommonEntity;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.Pba;
 using Pritatro.Common.ProxyCore.FWDL;
+using Pritatro.Common.ProxyCore.Device;
 using Pritatro.Common.ProxyCore.Service;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.CommonCPS.Server.EntityModel;
+using Pritatro.Tests.Executor;
 using Xunit;
 using static Pritatro.Tests.JobEngine.JobEngineItems;
 
@@ -62,6 +68,27 @@ namespace Pritatro.Tests.Firmware
 
                 Assert.True(gdg.GetFirmwareFileInfo(job).Result);
             }
+        }
+
+        [Fact]
+        public void AfterARestartEveryActiveFirmwareJobIsRebuiltIncludingOneWithNoProgressYet()
+        {
+            var config = Config();
+            config.PNMode = PNMode.ID;
+            var server = new RMServerStandIn();
+            JobSummary downloaded = server.AddJob("SN402", 402, TaskType.TASK_TYPE_SW_UPGRADE);
+            JobSummary servicing = server.AddJob("SN403", 403, TaskType.TASK_TYPE_SW_UPGRADE);
+            downloaded.FirmwareVer = servicing.FirmwareVer = "R01.02.03";
+            downloaded.JobStatus = JobStatus.FwdlDownloadedToRadio;
+            downloaded.FwdlDownloadProgress = 100;
+            downloaded.IsFwdlCodeplugWriteCompleted = downloaded.IsFwdlTalkgroupXcmpCompleted = false;
+            downloaded.FwdLanguagePack = 0;
+            servicing.JobStatus = JobStatus.Servicing; // no progress yet: the progress fields stay empty
+
+            var factory = new DPWorkItemFactory(Manager(config), null, new DeviceFactory(config), config, Log);
+            var rebuilt = factory.CreateWorkItemForOrphantFwdlActiveJobs(server);
+
+            Assert.Equal(new[] { "SN402", "SN403" }, rebuilt.Select(w => w.DevInfo.SerialNumber));
         }
 
         /// <summary>
