@@ -61,5 +61,15 @@ namespace Pritatro.Tests.ExternalServices
             Assert.Equal(1, handler.Posts);
             Assert.Equal("Unauthorized : bad secret.", requestor.ErrorMessage);
         }
+
+        [Fact]
+        public async Task Unauthorized_without_a_description_still_returns_null_with_a_message()
+        {
+            var handler = new ReplyingHandler(HttpStatusCode.Unauthorized, "{\"error\":\"invalid_client\"}");
+            var requestor = new OAuthTokenRequestor(Params(), "https://localhost/as/token.oauth2", handler);
+
+            Assert.Null(await requestor.GetOAuthTokenAsync());
+            Assert.Equal("Unauthorized : .", requestor.ErrorMessage);
+        }
     }
 }
