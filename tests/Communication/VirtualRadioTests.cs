@@ -164,6 +164,19 @@ namespace Pritatro.Tests.Communication
             Assert.Equal(CommonErrorCode.DEVICE_NOT_CONNECT_ERROR, ex.ErrorCode);
         }
 
+        [Fact]
+        public void ReadAfterAFailedSessionSwitchReopensTheSession()
+        {
+            var radio = fx.OtapRadio(VirtualRadioFixture.ReadRadio);
+            using (var op = fx.Service.CreateOperationService(radio, null, RadioOperation.Read, 1, new SessionParameter(0, false), false))
+            {
+                radio.SerialNumber = "NO_SUCH_RADIO";
+                Assert.Throws<CommonException>(() => op.ReadDevice(null, RadioOperation.FragmentRead, false));
+                radio.SerialNumber = VirtualRadioFixture.ReadRadio;
+                Assert.Equal(Blocks(fx.SamplePba), Blocks(op.ReadDevice(null, RadioOperation.FragmentRead, false)));
+            }
+        }
+
         private PbaObject ReadBack(DeviceInfo radio)
         {
             using (var op = fx.Service.CreateOperationService(radio, null, RadioOperation.Read, 1, new SessionParameter(0, false), false))
