@@ -1,6 +1,6 @@
 namespace Pritatro.CommonCPS.Server.CommonDBConstants
 {
-    // jira issue: GCC2-3717 few more job types are hard code string.
+    // A few more job types are hard-coded strings.
     [System.Serializable]
     public enum JobType
     {
