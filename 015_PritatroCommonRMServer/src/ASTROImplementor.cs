@@ -83,11 +83,9 @@ namespace Pritatro.Common.RMServer
             ASTROVoiceAnnouncement astrova = package as ASTROVoiceAnnouncement;
             if (astrova != null)
             {
-                ASTROVoiceAnnouncement announcement = astrova;
                 // The created and modified timestamps get the same UTC value, so a new package
                 // reads as never modified.
-                DateTime? createdDate2 = announcement.CreatedDate = DateTime.UtcNow;
-                announcement.ModifiedDate = createdDate2;
+                astrova.CreatedDate = astrova.ModifiedDate = DateTime.UtcNow;
                 try
                 {
                     // The result is whatever the server returns for the added package, not the
@@ -226,15 +224,15 @@ namespace Pritatro.Common.RMServer
                 return null;
             }
 
-            string str;
-            string str2;
-            if (ParseLanguageIDAndVersion(astro.radioFilePath, out str, out str2))
+            string languageID;
+            string languageVersion;
+            if (ParseLanguageIDAndVersion(astro.radioFilePath, out languageID, out languageVersion))
             {
                 try
                 {
                     // The lookup uses a template pack built from the parsed id and version, with
                     // an empty package name.
-                    return server.Methods.PackageExist(convertLP(str, str2));
+                    return server.Methods.PackageExist(convertLP(languageID, languageVersion));
                 }
                 catch (System.ServiceModel.FaultException<Pritatro.Common.CustomException.CommonExceptionData>)
                 { throw; }
@@ -258,9 +256,7 @@ namespace Pritatro.Common.RMServer
                 LpID = packID,
                 PackageVersion = version
             };
-            ASTROLanguagePack pack3 = lanPkg;
-            DateTime? createdDate2 = pack3.CreatedDate = DateTime.UtcNow;
-            pack3.ModifiedDate = createdDate2;
+            lanPkg.CreatedDate = lanPkg.ModifiedDate = DateTime.UtcNow;
             if (deviceInfoBuffer != null)
             {
                 // The cast throws if the buffer deserializes to some other type. A null result

@@ -75,11 +75,11 @@ namespace Pritatro.Common.RMServer
             {
                 return null;
             }
-            string str;
-            string str2;
-            if (ParseLanguageIDAndVersion(info.radioFilePath, out str, out str2))
+            string languageID;
+            string languageVersion;
+            if (ParseLanguageIDAndVersion(info.radioFilePath, out languageID, out languageVersion))
             {
-                ASTROLanguagePack lPack = this.convertLP(str, str2);
+                ASTROLanguagePack lPack = this.convertLP(languageID, languageVersion);
                 try
                 {
                     return this.server.Methods.AddASTROPackage(lPack, true);
