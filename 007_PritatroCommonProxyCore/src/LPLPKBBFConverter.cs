@@ -9,12 +9,12 @@ namespace Pritatro.Common.ProxyCore
 {
     /// <summary>
     /// Builds the bundle in one shared byte list. Header, manifest, file sections, valid section,
-    /// offset patching and checksum must run in that order, because later steps read str1.Count and
+    /// offset patching and checksum must run in that order, because later steps read bbfBuffer.Count and
     /// patch fixed positions written by earlier ones.
     /// </summary>
     public sealed class LPLPKBBFConverter
     {
-        List<byte> str1 = new List<Byte>();
+        List<byte> bbfBuffer = new List<Byte>();
         private const int byte64 = 64;
         private const int byte256 = 256;
         private const int byte512 = 512;
@@ -36,7 +36,7 @@ namespace Pritatro.Common.ProxyCore
 
             // Resetting here lets one converter be reused, because every section appends to the
             // same list.
-            str1.Clear();
+            bbfBuffer.Clear();
             manifestSectionSize = 0;
             lpFileSectionsSize = 0;
 
@@ -72,26 +72,26 @@ namespace Pritatro.Common.ProxyCore
                 if (PayloadRemainder > 0)
                     rbSectionLength = 16 - PayloadRemainder;
 
-                str1.AddRange(Encoding.ASCII.GetBytes("@BBFhdr@"));
-                str1.Add((byte)1);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)2);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("@BBFhdr@"));
+                bbfBuffer.Add((byte)1);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)2);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
 
                 byte[] tmpBytes = new byte[4];
                 // Section count is the number of files plus one manifest plus one more. With 3
                 // files it writes 5, little-endian.
                 tmpBytes = BitConverter.GetBytes((count + 1 + 1));	// manifest section is always "1" in this release
                                                                        // .lpk is always 1 .bbf.
-                str1.AddRange(tmpBytes);
+                bbfBuffer.AddRange(tmpBytes);
 
                 // id section
                 if (id.Length > byte64)
@@ -99,52 +99,52 @@ namespace Pritatro.Common.ProxyCore
 
                 // The id field is fixed at 64 bytes and zero-padded. The check above counts
                 // characters, not ASCII bytes, so it only holds for ASCII ids.
-                str1.AddRange(Encoding.ASCII.GetBytes(id));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes(id));
                 for (int c = Encoding.ASCII.GetByteCount(id); c < byte64; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
                 if (version.Length > 16)
                     throw new Exception();
 
                 // The version field is fixed at 16 bytes and zero-padded.
-                str1.AddRange(Encoding.ASCII.GetBytes(version));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes(version));
                 for (int c = Encoding.ASCII.GetByteCount(version); c < 16; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
                 // (xml) manifest section length
-                int manifestlen = (320 + 512) + dataLength + rbSectionLength;
+                int manifestlen = (320 + byte512) + dataLength + rbSectionLength;
                 // These two lengths are placeholders at offsets 104 and 108. UpdateFiledValues
                 // overwrites both once the full size is known.
                 byte[] b4ManifestLen = new byte[4];		// four bytes to hold the converted int
                 b4ManifestLen = BitConverter.GetBytes(manifestlen);
-                str1.AddRange(b4ManifestLen);
+                bbfBuffer.AddRange(b4ManifestLen);
                 b4ManifestLen = null; //clear the memory slot
 
                 // other sections (of concatenated .lp files) length
                 int lplen = 320 + dataLength + rbSectionLength;
                 byte[] b4LPLen = new byte[4];		// four bytes to hold the converted int
                 b4LPLen = BitConverter.GetBytes(lplen);
-                str1.AddRange(b4LPLen);
+                bbfBuffer.AddRange(b4LPLen);
                 b4LPLen = null; //clear the memory slot
 
                 // 12 zero bytes plus 144 and 244 fill bytes bring the header to exactly 512 bytes:
                 // 8+12+4+64+16+4+4 = 112, and 112+12+144+244 = 512.
                 for (int c = 0; c < 12; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
                 for (int c = 0; c < 144; c++) 
                 {
-                    str1.Add((byte)255);
+                    bbfBuffer.Add((byte)255);
                 }
                 for (int c = 0; c < 244; c++)
                 { 
-                    str1.Add((byte)255);
+                    bbfBuffer.Add((byte)255);
                 }
             }
             catch (Exception)
@@ -183,58 +183,58 @@ namespace Pritatro.Common.ProxyCore
                 if (PayloadRemainder > 0)
                     rbSectionLength = 16 - PayloadRemainder;
 
-                str1.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
-                str1.Add((byte)64);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)1);
-                str1.Add((byte)0);
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
+                bbfBuffer.Add((byte)64);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)1);
+                bbfBuffer.Add((byte)0);
 
                 for (int c = 0; c < 8; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
                 byte[] b4len = new byte[4];
                 b4len = BitConverter.GetBytes(len);
-                str1.AddRange(b4len);
+                bbfBuffer.AddRange(b4len);
                 b4len = null; //clear the memory slot
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
                 // Section names sit in an 8-byte zero-padded field.
                 if (Encoding.ASCII.GetByteCount("mfest") > 8)
                     throw new Exception();
 
-                str1.AddRange(Encoding.ASCII.GetBytes("mfest"));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("mfest"));
                 for (int c = Encoding.ASCII.GetByteCount("mfest"); c < 8; c++)
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
 
-                str1.AddRange(Encoding.ASCII.GetBytes("0"));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("0"));
                 for (int c = 0; c < 15; c++)
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
 
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
-                str1.AddRange(detachedPayload);
+                bbfBuffer.AddRange(detachedPayload);
                 if (PayloadRemainder > 0)
                 {
                     for (int c = 0; c < rbSectionLength; c++)
-                        str1.Add((byte)0);
+                        bbfBuffer.Add((byte)0);
                 }
             }
             catch (Exception)
@@ -243,7 +243,7 @@ namespace Pritatro.Common.ProxyCore
             }
             // Assumes the header was exactly 512 bytes, so this is the manifest section size
             // including its 64-byte header.
-            manifestSectionSize = str1.Count - 512;
+            manifestSectionSize = bbfBuffer.Count - byte512;
         }
 
         /// <summary>
@@ -264,69 +264,69 @@ namespace Pritatro.Common.ProxyCore
                 if (PayloadRemainder > 0)
                     rbSectionLength = 16 - PayloadRemainder;
 
-                str1.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
-                str1.Add((byte)64);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)3);
-                str1.Add((byte)0);
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
+                bbfBuffer.Add((byte)64);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)3);
+                bbfBuffer.Add((byte)0);
                 for (int c = 0; c < 8; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
                 byte[] b4len = new byte[4];
                 // The length covers the 256-byte name field plus the raw data, without the
                 // padding. A 1000-byte payload records 1256.
-                b4len = BitConverter.GetBytes(256 + datalen);		// each LPFile has its "id" as 256 bytes + the actually data.
-                str1.AddRange(b4len);
+                b4len = BitConverter.GetBytes(byte256 + datalen);		// each LPFile has its "id" as 256 bytes + the actually data.
+                bbfBuffer.AddRange(b4len);
                 b4len = null; //clear the memory slot
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
                 // Section names run lp1, lp2 and so on. Names over 8 bytes throw, and the
                 // conversion stops.
                 string tmp = "lp" + lpFileOrder;
                 if (Encoding.ASCII.GetByteCount(tmp) > 8)		// limit length from CPS
                     throw new Exception();
-                str1.AddRange(Encoding.ASCII.GetBytes(tmp));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes(tmp));
                 for (int c = Encoding.ASCII.GetByteCount(tmp); c < 8; c++)
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
 
-                str1.AddRange(Encoding.ASCII.GetBytes("0"));
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("0"));
                 for (int c = 0; c < 15; c++)
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
 
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
                 // The "fileid/filename" string must fit in 256 bytes; shorter strings are
                 // zero-padded.
-                if (Encoding.ASCII.GetByteCount(filedid + "/" + filedname) > 256)
+                if (Encoding.ASCII.GetByteCount(filedid + "/" + filedname) > byte256)
                     throw new Exception();
-                str1.AddRange(Encoding.ASCII.GetBytes(filedid + "/" + filedname));
-                for (int c = Encoding.ASCII.GetByteCount(filedid + "/" + filedname); c < 256; c++)
-                    str1.Add((byte)0);
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes(filedid + "/" + filedname));
+                for (int c = Encoding.ASCII.GetByteCount(filedid + "/" + filedname); c < byte256; c++)
+                    bbfBuffer.Add((byte)0);
 
-                str1.AddRange(detachedPayload);
+                bbfBuffer.AddRange(detachedPayload);
 
                 if (PayloadRemainder > 0)
                 {
                     for (int c = 0; c < rbSectionLength; c++)
-                        str1.Add((byte)0);
+                        bbfBuffer.Add((byte)0);
                 }
             }
             catch (Exception)
@@ -373,7 +373,7 @@ namespace Pritatro.Common.ProxyCore
                 throw;
             }
             // Total bytes of all file sections, worked out from the header and manifest sizes.
-            lpFileSectionsSize = str1.Count - manifestSectionSize - 512;
+            lpFileSectionsSize = bbfBuffer.Count - manifestSectionSize - byte512;
         }
 
         /// <summary>
@@ -383,20 +383,20 @@ namespace Pritatro.Common.ProxyCore
         /// </summary>
         private void UpdateFiledValues()
         {
-            int offset = (str1.Count - 64);
-            int afterFirstBlockOffset = offset - 512;
+            int offset = (bbfBuffer.Count - byte64);
+            int afterFirstBlockOffset = offset - byte512;
 
             byte[] b4offset = new byte[4];
             b4offset = BitConverter.GetBytes(offset);
 
-            str1.RemoveRange(104, 4);
-            str1.InsertRange(104, b4offset);
+            bbfBuffer.RemoveRange(104, 4);
+            bbfBuffer.InsertRange(104, b4offset);
 
             byte[] b4afterFirstBlockOffset = new byte[4];
             b4afterFirstBlockOffset = BitConverter.GetBytes(afterFirstBlockOffset);
 
-            str1.RemoveRange(108, 4);
-            str1.InsertRange(108, b4afterFirstBlockOffset);
+            bbfBuffer.RemoveRange(108, 4);
+            bbfBuffer.InsertRange(108, b4afterFirstBlockOffset);
         }
 
         /// <summary>
@@ -408,40 +408,40 @@ namespace Pritatro.Common.ProxyCore
             try
             {
 
-                str1.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
-                str1.Add((byte)64);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)236);
-                str1.Add((byte)0);
+                bbfBuffer.AddRange(Encoding.ASCII.GetBytes("@BBFimg@"));
+                bbfBuffer.Add((byte)64);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)236);
+                bbfBuffer.Add((byte)0);
 
                 for (int c = 0; c < 8; c++)
                 {
-                    str1.Add((byte)255);
+                    bbfBuffer.Add((byte)255);
                 }
 
-                str1.Add((byte)144);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
-                str1.Add((byte)0);
+                bbfBuffer.Add((byte)144);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
+                bbfBuffer.Add((byte)0);
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
                 for (int c = 0; c < 28; c++)
                 {
-                    str1.Add((byte)0);
+                    bbfBuffer.Add((byte)0);
                 }
 
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
+                bbfBuffer.Add((byte)255);
 
             }
             catch (Exception)
@@ -456,22 +456,22 @@ namespace Pritatro.Common.ProxyCore
         private void CreateBBFValidationBlock()
         {
             byte[] totalData = null;
-            str1.Add((byte)0);
-            str1.Add((byte)0);
-            str1.Add((byte)0);
-            str1.Add((byte)0);
+            bbfBuffer.Add((byte)0);
+            bbfBuffer.Add((byte)0);
+            bbfBuffer.Add((byte)0);
+            bbfBuffer.Add((byte)0);
 
             for (int c = 0; c < 104; c++)
             {
-                str1.Add((byte)0);
+                bbfBuffer.Add((byte)0);
             }
 
             for (int c = 0; c < 32; c++)
             {
-                str1.Add((byte)255);
+                bbfBuffer.Add((byte)255);
             }
 
-            totalData = str1.ToArray();
+            totalData = bbfBuffer.ToArray();
 
             byte[] checksumbytes = new byte[4];
 
@@ -480,9 +480,9 @@ namespace Pritatro.Common.ProxyCore
 
             totalData = null;
 
-            str1.AddRange(checksumbytes);
+            bbfBuffer.AddRange(checksumbytes);
 
-            totalData = str1.ToArray();
+            totalData = bbfBuffer.ToArray();
         }
 
         private byte[] CalculateCheckSum(byte[] totalData)
@@ -547,7 +547,7 @@ namespace Pritatro.Common.ProxyCore
 
             using (FileStream stream = new FileStream(bbfFileName, FileMode.CreateNew, FileAccess.Write))
 			{
-                stream.Write(str1.ToArray(), 0, str1.Count);
+                stream.Write(bbfBuffer.ToArray(), 0, bbfBuffer.Count);
             }
          return  bbfFileName;
      
