@@ -59,14 +59,14 @@ namespace Pritatro.Tests.Firmware
         }
 
         [Fact]
-        public void TheProgramsHandlerFindsTheFirmwareFileAlreadyOnTheGdg()
+        public async Task TheProgramsHandlerFindsTheFirmwareFileAlreadyOnTheGdg()
         {
             using (var servers = new GdgPmLoopback())
             {
                 var gdg = new ASTRO_GDS_Controller("dp.test", "http://127.0.0.1", servers.Port, Config(), Log, new WebRequestHandler());
                 var job = new GdsJob { FirmwareFlavor = enumFirmwareFlavor.PORTABLE, FirmwareVersion = "R01.02.03", GdsFileId = 5 };
 
-                Assert.True(gdg.GetFirmwareFileInfo(job).Result);
+                Assert.True(await gdg.GetFirmwareFileInfo(job));
             }
         }
 
