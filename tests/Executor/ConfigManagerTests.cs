@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using Pritatro.Common.AstroPOP25RMExecutorService;
 using Pritatro.Common.CommonConfigFiles;
 using Pritatro.Common.CommonEntity;
@@ -23,9 +25,11 @@ namespace Pritatro.Tests.Executor
             Globals.VRPath = vrPath;
         }
 
-        void Initialize(params string[] args)
+        ConfigFileManager Initialize(params string[] args)
         {
-            new ConfigManager(new ConfigFileManager(config), config).InitializeApplicationSettings(args);
+            var fileManager = new ConfigFileManager(config);
+            new ConfigManager(fileManager, config).InitializeApplicationSettings(args);
+            return fileManager;
         }
 
         [Fact]
@@ -59,6 +63,38 @@ namespace Pritatro.Tests.Executor
         {
             Assert.Equal("Invalid commandline args: bogus", Assert.Throws<Exception>(() => Initialize("/ID=x", "/DPPNMode=bogus")).Message);
             Assert.Throws<FormatException>(() => Initialize("/ID=x", "/ConnectionMethods=two"));
+        }
+
+        [Fact]
+        public void LoggingSavedAsOffStaysOffAtTheNextStart()
+        {
+            // The user file and its backup are shared: keep what was there and put it back.
+            var files = new[] { "user.config", "user.config.backup" }.Select(f => Path.Combine(config.ConfigFileFolder, f)).ToArray();
+            var kept = files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
+            try
+            {
+                var fileManager = Initialize("/ID=x");
+                config.LogEnable = false;
+                fileManager.SaveConfigFile();
+
+                Initialize("/ID=x");
+
+                Assert.False(config.LogEnable);
+            }
+            finally
+            {
+                for (var i = 0; i < files.Length; i++)
+                {
+                    if (kept[i] == null)
+                    {
+                        File.Delete(files[i]);
+                    }
+                    else
+                    {
+                        File.WriteAllBytes(files[i], kept[i]);
+                    }
+                }
+            }
         }
     }
 }
