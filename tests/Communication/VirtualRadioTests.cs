@@ -34,11 +34,11 @@ namespace Pritatro.Tests.Communication
         public VirtualRadioFixture()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "020_CommonCommunicationSimulator")))
+            while (!Directory.Exists(Path.Combine(dir.FullName, "Common.Communication.Simulator")))
             {
                 dir = dir.Parent;
             }
-            var sample = File.ReadAllBytes(Path.Combine(dir.FullName, "020_CommonCommunicationSimulator", "VirtualRadios", ReadRadio + ".xpba"));
+            var sample = File.ReadAllBytes(Path.Combine(dir.FullName, "Common.Communication.Simulator", "VirtualRadios", ReadRadio + ".xpba"));
             var parts = CombineTool.Decode(sample);
             SamplePba = PbaObject.DeserializeFromBytes(parts[0]);
             var second = (DeviceInfo)CombineTool.ByteArrayToObject(parts[1]);
