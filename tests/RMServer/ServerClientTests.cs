@@ -102,6 +102,27 @@ namespace Pritatro.Tests.RMServer
         }
 
         [Fact]
+        public void AskingAgainForAJobsPackagesWhileTheyDownloadFailsTheSecondAskAtOnce()
+        {
+            var log = new TestLog { BlockDownloads = new ManualResetEventSlim(false) };
+            var config = Config();
+            var channels = new ChannelManagement(config, null, log);
+            var depository = new PackagesDepository(new DownloadItems(channels, config, log), config, log);
+            var accessor = new DPServerAccessor(channels, new GUIClientManager(null, config, log), depository, config, log);
+            var job = Guid.NewGuid().ToString();
+            var items = new[] { new KeyValuePair<string, DownlaodItemParam>(Guid.NewGuid().ToString(), new DownlaodItemParam()) };
+
+            accessor.AsyncDownloadPackages(job, items);
+            Assert.True(log.DownloadStarted.Wait(10000));
+            var second = accessor.AsyncDownloadPackages(job, items);
+            log.BlockDownloads.Set();
+
+            Assert.NotNull(second);
+            Assert.True(second.IsCompleted);
+            Assert.IsType<CommonException>(second.AsyncState);
+        }
+
+        [Fact]
         public void EveryChannelTypeCallersAskForReachesAPool()
         {
             var log = new TestLog();
