@@ -71,8 +71,6 @@ namespace Pritatro.Executor.CommonUtility
                         if(langArrary[idx].Trim()==uiLang.Name)
                         {
                             this.SelectedLangCode = uiLang.Name;
-                            // Offset by one because the default entry is added first, at index 0.
-                            this.SelectedLangIndex = idx +1;
                             break;
                         }
                     }
@@ -114,7 +112,8 @@ namespace Pritatro.Executor.CommonUtility
                     }
                 }
 
-                // Positions follow the entries actually added, so skipped codes do not shift the index.
+                // The index is the selected code's position among the entries actually added, so
+                // skipped codes do not shift it.
                 if (String.IsNullOrEmpty(LanguageSetting))
                 {
                     int pos = 0;
