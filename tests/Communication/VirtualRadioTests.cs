@@ -133,11 +133,17 @@ namespace Pritatro.Tests.Communication
             var radio = fx.OtapRadio(VirtualRadioFixture.WriteRadio);
             var written = PbaObject.DeserializeFromBytes(fx.SamplePba.SerializeToBytes());
             written.CodeplugData.DataPartitions[0].DataBlocks[0].Data = new byte[] { 9, 9 };
+            var events = new System.Collections.Generic.List<CCCDeviceEventArgs>();
+            DPDeviceService.CCCEventCallback onEvent = events.Add;
+            fx.Service.DeviceEventCallback += onEvent;
             using (var op = fx.Service.CreateOperationService(radio, null, RadioOperation.RI_RADIO_WRITE, 1, new SessionParameter(0, true), true))
             {
                 op.WriteDevice(written, RadioOperation.RI_RADIO_WRITE, false);
             }
+            fx.Service.DeviceEventCallback -= onEvent;
             Assert.Equal(Blocks(written), Blocks(ReadBack(radio)));
+            // The written radio restarts: its loss reaches the device service's subscribers.
+            Assert.Contains(events, e => e.EvtType == CCCDeviceEventType.DeviceDetached && e.DevInfo.SerialNumber == VirtualRadioFixture.WriteRadio);
 
             var upgrade = PbaObject.DeserializeFromBytes(written.SerializeToBytes());
             upgrade.UpdateData.MemoryImages.Add(new RadioImage(RadioImage.UpdateFileType.FIRMWARE, "fw.bin"));

@@ -32,13 +32,23 @@ namespace Pritatro.Common.Proxy.CCCAdapter
             //Fire the event to the specified device related actions
             lock (_specifiedDeviceEventDic)
             {
-                // With no matching registration the event is dropped. Set releases one waiter, or
+                // With no matching registration no waiter is signalled. Set releases one waiter, or
                 // stays signalled until the next WaitOne if nobody is waiting yet.
                 if (_specifiedDeviceEventDic.ContainsKey(evtArgs))
                 {
                     _specifiedDeviceEventDic[evtArgs].Set();
                 }
             }
+
+            //Pass the event on to the general handler unless it is held for this device
+            lock (_holdDeviceEventDic)
+            {
+                if (_holdDeviceEventDic.ContainsKey(evtArgs))
+                {
+                    return;
+                }
+            }
+            CCCEventHandler?.OnDeviceEvent(evtArgs);
         }
 
         #region Implements iendpoint's IDiscoveryServiceEvent
