@@ -139,8 +139,6 @@ namespace Common.Communication.Simulator
                     throw new CommonException(CommonErrorCode.InvalidOperation, ex);
                 }
                 var readPba = new PbaObject();
-                // Returns after the first partition, so blocks from later partitions are never
-                // included.
                 foreach (var partition in pbaObject.CodeplugData.DataPartitions)
                 {
                     var dataBlocks = new DataPartition()
@@ -163,9 +161,9 @@ namespace Common.Communication.Simulator
                         }
                     }
                     readPba.CodeplugData.DataPartitions.Add(dataBlocks);
-                    UpdateProcess(VRDefinitions.ReadTime);
-                    return readPba;
                 }
+                UpdateProcess(VRDefinitions.ReadTime);
+                return readPba;
             }
 
             return null;

@@ -8,6 +8,7 @@ using Pritatro.Common.CommonEntity;
 using Pritatro.Common.CommonLib;
 using Pritatro.Common.CommonLog;
 using Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.DeviceDiscovery;
 using Pritatro.Common.Communication.Pba;
 using Pritatro.Common.CustomException;
 using Pritatro.Common.Proxy.CCCAdapter;
@@ -128,6 +129,29 @@ namespace Pritatro.Tests.Communication
         }
 
         [Fact]
+        public void ReadBlocksFindsBlocksInEveryPartition()
+        {
+            Pritatro.Common.Communication.IRadioProfile profile = null;
+            DeviceEventHandler attached = (s, e) => profile = e.RadioInfoSet[0];
+            VirtualDeviceDetector.Instance().deviceAttached += attached;
+            VirtualDeviceDetector.Instance().AttachDevice(ConnectionType.Otap, VirtualRadioFixture.ReadRadio);
+            VirtualDeviceDetector.Instance().deviceAttached -= attached;
+            // The radio is given a second partition holding the last block.
+            var image = PbaObject.DeserializeFromBytes(fx.SamplePba.SerializeToBytes());
+            var blocks = image.CodeplugData.DataPartitions[0].DataBlocks;
+            var last = blocks[blocks.Count - 1];
+            blocks.Remove(last);
+            image.CodeplugData.DataPartitions.Add(new DataPartition { PartitionID = 2, DataBlocks = new System.Collections.Generic.List<DataBlock> { last } });
+            var device = new VirtualTorlalioDevice(profile);
+            device.Init(null, RadioOperation.Read, new NoProgress());
+            device.WriteDevice(image, null);
+
+            var read = device.ReadBlocks(new[] { new IshHeader(0, last.BlockType, last.BlockID) });
+
+            Assert.Equal(new[] { last.Data }, Blocks(read));
+        }
+
+        [Fact]
         public void WriteAndUpgradeReplaceWhatALaterReadReturns()
         {
             var radio = fx.OtapRadio(VirtualRadioFixture.WriteRadio);
@@ -181,6 +205,13 @@ namespace Pritatro.Tests.Communication
                 radio.SerialNumber = VirtualRadioFixture.ReadRadio;
                 Assert.Equal(Blocks(fx.SamplePba), Blocks(op.ReadDevice(null, RadioOperation.FragmentRead, false)));
             }
+        }
+
+        private sealed class NoProgress : IProgressIndicator
+        {
+            public void SetCurrentScope(int index, int count) { }
+            public void UpdateProgress(double fraction) { }
+            public void UpdateProgress(double fraction, ProgressStatus status) { }
         }
 
         private PbaObject ReadBack(DeviceInfo radio)
