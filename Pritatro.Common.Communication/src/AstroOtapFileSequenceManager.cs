@@ -189,7 +189,7 @@ namespace Pritatro.Common.Communication
 
             // The version check always runs; the archive check runs only for full writes.
             ValidateCodeplugVersion(writePBA);
-            if (!DifferentialWriteCapableRadio)
+            if (!DifferentialWriteCapableRadio || writePBA.DifferetialCodeplugData == null)
             {
                 WriteValidation(writePBA);
             }
@@ -224,7 +224,7 @@ namespace Pritatro.Common.Communication
             var commFileHeader = new CodeplugCommFileHeader
             {
                 HeaderVer = (byte)16,
-                FullDelta = DifferentialWriteCapableRadio ? FullDeltaCodeplug.Delta : FullDeltaCodeplug.Full,
+                FullDelta = DifferentialWriteCapableRadio && writePBA.DifferetialCodeplugData != null ? FullDeltaCodeplug.Delta : FullDeltaCodeplug.Full,
                 Level = InfoLevel.RadioDevice
             };
             string serialnumber = string.Empty;
@@ -392,7 +392,7 @@ namespace Pritatro.Common.Communication
             var commFileHeader = new CodeplugCommFileHeader
             {
                 HeaderVer = (byte)16,
-                FullDelta = DifferentialWriteCapableRadio ? FullDeltaCodeplug.Delta : FullDeltaCodeplug.Full,
+                FullDelta = DifferentialWriteCapableRadio && writePBA.DifferetialCodeplugData != null ? FullDeltaCodeplug.Delta : FullDeltaCodeplug.Full,
                 Level = InfoLevel.RadioDevice
             };
             string serialnumber = string.Empty;
