@@ -32,14 +32,14 @@ namespace Pritatro.Common.UIController
         }
 
         /// <summary>
-        /// Returns the live list itself, not a copy. It is null until ListInit or one of the update
-        /// methods creates it.
+        /// Returns a copy of the list taken under the lock, so it can be sent while items change.
+        /// It is null until ListInit or one of the update methods creates the list.
         /// </summary>
         public List<GuiStatusInfo> QueryGUIItems()
         {
             lock (obj_lock)
             {
-                return proxyList;
+                return proxyList?.ToList();
             }
         }
 
