@@ -7,12 +7,12 @@ using System.Threading.Tasks;
 namespace Pritatro.ExternalServices.IMW
 {
     /// <summary>
-    /// Wraps one ClientWebSocket for its whole lifetime; once closed or aborted it cannot
-    /// reconnect, so a new handler is needed for each connection.
+    /// Wraps one ClientWebSocket at a time. A closed or aborted socket cannot reconnect, so it is
+    /// replaced by a new one before the next attempt's headers or connect.
     /// </summary>
     public class ClientWebSocketHandler : IClientWebSocketHandler
     {
-        private readonly ClientWebSocket handlerClientWebSocket;
+        private ClientWebSocket handlerClientWebSocket;
 
         public ClientWebSocketHandler()
         {
@@ -27,6 +27,7 @@ namespace Pritatro.ExternalServices.IMW
         {
             try
             {
+                ReplaceEndedWebSocket();
                 handlerClientWebSocket.Options.SetRequestHeader(headerName, headerValue);
                 return true;
             }
@@ -35,8 +36,17 @@ namespace Pritatro.ExternalServices.IMW
 
         public async Task<WebSocketState> WebSocketConnectAsync(string uri, CancellationToken token)
         {
+            ReplaceEndedWebSocket();
             await handlerClientWebSocket.ConnectAsync(new Uri(uri), token);
             return handlerClientWebSocket.State;
+        }
+
+        private void ReplaceEndedWebSocket()
+        {
+            if (handlerClientWebSocket.State == WebSocketState.Closed || handlerClientWebSocket.State == WebSocketState.Aborted)
+            {
+                handlerClientWebSocket = new ClientWebSocket();
+            }
         }
 
         public async Task<WebSocketReceiveResult> WebSocketReceiveAsync(ArraySegment<byte> receivedDataBuffer, CancellationToken token)

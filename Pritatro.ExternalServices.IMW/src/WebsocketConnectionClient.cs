@@ -111,8 +111,8 @@ namespace Pritatro.ExternalServices.IMW
                         else
                         {
                             args.ConnectionState = websocketState;
-                            // A failed connect aborts the single underlying socket, so later
-                            // attempts reuse an aborted ClientWebSocket.
+                            // A failed connect aborts the socket; the handler replaces it on the
+                            // next attempt.
                             websocketState = await CloseWebSocketAsync(args);
                         }
                     }
