@@ -116,10 +116,21 @@ namespace Pritatro.Executor.CommonUtility
 
             foreach (Process process in processes)
             {
+                // A process that has exited since the enumeration, or that cannot be read, is not
+                // the service's.
+                string commandLine;
+                try
+                {
+                    commandLine = GetCommandLine(process);
+                }
+                catch (Exception ex) when (ex is InvalidOperationException || ex is System.ComponentModel.Win32Exception)
+                {
+                    continue;
+                }
                 // Upper-casing both sides makes the match case-insensitive. GetCommandLine yields
                 // "exe path, space, WMI CommandLine, space", so the service's CommandLine must
                 // have that exact form to match.
-                if (GetCommandLine(process).ToUpperInvariant().Equals(processCommandline))
+                if (commandLine.ToUpperInvariant().Equals(processCommandline))
                 {
                     return true;
                 }
