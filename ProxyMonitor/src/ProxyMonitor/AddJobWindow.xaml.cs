@@ -28,7 +28,7 @@ namespace ProxyMonitor
         }
         private ObservableCollection<JobData> jobItemList;
         private GuiState state = GuiState.Start;
-        private long id;
+        private Guid id;
         private string alias = string.Empty;
         private string deviceId = string.Empty;
         private int progress;
@@ -49,7 +49,7 @@ namespace ProxyMonitor
             // An empty box keeps the value from the previous click rather than resetting to zero.
             if (!string.IsNullOrEmpty(textBox_ID.Text))
             {
-                id = Convert.ToInt64(textBox_ID.Text, CultureInfo.CurrentCulture);
+                id = Guid.Parse(textBox_ID.Text);
             }
 
             state = (GuiState)Enum.Parse(typeof(GuiState), (string)comboBox_state.SelectedItem, true);
@@ -79,13 +79,13 @@ namespace ProxyMonitor
                 return;
             }
 
-            JobData newItem = new JobData(Guid.NewGuid(),
+            JobData newItem = new JobData(id,
                 state,
                 alias,
                 Guid.NewGuid().ToString(),
                 this.progress,
                 this.errorCode,
-                DateTime.UtcNow, new DateTime(2011, 1, 1, 1, 0, 0, 0), new DateTime(2010, 1, 1, 1, 0, 0, 0), "1234567890", ConnectionMethod.USB_CDC, TaskType.SwitchOver, "1234567890", "For Test",
+                DateTime.UtcNow, new DateTime(2011, 1, 1, 1, 0, 0, 0), new DateTime(2010, 1, 1, 1, 0, 0, 0), deviceId, ConnectionMethod.USB_CDC, TaskType.SwitchOver, "1234567890", "For Test",
                 2, false, "");
 
             // Add it to list if not exist. Otherwise copy it!
