@@ -473,8 +473,9 @@ namespace Pritatro.Common.ProxyCore.FWDL
 
     /// <summary>
     /// Returns true when the certificate's simple name or DNS name equals the host, ignoring case,
-    /// or starts with the host followed by a dot. For example, a certificate for "gdg01.site.local"
-    /// matches host "gdg01". A null certificate or an empty host always returns false.
+    /// or is the host's full name as DNS gives it. For example, a certificate for
+    /// "gdg01.site.local" matches host "gdg01" when DNS names gdg01 so. A null certificate or an
+    /// empty host always returns false.
     /// </summary>
     private static bool CertificateNameMatchesHost(X509Certificate certificate, string host)
     {
@@ -493,7 +494,8 @@ namespace Pritatro.Common.ProxyCore.FWDL
           continue;
         }
         if (string.Equals(name, host, StringComparison.OrdinalIgnoreCase)
-          || name.StartsWith(host + ".", StringComparison.OrdinalIgnoreCase))
+          || (name.StartsWith(host + ".", StringComparison.OrdinalIgnoreCase)
+            && string.Equals(name, Dns.GetHostEntry(host).HostName, StringComparison.OrdinalIgnoreCase)))
         {
           return true;
         }
@@ -541,7 +543,7 @@ namespace Pritatro.Common.ProxyCore.FWDL
         httpClientMessageHandler.ClientCertificates.Add(clientCert);
 
         // Chain errors are always rejected. A pure name mismatch is accepted only when a name on
-        // the certificate equals the configured host or begins with the host followed by a dot.
+        // the certificate equals the configured host or the host's full DNS name.
         // Any combination of several error flags matches none of the branches and is rejected.
         httpClientMessageHandler.ServerCertificateValidationCallback = (sndr, cert, chain, sslPolicyErrors) =>
         {
