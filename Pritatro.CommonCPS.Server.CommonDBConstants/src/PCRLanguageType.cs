@@ -9,18 +9,17 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
     public enum PCRLanguageType : int
     {
         /// <summary>
-        /// These are the stored mask values for each language and must match the codeplug mask
-        /// exactly. The type is marked Flags, but several values are not single bits, so they are
-        /// used as the values themselves and not combined.
+        /// These are the stored mask values, one bit per language, and must match the codeplug
+        /// mask exactly.
         /// </summary>
         de_DE = 1,
         es_CO = 2,
         es_ES = 4,
         fr_FR = 8,
-        it_IT = 22,
-        pl_PL = 50,
-        pt_BR = 100,
-        ru_RU = 296,
-        zh_CN = 598,
+        it_IT = 16,
+        pl_PL = 32,
+        pt_BR = 64,
+        ru_RU = 128,
+        zh_CN = 256,
     }
 }
