@@ -9,7 +9,8 @@ namespace Pritatro.CommonCPS.Common.CommonUtility
     public static class PropertyHelper
     {
         /// <summary>
-        /// Properties are matched by name only. Any exception, including a type mismatch or a null
+        /// Properties are matched by name; a pair that cannot be copied (a type mismatch, an
+        /// indexer or a write-only source) is skipped. Any other exception, such as a null
         /// argument, silently ends the copy. Properties copied before the exception stay set.
         /// </summary>
         public static void copyProperties(Object fromObject, Object toObject)
@@ -19,7 +20,8 @@ namespace Pritatro.CommonCPS.Common.CommonUtility
                 foreach (System.Reflection.PropertyInfo fromProperty in fromObject.GetType().GetProperties())
                 {
                     System.Reflection.PropertyInfo property = toObject.GetType().GetProperty(fromProperty.Name);
-                    if (property != null)
+                    if (property != null && fromProperty.CanRead && fromProperty.GetIndexParameters().Length == 0
+                        && property.PropertyType.IsAssignableFrom(fromProperty.PropertyType))
                     {
                         // true also accepts non-public setters.
                         if (property.GetSetMethod(true) != null)
