@@ -383,7 +383,7 @@ namespace Pritatro.Common.Communication
                 UpdateExternalDataModemPasswordBeforeWrite(writePBA);
             }
             // Full writes are checked against the archive; delta writes are not.
-            if (!DifferentialWriteCapableRadio)
+            if (!DifferentialWriteCapableRadio || writePBA.DifferetialCodeplugData == null)
             {
                 // Validate against archive in case of Full write
                 WriteValidation(writePBA);
