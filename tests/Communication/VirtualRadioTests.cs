@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -141,7 +142,7 @@ namespace Pritatro.Tests.Communication
             var blocks = image.CodeplugData.DataPartitions[0].DataBlocks;
             var last = blocks[blocks.Count - 1];
             blocks.Remove(last);
-            image.CodeplugData.DataPartitions.Add(new DataPartition { PartitionID = 2, DataBlocks = new System.Collections.Generic.List<DataBlock> { last } });
+            image.CodeplugData.DataPartitions.Add(new DataPartition { PartitionID = 2, DataBlocks = new List<DataBlock> { last } });
             var device = new VirtualTorlalioDevice(profile);
             device.Init(null, RadioOperation.Read, new NoProgress());
             device.WriteDevice(image, null);
@@ -157,7 +158,7 @@ namespace Pritatro.Tests.Communication
             var radio = fx.OtapRadio(VirtualRadioFixture.WriteRadio);
             var written = PbaObject.DeserializeFromBytes(fx.SamplePba.SerializeToBytes());
             written.CodeplugData.DataPartitions[0].DataBlocks[0].Data = new byte[] { 9, 9 };
-            var events = new System.Collections.Generic.List<CCCDeviceEventArgs>();
+            var events = new List<CCCDeviceEventArgs>();
             DPDeviceService.CCCEventCallback onEvent = events.Add;
             fx.Service.DeviceEventCallback += onEvent;
             using (var op = fx.Service.CreateOperationService(radio, null, RadioOperation.RI_RADIO_WRITE, 1, new SessionParameter(0, true), true))
